@@ -37,6 +37,13 @@ public class GameState
 
     public const int MIN_PROMOD_STRENGTH = 80;
 
+    // Race distances in feet.
+    public const int QUARTER_MILE = 1320;
+    public const int THOUSAND_FEET = 1000;
+    public const int SIX_SIXTY_FEET = 660;
+    public const int HALF_MILE = 2640;
+    public const int MILE = 5280;
+
     public static int sessionRaceCount = 0;
     public static bool boughtSomething = false;
 

@@ -434,7 +434,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 		if(!isAI) {
 			UIController.Instance.HideAllTips();
 
-			if(GameState.currentEvent != null && GameState.currentEvent.EventType == EventType.BRACKET) {
+			if(GameState.currentEvent != null && GameState.currentEvent.EventType == RaceEventType.TEST) {
 				if(GameState.currentEvent.VehicleClass == VehicleClass.Street && GameState.CurrentVehicle.category != VehicleCategory.Outlaw) {
 					UIController.Instance.burnoutTip_Street.SetActive(true);
 					UIController.Instance.tireTempTip_Street.SetActive(true);
@@ -647,7 +647,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 				staged = true;
 				justFullyStaged = true;
 
-				if(!isAI && GameState.currentEvent != null && GameState.currentEvent.EventType == EventType.BRACKET) {
+				if(!isAI && GameState.currentEvent != null && GameState.currentEvent.EventType == RaceEventType.TEST) {
 					if(GameState.currentEvent.VehicleClass == VehicleClass.Street && GameState.CurrentVehicle.category != VehicleCategory.Outlaw) {
 						UIController.Instance.stageTip_Street.SetActive(false);
 						UIController.Instance.fullyStagedTip_Street.SetActive(true);
@@ -665,7 +665,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 				preStagedTime = Time.time;
 				preStaged = true;
 
-				if(!isAI && GameState.currentEvent != null && GameState.currentEvent.EventType == EventType.BRACKET) {
+				if(!isAI && GameState.currentEvent != null && GameState.currentEvent.EventType == RaceEventType.TEST) {
 					if(GameState.currentEvent.VehicleClass == VehicleClass.ProMod || GameState.CurrentVehicle.category == VehicleCategory.Outlaw) {
 						UIController.Instance.stageTip_ProMod.SetActive(true);
 					}
@@ -1445,7 +1445,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 
 								carController.brakeOverride = true;
 
-								if(!isAI && GameState.currentEvent != null && GameState.currentEvent.EventType == EventType.BRACKET) {
+								if(!isAI && GameState.currentEvent != null && GameState.currentEvent.EventType == RaceEventType.TEST) {
 									if(GameState.currentEvent.VehicleClass == VehicleClass.Street && GameState.CurrentVehicle.category != VehicleCategory.Outlaw) {
 										UIController.Instance.launchTip_Street.SetActive(true);
 										UIController.Instance.fullyStagedTip_Street.SetActive(false);
@@ -1637,7 +1637,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 
 				Dashboard.Instance.launched = true;
 
-				if(!isAI && GameState.currentEvent != null && GameState.currentEvent.EventType == EventType.BRACKET) {
+				if(!isAI && GameState.currentEvent != null && GameState.currentEvent.EventType == RaceEventType.TEST) {
 					if(GameState.currentEvent.VehicleClass == VehicleClass.Street && GameState.CurrentVehicle.category != VehicleCategory.Outlaw) {
 						UIController.Instance.launchTip_Street.SetActive(false);
 						UIController.Instance.shiftTip_Street.SetActive(true);
@@ -1682,7 +1682,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 					// Lifting before about 2 s (temp under 30) shows the short-burnout warning.
 					if(UIController.Instance.tireTemp.value < burnoutWarning) {
 						UIController.Instance.PopMessage("Your burnout wasn't long enough, next time make sure to hold down the burnout button until the tire temp guage is in the upper green. A bad burnout will cause your tires to spin on launch.", true);
-					} else if(!isAI && GameState.currentEvent != null && GameState.currentEvent.EventType == EventType.BRACKET) {
+					} else if(!isAI && GameState.currentEvent != null && GameState.currentEvent.EventType == RaceEventType.TEST) {
 						if(GameState.currentEvent.VehicleClass == VehicleClass.Street && GameState.CurrentVehicle.category != VehicleCategory.Outlaw) {
 							UIController.Instance.PopMessage("Good burnout! Now your car will roll forward and \"Pre-Stage\".", true);
 						}
@@ -1736,7 +1736,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 
 									startedToOverrevTime = 0f;
 
-									if(!isAI && GameState.currentEvent != null && GameState.currentEvent.EventType == EventType.BRACKET) {
+									if(!isAI && GameState.currentEvent != null && GameState.currentEvent.EventType == RaceEventType.TEST) {
 										if(GameState.currentEvent.VehicleClass == VehicleClass.Street && GameState.CurrentVehicle.category != VehicleCategory.Outlaw) {
 											UIController.Instance.shiftTip_Street.SetActive(false);
 										}
@@ -2191,7 +2191,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 		if(!isAI) {
 			UIController.Instance.shiftLabel.text = "Stage";
 
-			if(GameState.currentEvent != null && GameState.currentEvent.EventType == EventType.BRACKET) {
+			if(GameState.currentEvent != null && GameState.currentEvent.EventType == RaceEventType.TEST) {
 				if(GameState.currentEvent.VehicleClass == VehicleClass.Street && GameState.CurrentVehicle.category != VehicleCategory.Outlaw) {
 					UIController.Instance.burnoutTip_Street.SetActive(false);
 					UIController.Instance.tireTempTip_Street.SetActive(false);

@@ -1782,7 +1782,7 @@ public class RaceEvent
 					raceEvent.LicenseEarned = raceEvent.EarnedLicense;
 					PlayerProgress.Instance.Save();
 
-					UIController.Instance.AddAward("You just earned your \r\n " + raceEvent.LicenseEarned.LicenseName() + " license!");
+					UIController.Instance.AddAward("You just earned your \r\n " + Utility.LicenseName(raceEvent.LicenseEarned) + " license!");
 					UIController.Instance.RefreshBalances();
 				}
 			}
@@ -1819,7 +1819,7 @@ public class RaceEvent
 				{
 					GameState.PlayerLevel = raceEvent.EarnedLevel;
 					raceEvent.LevelEarned = raceEvent.EarnedLevel;
-                    UIController.Instance.AddAward("New Level!\r\n" + raceEvent.LevelEarned.LevelName());
+                    UIController.Instance.AddAward("New Level!\r\n" + Utility.LevelName(raceEvent.LevelEarned));
 
                     if (raceEvent.LevelEarned == PlayerLevel.PRO_STREET_CHAMPION)
                     {

@@ -637,7 +637,7 @@ public class UIController : MonoBehaviour
 
         // Indicators only change on the pro dashboard once the player's lane has reached PRESTAGE
         // or later. Otherwise all stay green and the depth label is left as it was.
-        if (proDashboard && (int)RaceTiming.Instance.runStage[RaceTiming.Instance.playerLaneIndex] >= (int)RaceTiming.Staging.PRESTAGE)
+        if (proDashboard && (int)RaceTiming.Instance.runStage[RaceTiming.Instance.playerLaneIndex] >= (int)RunStage.PRESTAGED)
         {
             // Each band is 1.4 units deep, and five indicators are needed. Each band turns the
             // indicators before it red and the current one white. For example, a depth of -3.0

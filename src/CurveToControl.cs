@@ -1,0 +1,7 @@
+public enum CurveToControl
+{
+    Boost,
+    Nitrous,
+    Timing,
+    Fuel
+}

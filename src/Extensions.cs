@@ -1,0 +1,24 @@
+/// <summary>
+/// Small helpers the game calls as extensions.
+/// </summary>
+public static class Extensions
+{
+	/// <summary>
+	/// True when the array holds the value; a null array holds nothing.
+	/// </summary>
+	public static bool Contains(this int[] array, int value)
+	{
+		if (array == null)
+		{
+			return false;
+		}
+		foreach (int item in array)
+		{
+			if (item == value)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+}

@@ -1,0 +1,7 @@
+public enum MemberLevel
+{
+    Regular,
+    None,
+    Silver,
+    Gold
+}

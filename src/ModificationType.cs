@@ -1,0 +1,17 @@
+public enum ModificationType
+{
+    NONE,
+    ENGINE,
+    EXHAUST,
+    FORCEDINDUCTION,
+    CHASSIS,
+    APPEARANCE,
+    BODY_STYLE,
+    BODY_ACCESSORIES,
+    WHEELS,
+    WHEEL_COLORS,
+    BEAD_LOCKS,
+    TUNING,
+    DRIVELINE,
+    TIRES
+}

@@ -1,0 +1,6 @@
+public enum Paint
+{
+    NORMAL,
+    MATTE,
+    CHROME
+}

@@ -1,0 +1,8 @@
+public enum PowerAdderType
+{
+    None,
+    Blower,
+    Nitrous,
+    Turbo,
+    Centrifugal
+}

@@ -1,0 +1,16 @@
+public enum RaceEventType
+{
+    SINGLE_RACE,
+    SMALL_EVENT,
+    CHAMPIONSHIP_EVENT,
+    OUTLAW_CHALLENGE,
+    LICENSE_TEST,
+    TEST = LICENSE_TEST,
+    MULTIPLAYER,
+    SPONSORSHIP,
+    HIRED_GUN,
+    TUTORIAL,
+    CLASS_EVENT,
+    DIVISION_EVENT,
+    FastEliminator
+}

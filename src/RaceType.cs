@@ -1,0 +1,12 @@
+public enum RaceType
+{
+    MULTIPLAYER,
+    TESTNTUNE,
+    HIREDGUN,
+    QUICK,
+    QUALIFYING,
+    ELIMINATION,
+    SINGLE,
+    OUTLAW,
+    LICENSING
+}

@@ -1,0 +1,14 @@
+public enum RunStage
+{
+    NONE,
+    PRESTAGED,
+    STAGED,
+    TREESTARTED,
+    COUNTDOWN,
+    STARTED,
+    SIXTY,
+    SIXSIXTY,
+    THOUSAND,
+    FINISHED,
+    RACEOVER
+}

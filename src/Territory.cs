@@ -1,0 +1,8 @@
+public enum Territory
+{
+    NONE,
+    NORTH,
+    SOUTH,
+    EAST,
+    WEST
+}

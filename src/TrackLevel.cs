@@ -1,0 +1,7 @@
+public enum TrackLevel
+{
+    STREET,
+    COUNTY,
+    STATE,
+    PRO
+}

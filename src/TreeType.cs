@@ -1,0 +1,6 @@
+public enum TreeType
+{
+    FULL,
+    PRO,
+    INSTANT
+}

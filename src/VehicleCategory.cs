@@ -1,0 +1,11 @@
+public enum VehicleCategory
+{
+    Any,
+    ModernStreet,
+    RetroStreet,
+    Diesel,
+    Outlaw,
+    ProMod,
+    FunnyCar,
+    TopFuel
+}

@@ -1,0 +1,10 @@
+public enum VehicleClass
+{
+    Street,
+    ProMod,
+    Outlaw,
+    FunnyCar,
+    TopFuel,
+    None,
+    NONE = None
+}

@@ -1,0 +1,133 @@
+// Stand-in for Photon Chat (ExitGames.Client.Photon.Chat): an in-process chat service that this process is
+// alone on. Answers reach the listener only inside Service(), as with the real client; a private message
+// comes back to its sender, as the real service does; friends are never online.
+using System;
+using System.Collections.Generic;
+
+namespace ExitGames.Client.Photon.Chat
+{
+    public enum ChatState
+    {
+        Uninitialized, ConnectingToNameServer, ConnectedToNameServer, Authenticating, Authenticated,
+        DisconnectingFromNameServer, ConnectingToFrontEnd, ConnectedToFrontEnd, DisconnectingFromFrontEnd,
+        QueuedComingFromFrontEnd, Disconnecting, Disconnected
+    }
+
+    public static class ChatUserStatus
+    {
+        public const int Offline = 0, Invisible = 1, Online = 2, Away = 3, DND = 4, LFG = 5, Playing = 6;
+    }
+
+    public class AuthenticationValues
+    {
+        public string UserId { get; set; }
+        public AuthenticationValues() { }
+        public AuthenticationValues(string userId) { UserId = userId; }
+    }
+
+    public interface IChatClientListener
+    {
+        void DebugReturn(DebugLevel level, string message);
+        void OnDisconnected();
+        void OnConnected();
+        void OnChatStateChange(ChatState state);
+        void OnGetMessages(string channelName, string[] senders, object[] messages);
+        void OnPrivateMessage(string sender, object message, string channelName);
+        void OnSubscribed(string[] channels, bool[] results);
+        void OnUnsubscribed(string[] channels);
+        void OnStatusUpdate(string user, int status, bool gotMessage, object message);
+    }
+
+    public class ChatClient
+    {
+        readonly IChatClientListener listener;
+        List<Action> queue = new List<Action>();
+
+        public ChatClient(IChatClientListener listener, ConnectionProtocol protocol = ConnectionProtocol.Udp) { this.listener = listener; }
+
+        public ChatState State { get; private set; }
+        public string UserId { get; private set; }
+        public bool CanChat { get { return State == ChatState.ConnectedToFrontEnd; } }
+
+        public bool Connect(string appId, string appVersion, AuthenticationValues authValues)
+        {
+            if (State != ChatState.Uninitialized && State != ChatState.Disconnected) return false;
+            UserId = authValues != null ? authValues.UserId : null;
+            State = ChatState.ConnectingToNameServer;
+            queue.Add(() =>
+            {
+                Step(ChatState.ConnectedToNameServer);
+                Step(ChatState.Authenticating);
+                queue.Add(() =>
+                {
+                    Step(ChatState.Authenticated);
+                    Step(ChatState.ConnectingToFrontEnd);
+                    Step(ChatState.ConnectedToFrontEnd);
+                    listener.OnConnected();
+                });
+            });
+            return true;
+        }
+
+        public void Disconnect()
+        {
+            if (State == ChatState.Uninitialized || State == ChatState.Disconnected || State == ChatState.Disconnecting) return;
+            State = ChatState.Disconnecting;
+            queue.Clear();
+            queue.Add(() =>
+            {
+                Step(ChatState.Disconnected);
+                listener.OnDisconnected();
+            });
+        }
+
+        // Delivers the service's answers that arrived since the last call.
+        public void Service()
+        {
+            var now = queue;
+            queue = new List<Action>();
+            foreach (var a in now) a();
+        }
+
+        public bool Subscribe(string[] channels)
+        {
+            if (!CanChat || channels == null) return false;
+            var results = new bool[channels.Length];
+            for (int i = 0; i < results.Length; i++) results[i] = true;
+            queue.Add(() => listener.OnSubscribed(channels, results));
+            return true;
+        }
+
+        public bool Unsubscribe(string[] channels)
+        {
+            if (!CanChat || channels == null) return false;
+            queue.Add(() => listener.OnUnsubscribed(channels));
+            return true;
+        }
+
+        public bool SetOnlineStatus(int status)
+        {
+            return CanChat;
+        }
+
+        // No friend is ever online here, so no status update follows.
+        public bool AddFriends(string[] friends)
+        {
+            return CanChat && friends != null;
+        }
+
+        public bool SendPrivateMessage(string target, object message)
+        {
+            if (!CanChat || string.IsNullOrEmpty(target)) return false;
+            string sender = UserId, channel = UserId + ":" + target;
+            queue.Add(() => listener.OnPrivateMessage(sender, message, channel));
+            return true;
+        }
+
+        void Step(ChatState s)
+        {
+            State = s;
+            listener.OnChatStateChange(s);
+        }
+    }
+}
