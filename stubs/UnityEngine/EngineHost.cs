@@ -29,9 +29,9 @@ namespace UnityEngine
         public static void MakeAsset(GameObject g)
         {
             bool was = g.activeInHierarchy;
-            g.transform.parent = null;
             g.asset = true;
-            if (was) EngineCore.ActivationChanged(g, false);
+            if (g.transform.parent != null) g.transform.parent = null;   // SetParent reports the change
+            else if (was) EngineCore.ActivationChanged(g, false);
         }
         // File that PlayerPrefs loads from and writes to on every change (null: kept in memory only).
         public static string PrefsPath;

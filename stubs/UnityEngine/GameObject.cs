@@ -15,7 +15,7 @@ namespace UnityEngine
         public int layer;
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, new Type[0]) { }
+        public GameObject(string name) : this(name, Type.EmptyTypes) { }
         public GameObject(string name, params Type[] types)
         {
             this.name = name;
@@ -65,8 +65,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
+                if (GetComponent(rc.m_Type0) == null && !rc.m_Type0.IsAbstract) AddComponent(rc.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             if (c is Behaviour b && activeInHierarchy && !EngineCore.deferAwake) EngineCore.Wake(b);
@@ -106,13 +105,13 @@ namespace UnityEngine
         public void SendMessage(string m, object v, SendMessageOptions o)
         {
             bool any = false;
-            foreach (var c in components.ToArray())
-                if (c is MonoBehaviour b && !b.destroyed) any |= EngineCore.Send(b, m, v);
+            if (activeInHierarchy)   // like Unity, inactive objects get no messages
+                foreach (var c in components.ToArray())
+                    if (c is MonoBehaviour b && !b.destroyed) any |= EngineCore.Send(b, m, v);
             if (!any && o == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + m + " has no receiver on " + name);
         }
         public void BroadcastMessage(string m) { BroadcastMessage(m, null, SendMessageOptions.RequireReceiver); }
         public void BroadcastMessage(string m, object v) { BroadcastMessage(m, v, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string m, SendMessageOptions o) { BroadcastMessage(m, null, o); }
         public void BroadcastMessage(string m, object v, SendMessageOptions o)
         {
             foreach (var g in Tree(false).ToArray()) g.SendMessage(m, v, SendMessageOptions.DontRequireReceiver);

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: MonoBehaviour (coroutines, Invoke) and yield instructions.
 using System.Collections;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -30,7 +31,7 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal IEnumerator root;
         internal string method;
-        internal System.Collections.Generic.Stack<IEnumerator> stack = new System.Collections.Generic.Stack<IEnumerator>();
+        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal int waitFrame;
         internal double until;

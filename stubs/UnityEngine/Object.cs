@@ -61,7 +61,6 @@ namespace UnityEngine
         }
     }
 
-
     public class Component : Object
     {
         internal GameObject go;
@@ -83,8 +82,6 @@ namespace UnityEngine
         public void SendMessage(string m, object v, SendMessageOptions o) { go.SendMessage(m, v, o); }
         public void BroadcastMessage(string m) { go.BroadcastMessage(m); }
         public void BroadcastMessage(string m, object v) { go.BroadcastMessage(m, v); }
-        public void BroadcastMessage(string m, object v, SendMessageOptions o) { go.BroadcastMessage(m, v, o); }
-        public void BroadcastMessage(string m, SendMessageOptions o) { go.BroadcastMessage(m, null, o); }
     }
 
     public class Behaviour : Component
@@ -110,10 +107,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type t) { m_Type0 = t; }
-        public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
-        public RequireComponent(Type t, Type t1, Type t2) { m_Type0 = t; m_Type1 = t1; m_Type2 = t2; }
     }
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 
@@ -121,6 +116,5 @@ namespace UnityEngine
     {
         public UnityException() { }
         public UnityException(string m) : base(m) { }
-        public UnityException(string m, Exception inner) : base(m, inner) { }
     }
 }
