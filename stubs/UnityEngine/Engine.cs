@@ -199,7 +199,8 @@ namespace UnityEngine
                 else if (v is IList list && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
                 {
                     var n = (IList)Activator.CreateInstance(v.GetType());
-                    foreach (var x in list) n.Add(Map(x, map));
+                    foreach (var x in list) n.Add(x is EventDelegate d && d.target != null && map.TryGetValue(d.target, out var to)
+                        ? new EventDelegate((MonoBehaviour)to, d.methodName) : Map(x, map));   // NGUI's delegates follow the copy, as in Unity
                     f.SetValue(c, n);
                 }
             }

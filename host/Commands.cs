@@ -1,0 +1,122 @@
+// The player's commands, one a line on standard input. Each command's output ends with a line "ok",
+// or with a line "error: ..." when it failed; nothing else is written to standard output.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class Commands
+{
+    public static void Loop(TextReader input, TextWriter output)
+    {
+        for (string line; (line = input.ReadLine()) != null;)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            int sp = line.IndexOf(' ');
+            string cmd = sp < 0 ? line : line.Substring(0, sp), arg = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+            if (cmd == "quit") { output.WriteLine("ok"); output.Flush(); return; }
+            try
+            {
+                output.Write(Run(cmd, arg));
+                output.WriteLine("ok");
+            }
+            catch (Exception e)
+            {
+                if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
+                output.WriteLine("error: " + e.GetType().Name + ": " + e.Message.Replace('\n', ' ').Replace('\r', ' '));
+            }
+            output.Flush();
+        }
+    }
+
+    static string Run(string cmd, string arg)
+    {
+        switch (cmd)
+        {
+            case "frames": Frames(int.Parse(arg, CultureInfo.InvariantCulture)); return "";
+            case "seconds": Frames((int)Math.Ceiling(float.Parse(arg, CultureInfo.InvariantCulture) / EngineHost.FrameStep - 1e-4)); return "";
+            case "wait": Wait(); return "";
+            case "click": Click(arg); return "";
+            case "press": EngineHost.Press(Find(arg)); return "";
+            case "release": EngineHost.Release(); return "";
+            case "screen": return Screen();
+            default: throw new ArgumentException("unknown command " + cmd);
+        }
+    }
+
+    static void Frames(int n) { for (int i = 0; i < n; i++) EngineHost.Frame(); }
+
+    // WWW finishes in real time: run frames until no request is in flight (at most 10 real seconds).
+    static void Wait()
+    {
+        var until = DateTime.UtcNow.AddSeconds(10);
+        do { EngineHost.Frame(); Thread.Sleep(2); } while (EngineHost.PendingRequests > 0 && DateTime.UtcNow < until);
+        Frames(2);   // coroutines waiting on a finished request resume on the next frame
+    }
+
+    static GameObject Find(string name)
+    {
+        var g = GameObject.Find(name);
+        if (g == null) throw new ArgumentException("no active object " + name);
+        return g;
+    }
+
+    // `click NAME`: the press NGUI sends to a widget; `click Class.Method [arg]`: the handler a button calls.
+    static void Click(string arg)
+    {
+        int sp = arg.IndexOf(' ');
+        string target = sp < 0 ? arg : arg.Substring(0, sp), value = sp < 0 ? null : arg.Substring(sp + 1).Trim();
+        int dot = target.LastIndexOf('.');
+        Type type = dot > 0 ? typeof(UIController).Assembly.GetType(target.Substring(0, dot)) : null;
+        if (type == null)
+        {
+            var g = Find(arg);
+            g.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            var button = g.GetComponent<UIButton>();
+            if (button != null && button.enabled) EventDelegate.Execute(button.onClick);
+            return;
+        }
+        string name = target.Substring(dot + 1);
+        var instance = Object.FindObjectsOfType(type).OfType<Behaviour>().FirstOrDefault(b => b.isActiveAndEnabled);
+        if (instance == null) throw new ArgumentException("no active " + type.Name);
+        int given = value == null ? 0 : 1;
+        var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            .Where(m => m.Name == name && m.GetParameters().Length >= given && m.GetParameters().Skip(given).All(p => p.IsOptional))
+            .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
+        if (method == null) throw new ArgumentException(type.Name + " has no public " + name + (given > 0 ? " taking an argument" : ""));
+        var ps = method.GetParameters();
+        var args = ps.Select((p, i) => i < given ? Convert(value, p.ParameterType) : p.DefaultValue).ToArray();
+        method.Invoke(instance, args);
+    }
+
+    static object Convert(string s, Type t)
+    {
+        if (t.IsEnum) return Enum.Parse(t, s, true);
+        return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+    }
+
+    // The active screens (UIController.screens) and the text of every active label.
+    static string Screen()
+    {
+        var sb = new StringBuilder();
+        var ui = UIController.Instance;
+        if (ui != null && ui.screens != null)
+        {
+            foreach (var s in ui.screens.Where(s => s != null && s.activeInHierarchy)) sb.Append("screen ").AppendLine(s.name);
+            foreach (var p in Scene.Hidden.Select(h => ui.transform.Find(h)).Where(p => p != null && p.gameObject.activeInHierarchy))
+                sb.Append("panel ").AppendLine(p.name);
+        }
+        foreach (var g in EngineHost.AllSceneObjects().Where(g => g.activeInHierarchy))
+            foreach (var l in g.GetComponents<UILabel>().Where(l => l.enabled && !string.IsNullOrEmpty(l.text)))
+                sb.Append("label ").Append(Path(g.transform)).Append(": ").AppendLine(l.text.Replace("\r", "").Replace("\n", "\\n"));
+        return sb.ToString();
+    }
+
+    static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+}
