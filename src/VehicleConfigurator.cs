@@ -23,9 +23,11 @@ public static class VehicleConfigurator
 		}
 		else
 		{
-			// Resource names hold no '-', keys always do.
-			data = keyOrResourceName.Contains("-") ? Vehicle.GetByKey(keyOrResourceName) : Vehicle.GetByResourceName(keyOrResourceName);
-			if (stock && data != null)
+			// Resource names hold no '-', keys always do. A catalogue car has no saved data, so it is
+			// always shown stock.
+			bool catalogue = !keyOrResourceName.Contains("-");
+			data = catalogue ? Vehicle.GetByResourceName(keyOrResourceName) : Vehicle.GetByKey(keyOrResourceName);
+			if ((stock || catalogue) && data != null)
 			{
 				Vehicle.ResetVehicle(data);
 			}
