@@ -46,6 +46,7 @@ public static class Commands
             case "press": EngineHost.Press(Find(arg)); return "";
             case "release": EngineHost.Release(); return "";
             case "screen": return Screen();
+            case "type": Type(arg); return "";
             default: throw new ArgumentException("unknown command " + cmd);
         }
     }
@@ -83,7 +84,9 @@ public static class Commands
             return;
         }
         string name = target.Substring(dot + 1);
-        var instance = Object.FindObjectsOfType(type).OfType<Behaviour>().FirstOrDefault(b => b.isActiveAndEnabled);
+        // Of several (a list's panels), the tap lands on the one in view: nearest the centre.
+        var instance = Object.FindObjectsOfType(type).OfType<Behaviour>().Where(b => b.isActiveAndEnabled)
+            .OrderBy(b => b.transform.position.sqrMagnitude).FirstOrDefault();
         if (instance == null) throw new ArgumentException("no active " + type.Name);
         int given = value == null ? 0 : 1;
         var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
@@ -93,6 +96,15 @@ public static class Commands
         var ps = method.GetParameters();
         var args = ps.Select((p, i) => i < given ? Convert(value, p.ParameterType) : p.DefaultValue).ToArray();
         method.Invoke(instance, args);
+    }
+
+    // `type NAME TEXT`: what the player types into an input field; NAME is the field's label, which shows it.
+    static void Type(string arg)
+    {
+        int sp = arg.IndexOf(' ');
+        var label = Find(sp < 0 ? arg : arg.Substring(0, sp)).GetComponent<UILabel>();
+        if (label == null) throw new ArgumentException("no label " + arg);
+        label.text = sp < 0 ? "" : arg.Substring(sp + 1);
     }
 
     static object Convert(string s, Type t)
@@ -112,10 +124,39 @@ public static class Commands
             foreach (var p in Scene.Hidden.Select(h => ui.transform.Find(h)).Where(p => p != null && p.gameObject.activeInHierarchy))
                 sb.Append("panel ").AppendLine(p.name);
         }
-        foreach (var g in EngineHost.AllSceneObjects().Where(g => g.activeInHierarchy))
+        var tree = UnityEngine.Object.FindObjectsOfType<UITree>().FirstOrDefault(t => t.isActiveAndEnabled);
+        if (tree != null)
+        {
+            sb.Append("tree left:").AppendLine(Bulbs(tree.leftStagedLightsOn, tree.leftLightsOn));
+            sb.Append("tree right:").AppendLine(Bulbs(tree.rightStagedLightsOn, tree.rightLightsOn));
+        }
+        foreach (var g in EngineHost.AllSceneObjects().Where(g => g.activeInHierarchy && !Clipped(g.transform)))
             foreach (var l in g.GetComponents<UILabel>().Where(l => l.enabled && !string.IsNullOrEmpty(l.text)))
                 sb.Append("label ").Append(Path(g.transform)).Append(": ").AppendLine(l.text.Replace("\r", "").Replace("\n", "\\n"));
+        // Stat bars: the filled width of the bar's width.
+        foreach (var b in EngineHost.AllSceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<BarMeter>()))
+            if (b.enabled && b.fill != null && b.background != null)
+                sb.Append("bar ").Append(Path(b.transform)).Append(": ").Append(b.fill.width).Append('/').Append(b.background.width).AppendLine();
         return sb.ToString();
+    }
+
+    // Outside its panel's clip window (a slot reel row scrolled out of view), a widget is not on the screen.
+    static bool Clipped(Transform t)
+    {
+        var panel = t.GetComponentInParent<UIPanel>();
+        if (panel == null || panel.clipRange.z <= 0 || panel.clipRange.w <= 0) return false;
+        var p = panel.transform.InverseTransformPoint(t.position);
+        return Math.Abs(p.x - panel.clipRange.x) * 2 >= panel.clipRange.z || Math.Abs(p.y - panel.clipRange.y) * 2 >= panel.clipRange.w;
+    }
+
+    // The lit bulbs of one lane of the Play screen's tree (UITree: staging bulbs 0-1 pre-stage, 2-3 stage;
+    // tree bulbs 0-2 amber, 3 green, 4 red).
+    static string Bulbs(GameObject[] staging, GameObject[] tree)
+    {
+        string[] names = { " prestage", " stage", " amber1", " amber2", " amber3", " green", " red" };
+        var lit = new[] { staging[0], staging[2], tree[0], tree[1], tree[2], tree[3], tree[4] };
+        string s = string.Concat(names.Where((n, i) => lit[i].activeSelf));
+        return s.Length > 0 ? s : " dark";
     }
 
     static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }

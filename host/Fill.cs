@@ -21,7 +21,7 @@ public static class Fill
     {
         { "UIController.vehicles", (long)Vehicle.Vehicles.Length }, { "UIController.garageStalls", 6 }, { "UIController.garageStallsSecondary", 6 },
         { "UIController.nextGarageLabels", 1 }, { "UIController.previousGarageLabels", 1 }, { "UIController.stagingIndicators", 5 },
-        { "RaceTiming.vehicleContact", 2L }, { "RaceTiming.vehicleContactRear", 2L }, { "RaceTiming.leftLights", 5 }, { "RaceTiming.rightLights", 5 },
+        { "RaceTiming.vehicleContact", 2L }, { "RaceTiming.vehicleContactRear", 2L }, { "RaceTiming.leftLights", 7 }, { "RaceTiming.rightLights", 7 },
         { "UITree.leftStagedLights", 4 }, { "UITree.rightStagedLights", 4 }, { "UITree.leftLights", 5 }, { "UITree.rightLights", 5 },
         { "UITree.leftStagedLightsOn", 4 }, { "UITree.rightStagedLightsOn", 4 }, { "UITree.leftLightsOn", 5 }, { "UITree.rightLightsOn", 5 },
         { "UITree.leftStagedLightsWidget", 4 }, { "UITree.rightStagedLightsWidget", 4 }, { "UITree.leftLightsWidget", 5 }, { "UITree.rightLightsWidget", 5 },
@@ -64,7 +64,12 @@ public static class Fill
     static Fill()
     {
         Put("yesNoBox", "yesButton", "noButton", "blockButton", "yesButtonText", "noButtonText", "yesNoBoxLabel");
-        Put("waitBox", "cancelButton", "waitingLabel");
+        Put("waitBox", "cancelButton");
+        Put("infoBox", "waitingLabel");
+        // The friends panel's Friends tab: the list (friendSlider), the chat (chatPanel) and the loading note.
+        foreach (var f in new[] { "friendsPanel", "grid" }) Under["FriendsListScreen." + f] = "Friends/friendSlider";
+        foreach (var f in new[] { "chatContent", "sendButton", "conversation" }) Under["FriendsListScreen." + f] = "Friends/chatPanel";
+        Under["FriendsListScreen.loadingLabel"] = "Friends/loadingPanel";
         Put("awardWindow", "awardMessage");
         Put("screenFade", "screenFadeLabel");
         Put("messageScreen", "messageLabel");
@@ -73,6 +78,9 @@ public static class Fill
         Put("quitWarning", "quitWarningCost");
         Put("buyGaragePopup", "garageCostLabel");
         Put("Main", "nextGarageLabels0", "previousGarageLabels0");
+        // The leaderboard screen's lists sit inside the pages it shows and hides.
+        Under["LeaderboardScreen.leaderboardsGrid"] = "leaderboardsMain";
+        Under["LeaderboardScreen.scoresGrid"] = "scoresMain";
     }
 
     static List<Component> built;

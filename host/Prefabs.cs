@@ -74,7 +74,10 @@ public static class Prefabs
             holder.GetComponent<Wheel>().model = Model("01Whl Drag " + c, holder.transform, 2);
         }
         car.AddComponent<Axles>();
-        Child(t, "Dashboard", typeof(Dashboard));
+        // The dashboard reads the car's own controller and drivetrain: not copies that RequireComponent adds.
+        var dash = Child(t, "Dashboard", typeof(Dashboard));
+        foreach (var extra in new Type[] { typeof(MobileCarControllerProxy), typeof(Drivetrain), typeof(AxisCarController) })
+            UnityEngine.Object.DestroyImmediate(dash.GetComponent(extra));
         var cams = Child(t, "Cameras", typeof(CarCameras));
         foreach (var c in new[] { "CameraHood", "CameraRoof", "CameraDriversAway", "CameraPassengers", "CameraPassengerAway", "CameraDrivers" })
             Child(cams.transform, c, typeof(Camera)).SetActive(false);

@@ -11,10 +11,10 @@ public static class Scene
     static readonly (string name, Type[] parts)[] Screens =
     {
         ("Main", new Type[0]), ("CarList", new[] { typeof(CarListScreen) }), ("ClassList", new Type[0]),
-        ("Upgrade", new[] { typeof(UpgradeListHandler), typeof(ItemList) }), ("Tune", new[] { typeof(TuneScreen) }),
+        ("Upgrade", new[] { typeof(UpgradeListHandler) }), ("Tune", new[] { typeof(TuneScreen) }),
         ("DynoRoom", new[] { typeof(DynoRoomScreen) }), ("MainBodyShop", new Type[0]), ("PaintShop", new Type[0]),
         ("BodyShop", new Type[0]), ("WheelShop", new Type[0]), ("WrapShop", new Type[0]),
-        ("BodyShopInvoice", new[] { typeof(BodyShop) }), ("EventMap", new[] { typeof(EventMap) }),
+        ("BodyShopInvoice", new[] { typeof(BodyShopCarDisplay) }), ("EventMap", new[] { typeof(EventMap) }),
         ("Race", new[] { typeof(RaceScreen) }), ("RaceInfo", new[] { typeof(RaceInfoScreen) }),
         ("Play", new[] { typeof(UITree) }), ("RaceOver", new[] { typeof(DisplayResults) }),
         ("DataLogger", new[] { typeof(DataLoggerScreen) }), ("Host", new[] { typeof(HostScreen) }),
@@ -67,7 +67,10 @@ public static class Scene
         Obj("CloudManager", null, true, typeof(CloudManager));
         Obj("RaceTiming", null, true, typeof(RaceTiming));
         Obj("RaceSetup", null, true, typeof(RaceSetup));
-        Obj("FriendsList", null, true, typeof(FriendsListScreen));
+        Obj("carCamera", null, true, typeof(Camera), typeof(AudioListener), typeof(CarCameras));   // the race camera
+        var tab = Obj("Friends", Obj("FriendsList", null, true, typeof(FriendsListScreen)).transform, true).transform;
+        Obj("friendSlider", tab, true); Obj("loadingPanel", tab, false);
+        Obj("chatConversationPanel", Obj("chatPanel", tab, false).transform, true, typeof(UIDraggablePanel));
         var root = Obj("UI Root", null, true, typeof(UIController)).transform;
         var ui = root.GetComponent<UIController>();
         ui.screens = Screens.Select(s => Obj(s.name, root, false, s.parts)).ToArray();
@@ -76,7 +79,7 @@ public static class Scene
         root.Find("enterCode").gameObject.AddComponent<EnterPINScreen>();
         root.Find("tutorial").gameObject.AddComponent<Tutorial>();
         root.Find("spinScreen").gameObject.AddComponent<SlotMachine>();
-        root.Find("manageGarageScreen").gameObject.AddComponent<ManageGarageScreen>();
+        root.Find("manageGarageScreen").gameObject.AddComponent<ManageGarageScreen>().garageScreen = root.Find("manageGarageScreen").gameObject;
         // ShowScreen hides the wrap colour picker's panel: wrapColorPicker.transform.parent.parent.
         var picker = Obj("ColorPicker", Obj("ColorPickerPanel", root, false).transform, true);
         ui.wrapColorPicker = Obj("wrapColorPicker", picker.transform, true, typeof(ColorPickerUnityUI)).GetComponent<ColorPickerUnityUI>();
@@ -84,22 +87,151 @@ public static class Scene
         var race = ui.screens.First(s => s.name == "Race").transform;
         Obj("careerRaces", race, false, typeof(CareerRaceListHandler), typeof(ItemList));
         Obj("raceGroups", race, true, typeof(RaceGroupListHandler), typeof(ItemList));
+        // The upgrade list sits inside Upgrade beside the type menu (BackToMain hides only the list);
+        // the scene makes it a recycling carousel with its spacing.
+        var upgrades = Obj("list", ui.screens.First(s => s.name == "Upgrade").transform, false, typeof(ItemList)).GetComponent<ItemList>();
+        upgrades.recycle = true;
+        upgrades.spacing = 300;
         // Race controls: 3D objects the touch holds (MobileCarControllerProxy reads the ray's hit name).
         var play = ui.screens.First(s => s.name == "Play").transform;
         foreach (var c in new[] { "Shift", "LaunchControl", "Brake", "Purge" }) Obj(c, play, true, typeof(BoxCollider));
         ui.brakeButton = play.Find("Brake").gameObject;
         ui.purgeButton = play.Find("Purge").gameObject;
         ui.launchButton = play.Find("LaunchControl").gameObject;
+        // The tree's name on the Play screen; the Host screen's tree choice, a cycle button that tells HostScreen.
+        foreach (var t in new[] { "Full", "Pro", "Instant" }) Obj(t.ToLower() + "TreeLabel", play, false, typeof(UILabel)).GetComponent<UILabel>().text = t + " Tree";
+        var hostScreen = ui.screens.First(s => s.name == "Host").GetComponent<HostScreen>();
+        var tree = Obj("treeTypeButton", hostScreen.transform, true, typeof(UILabel), typeof(CycleButton), typeof(UIButton));
+        tree.GetComponent<CycleButton>().options = new[] { "Full Tree", "Pro Tree", "Instant Tree" };
+        tree.GetComponent<UIButton>().onClick.Add(new EventDelegate(tree.GetComponent<CycleButton>(), "Cycle"));
+        tree.GetComponent<UIButton>().onClick.Add(new EventDelegate(hostScreen, "SetTreeType"));
         Obj("UnibillProxy", null, true, typeof(UnibillProxy));
+        BuildBodyShop(root, ui);
+        var curveSlider = BuildTuneAndDyno(ui);
         if (requireKey) ui.requireKey = true;   // the start may turn the lock on, never off
 
         Fill.Run();
+        EngineHost.MakeAsset(curveSlider);
 
         // Values the scene sets in the inspector that the code relies on.
-        root.Find("spinScreen").GetComponent<SlotMachine>().verticalMaxSpeed = 1000;
+        var slot = root.Find("spinScreen").GetComponent<SlotMachine>();
+        slot.verticalMaxSpeed = 1000;
+        slot.gamePanel.clipRange = new Vector4(0, slot.startPosition, 600, slot.rowSpacing);   // the reel's window: the row at the arrows
         var tune = root.Find("Tune").GetComponent<TuneScreen>();
         tune.fuelControl.curveToControl = CurveToControl.Fuel;
         tune.timingControl.curveToControl = CurveToControl.Timing;
         tune.boostControl.curveToControl = CurveToControl.Boost;
+        tab.parent.GetComponent<FriendsListScreen>().chatBubble.AddComponent<UITexture>();   // the chat bubble prefab is a texture too
+        // The track's 3D tree: bulbs (pre-stage, stage, 3 ambers, green, red) whose material RaceTiming swaps.
+        var timing = UnityEngine.Object.FindObjectOfType<RaceTiming>();
+        foreach (var bulb in timing.leftLights.Concat(timing.rightLights)) bulb.AddComponent<MeshRenderer>();
+        // The start line and its beams, a few car lengths ahead of where RaceTiming places the cars (z -75.9).
+        timing.startingLine.position = timing.stagedBeam.position = new Vector3(0f, 0f, -60f);
+        timing.preStagedBeam.position = new Vector3(0f, 0f, -60.5f);
+        // Gauge scales: tyre temperature 0-100, rpm, nitrous bottle (200 psi shows as 50).
+        ui.tireTemp.maxValue = 100;
+        ui.tachometer.maxValue = 10000;
+        ui.utilityGauge.maxValue = 50;
+    }
+
+    // The body shop. BodyShop is open from the start (its Start sets Instance before the car display asks
+    // for it on opening) and switches the shop's screens; the car display and the invoice sit on
+    // BodyShopInvoice, open for the whole visit. The tiles: paint colours, wheels (the wheel number is
+    // characters 1-2 of the tile's texture name), wheel colours, bead locks and body mods.
+    static void BuildBodyShop(Transform root, UIController ui)
+    {
+        Transform S(string n) => ui.screens.First(s => s.name == n).transform;
+        var shop = Obj("BodyShopController", root, true, typeof(BodyShop)).GetComponent<BodyShop>();
+        shop.mainButtons = S("MainBodyShop").gameObject; shop.paintScreen = S("PaintShop").gameObject;
+        shop.wheelScreen = S("WheelShop").gameObject; shop.wrapScreen = S("WrapShop").gameObject; shop.bodyScreen = S("BodyShop").gameObject;
+        var bill = S("BodyShopInvoice");
+        shop.invoice = Obj("invoice", bill, false);
+        shop.invoiceFree = Obj("invoiceFree", bill, false);
+        shop.invoiceLabel = Obj("invoiceLabel", shop.invoice.transform, true, typeof(UILabel)).GetComponent<UILabel>();
+        shop.cost = Obj("cost", shop.invoice.transform, true, typeof(UILabel)).GetComponent<UILabel>();
+        ui.colorPicker = Obj("colorPicker", S("PaintShop"), false, typeof(ColorPickerUnityUI));
+        shop.carColorPicker = ui.colorPicker.GetComponent<ColorPickerUnityUI>();
+        var colors = new[] { ("Red", Color.red), ("Green", Color.green), ("Yellow", Color.yellow), ("Black", Color.black), ("White", Color.white) };
+        foreach (var (n, c) in colors.Append(("Custom", Color.white)))
+            Obj(n, S("PaintShop"), true, typeof(UISprite), typeof(ChangeCarColor)).GetComponent<UISprite>().color = c;
+        shop.wheelTiles = Obj("wheelTiles", S("WheelShop"), false);
+        for (int i = 1; i <= 14; i++)
+            Obj("Texture", Obj("Wheels" + i.ToString("00"), shop.wheelTiles.transform, true, typeof(TryWheels)).transform, true, typeof(UITexture))
+                .GetComponent<UITexture>().mainTexture = new Texture2D(2, 2) { name = "W" + i.ToString("00") };
+        shop.wheelColorTiles = Obj("wheelColorTiles", S("WheelShop"), false);
+        shop.beadLockTiles = Obj("beadLockTiles", S("WheelShop"), false);
+        foreach (var (n, c) in colors.Prepend(("None", Color.white)))
+        {
+            Obj("Texture", Obj(n, shop.wheelColorTiles.transform, true, typeof(TryWheelColor)).transform, true, typeof(UITexture)).GetComponent<UITexture>().color = c;
+            Obj(n, shop.beadLockTiles.transform, true, typeof(UITexture), typeof(TryBeadLock)).GetComponent<UITexture>().color = c;
+            shop.wheelColorTiles.transform.Find(n).GetComponent<TryWheelColor>().isNone = shop.beadLockTiles.transform.Find(n).GetComponent<TryBeadLock>().isNone = n == "None";
+        }
+        var body = S("BodyShop");
+        foreach (var h in new[] { "Cowl", "Scoop", "Stock" })
+        {
+            var mod = Obj(h + "Hood", body, true, typeof(TryBodyMod)).GetComponent<TryBodyMod>();
+            mod.isHood = true; mod.hoodName = h;
+        }
+        foreach (var e in new[] { "Zoomies", "SideExit", "NoExhaust" })
+        {
+            var mod = Obj(e, body, true, typeof(TryBodyMod)).GetComponent<TryBodyMod>();
+            mod.isExhaust = true; mod.zoomies = e == "Zoomies"; mod.sideExit = e == "SideExit"; mod.clearExhaust = e == "NoExhaust";
+        }
+    }
+
+    // The Tune screen's pages (a page per name the code tests) with their sliders, each with its inspector
+    // range and +/- buttons. ShowBlock toggles a block's siblings, so each adjustable part's block sits in a
+    // group with only the sliders it covers. The saved-tunes list is a page too. Returns the curves' slider
+    // prefab, to be made an asset once filled. DynoRoomScreen's room (the 3D dyno cell the car is put in,
+    // hidden when the results show) is its own object.
+    static GameObject BuildTuneAndDyno(UIController ui)
+    {
+        Transform S(string n) => ui.screens.First(s => s.name == n).transform;
+        var tune = S("Tune").GetComponent<TuneScreen>();
+        var dyno = S("DynoRoom").GetComponent<DynoRoomScreen>();
+        dyno.dynoRoom = Obj("room", dyno.transform, false);
+        foreach (var (panel, labels) in new[] { ("results", new[] { "maxHP", "maxTQ", "avgHP", "avgTQ", "runsLeft" }), ("buyRunsScreen", new[] { "option1Cost", "option2Cost", "option3Cost" }) })
+        {
+            var p = Obj(panel, dyno.transform, false).transform;
+            foreach (var n in labels) Obj(n, p, true, typeof(UILabel));
+        }
+        GameObject Page(string n) => Obj(n, tune.transform, false);
+        GameObject Group(GameObject page, string n, string block) { var g = Obj(n, page.transform, true); Obj(block, g.transform, true); return g; }
+        GameObject Slider(GameObject parent, string n, float min, float max, float step, string format = "0.00")
+        {
+            var s = Obj(n, parent?.transform, true, typeof(TuningSlider)).GetComponent<TuningSlider>();
+            s.minRatio = min; s.maxRatio = max; s.step = step; s.labelFormat = format;
+            foreach (var b in new[] { "Increase", "Decrease" })
+                Obj(b, s.transform, true, typeof(UIButton)).GetComponent<UIButton>().onClick.Add(new EventDelegate(s, b));
+            return s.gameObject;
+        }
+        var drivetrain = Page("Drivetrain");
+        var gears = Group(drivetrain, "transmission", "transmissionBlock");
+        foreach (var n in new[] { "firstRatio", "secondRatio", "thirdRatio", "fourthRatio", "fifthRatio", "sixthRatio", "rearRatio" })
+            Slider(gears, n, 0.01f, 6.5f, 0.01f);
+        var launch = Page("Launch");
+        var computer = Group(launch, "computer", "launchBlock");
+        foreach (var n in new[] { "launchRPM", "revLimiter", "shiftLight" }) Slider(computer, n, 0f, 10000f, 100f, "0");
+        Slider(computer, "delayBox", 0f, 1f, 0.01f);
+        var suspension = Page("Suspension");
+        var shocks = Group(suspension, "shocks", "suspensionBlock");
+        Slider(shocks, "rearRebound", 0f, 10f, 0.1f); Slider(shocks, "rearCompression", 0f, 10f, 0.1f);
+        Slider(shocks, "rearTravel", 0f, 1f, 0.01f); Slider(shocks, "rearStiffness", 0f, 40f, 0.5f);
+        Slider(suspension, "tirePSI", 0f, 40f, 0.5f); Slider(suspension, "wheelieBarHeight", 0f, 6f, 0.1f);
+        var timing = Page("Timing");
+        var curveSlider = Slider(null, "tuningSlider", 0f, 1f, 0.01f);
+        void Curve(GameObject page, string n) { Obj(n, page.transform, true, typeof(CurveControl)).GetComponent<CurveControl>().sliderPrefab = curveSlider; }
+        Curve(timing, "timingControl"); Obj("timingBlock", timing.transform, true); Slider(timing, "ignitionTiming", 0f, 40f, 1f);
+        var fuel = Page("Fuel Rate");
+        Curve(fuel, "fuelControl"); Obj("fuelBlock", fuel.transform, true); Slider(fuel, "fuelRate", 0f, 100f, 1f);
+        var boost = Page("Boost Control");
+        Curve(boost, "boostControl");
+        Obj("boostControllerBlock", boost.transform, true); Obj("boostControllerBlockNoPowerAdder", boost.transform, true);
+        Obj("Saved Tunes", tune.transform, false, typeof(TuneManagement));
+        var street = new[] { "Drivetrain", "Launch", "Suspension", "Timing", "Fuel Rate", "Boost Control", "Saved Tunes" }.Select(n => tune.transform.Find(n).gameObject).ToArray();
+        tune.streetPages = tune.dieselPages = tune.outlawPages = tune.prestigePages = street;
+        tune.topFuelPages = street.Concat(new[] { Page("Clutch Setup"), Page("Data Log") }).ToArray();
+        tune.buttons = new GameObject[0];
+        return curveSlider;
     }
 }

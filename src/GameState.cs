@@ -1153,6 +1153,7 @@ public class GameState
                 if (currentVehicle != null)
                 {
                     currentVehicle = currentVehicle.Clone();
+                    currentVehicle.LoadUserData(CurrentVehicleKey);
                 }
             }
             return currentVehicle;

@@ -148,8 +148,8 @@ public class HostScreen : MonoBehaviour {
 		
 		if(forceHeadsUp)
 		{
-			ChooseHeadsUp();
 			forceHeadsUp = false;
+			ChooseHeadsUp();
 		}
 		
 		if (showRaceTypeOptions)

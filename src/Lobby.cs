@@ -31,7 +31,7 @@ public class Lobby : MonoBehaviour
     /// </summary>
     public long goBackFrame;
 
-    public Track track;
+    public Track track = Tracks.List.Find(t => t.Name == "South4");
 
 	private void Update()
 	{

@@ -412,9 +412,8 @@ public class RaceEvent
 				Race race = GameState.MultiplayerRaces [r];
 
 				RaceEvent multiEvent = new RaceEvent (VehicleClass.Street);
-				// Every multiplayer event uses the track named "South Pro". Find returns null if
-				// no track has that name.
-				multiEvent.Track = Tracks.List.Find (t => t.Name == "South Pro");
+				// Every multiplayer event uses the South Pro track, "South4".
+				multiEvent.Track = Tracks.List.Find (t => t.Name == "South4");
 				multiEvent.EventType = RaceEventType.MULTIPLAYER;
 				multiEvent.Distance = race.DistanceInFeet ();
 				multiEvent.Races = new List<Race> ();

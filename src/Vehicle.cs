@@ -534,8 +534,7 @@ public class Vehicle
             if (Class == VehicleClass.ProMod)
             {
                 // ProMod and Outlaw ignore basePower and start from 660 and 850. Mods in group
-                // NONE are skipped; LoadUserData treats blower, nitrous and turbo parts in group
-                // NONE as the power adders.
+                // NONE are skipped.
                 float promodCalcPower = 660;
                 foreach (Modification mod in installedModifications)
                 {
@@ -1510,15 +1509,15 @@ public class Vehicle
                             // Flags come from substrings of the upper-cased part name, and later
                             // matches overwrite earlier ones. "DOUBLE PURGE" also contains
                             // "PURGE", so it sets both hasPurge and hasDoublePurge.
-                            if (modName.Contains("BLOWER") && m.group == ModificationGroup.NONE)
+                            if (modName.Contains("BLOWER") && m.group == ModificationGroup.POWERADDER)
                             {
                                 vehicle.hasBlower = true;
                             }
-                            if (modName.Contains("NITROUS") && m.group == ModificationGroup.NONE)
+                            if (modName.Contains("NITROUS") && m.group == ModificationGroup.POWERADDER)
                             {
                                 vehicle.hasNitrous = true;
                             }
-                            if (modName.Contains("TURBO") && m.group == ModificationGroup.NONE)
+                            if (modName.Contains("TURBO") && m.group == ModificationGroup.POWERADDER)
                             {
                                 vehicle.hasTurbo = true;
                             }

@@ -34,7 +34,7 @@ namespace UnityEngine
         }
         public static void SetInt(string key, int v) { Set(key, new JValue(v)); }
         public static void SetFloat(string key, float v) { Set(key, new JValue(v)); }
-        public static void SetString(string key, string v) { Set(key, new JValue(v)); }
+        public static void SetString(string key, string v) { Set(key, new JValue(v ?? "")); }   // the engine stores null as ""
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int d) { return D.TryGetValue(key, out var v) && v.Type == JTokenType.Integer ? (int)v : d; }
         public static float GetFloat(string key) { return GetFloat(key, 0f); }

@@ -1,0 +1,92 @@
+using System.IO;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+// J7: the body shop.
+public class BodyShopTests
+{
+    static readonly string Invoice = "label UI Root/BodyShopInvoice/invoice/invoiceLabel: ";
+
+    static JObject Prefs(string dir) => JObject.Parse(File.ReadAllText(Path.Combine(dir, "player.prefs")));
+
+    // Paint (matte, yellow) and wheels 03 chosen in the shop, back on its main buttons with the invoice.
+    static void ChooseMatteYellowAndWheels(HostSession host)
+    {
+        foreach (var c in new[] { "click UIController.ShowCustomize", "frames 30", "click BodyShop.ShowPaint", "click BodyShop.MattePaint",
+            "click Yellow", "click BodyShop.Back", "click BodyShop.ShowWheels", "click wheelTiles/Wheels03", "click BodyShop.Back", "frames 2" })
+            host.Send(c);
+    }
+
+    [Fact]
+    public void InstallChargesTheGoldInvoiceAndTheCarKeepsItsLookAfterAReload()
+    {
+        string dir = HostSession.NewDirectory();
+        try
+        {
+            string key;
+            using (var host = new HostSession(dir))
+            {
+                foreach (var c in new[] { "frames 30", "click UIController.PickNorth", "frames 5", "click UIController.ShowDealership", "frames 10",
+                    "click UIController.ShowModernStreet", "frames 10", "click UIController.BuyVehicleWithCash", "frames 60" })
+                    host.Send(c);
+                ChooseMatteYellowAndWheels(host);
+                var screen = host.Screen();
+                Assert.Contains(Invoice + @"Matte Paint: 100\nWheels: 100\n--------------\nTotal: 200", screen);
+
+                // Leaving with unsaved mods asks first.
+                host.Send("click BodyShop.Back");
+                Assert.Contains("panel yesNoBox", host.Screen());
+                host.Send("click noButton");
+
+                // A fresh player has no gold: the install sends them to buy gold and installs nothing paid.
+                host.Send("click BodyShop.ApplyStyleMods");
+                host.Send("frames 30");
+                screen = host.Screen();
+                Assert.Contains("screen BuyCoins", screen);
+                Assert.Contains("label UI Root/topHeader/gold: Gold: 0", screen);
+                key = (string)Prefs(dir)["CurrentVehicleKey"];
+                Assert.Equal("", (string)Prefs(dir)[key + "Modifications"]);
+                Assert.Equal("", (string)Prefs(dir)[key + "Wheelset"]);
+            }
+
+            // Gold cannot be earned here in the amounts the shop asks (the store answers unpaid; one welcome spin
+            // pays at most 20): the saved game is given 250 gold, with its check string from the game's own code.
+            var prefs = Prefs(dir);
+            prefs["Gold"] = 250;
+            prefs["GoldCheck"] = Utility.MD5("250");
+            File.WriteAllText(Path.Combine(dir, "player.prefs"), prefs.ToString());
+
+            using (var host = new HostSession(dir))
+            {
+                host.Send("frames 30");
+                ChooseMatteYellowAndWheels(host);
+                host.Send("click BodyShop.ApplyStyleMods");
+                host.Send("frames 30");
+                var screen = host.Screen();
+                Assert.Contains("screen Main", screen);
+                Assert.Contains("label UI Root/topHeader/gold: Gold: 50", screen);
+            }
+            prefs = Prefs(dir);
+            Assert.Equal(new[] { "64,1", "58,1" }, ((string)prefs[key + "Modifications"]).Split('|'));   // Matte Paint, Wheel 2
+            Assert.Equal("3", (string)prefs[key + "Wheelset"]);
+            Assert.Equal("1|0.92156863|0.015686275", (string)prefs[key + "Color"]);
+
+            // After a reload the shop's car carries them: a free change installs with nothing charged and keeps them.
+            using (var host = new HostSession(dir))
+            {
+                foreach (var c in new[] { "frames 30", "click UIController.ShowCustomize", "frames 30", "click BodyShop.ShowWheels",
+                    "click BodyShop.FrontWheelColors", "click wheelColorTiles/None", "click BodyShop.Back", "frames 2" })
+                    host.Send(c);
+                Assert.DoesNotContain(host.Screen(), l => l.StartsWith(Invoice));
+                host.Send("click BodyShop.ApplyStyleMods");
+                host.Send("frames 30");
+                Assert.Contains("label UI Root/topHeader/gold: Gold: 50", host.Screen());
+            }
+            prefs = Prefs(dir);
+            Assert.Equal(new[] { "64,1", "58,1" }, ((string)prefs[key + "Modifications"]).Split('|'));
+            Assert.Equal("3", (string)prefs[key + "Wheelset"]);
+            Assert.Equal("1|0.92156863|0.015686275", (string)prefs[key + "Color"]);
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+}

@@ -1,0 +1,126 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+// J2, J3: buying a car at the dealership, the garage pages, selling a car.
+public class CarPurchaseTests
+{
+    static JObject Saved(HostSession host) => JObject.Parse(File.ReadAllText(host.PrefsPath));
+
+    [Fact]
+    public void BuyingWithCashChargesAndOwnsTheCarABuyWithoutFundsOwnsNothingAndSellingPaysAndRemovesIt()
+    {
+        using (var host = new HostSession())
+        {
+            host.Send("frames 30");
+            host.Send("click UIController.PickNorth");
+            host.Send("frames 5");
+            host.Send("click UIController.ShowDealership");
+            host.Send("frames 30");
+            var screen = host.Screen();
+            Assert.Contains("screen CarList", screen);
+            Assert.Contains("label UI Root/CarList/costCash: $20,000.00", screen);
+            Assert.Contains("label UI Root/CarList/costGold: 200", screen);
+            Assert.Contains("bar UI Root/CarList/powerBar: 95/100", screen);
+
+            // A fresh player has no gold: nothing is bought, the store says so.
+            host.Send("click UIController.BuyVehicleWithGold");
+            host.Send("frames 60");
+            screen = host.Screen();
+            Assert.Contains("screen BuyCoins", screen);
+            Assert.Contains("label UI Root/messageScreen/messageLabel: Looks like you're out of cash! You can buy gold to continue", screen);
+            Assert.Contains("label UI Root/topHeader/cash: $25,000", screen);
+            Assert.Equal("", (string)Saved(host)["OwnedVehicles"] ?? "");
+
+            host.Send("click UIController.ShowDealership");
+            host.Send("frames 30");
+            host.Send("click UIController.BuyVehicleWithCash");
+            host.Send("frames 60");
+            screen = host.Screen();
+            Assert.Contains("screen Main", screen);
+            Assert.Contains("label UI Root/topHeader/cash: $5,000", screen);
+            var saved = Saved(host);
+            string key = (string)saved["OwnedVehicles"];
+            Assert.Matches("^[A-Za-z0-9]+-[0-9]+$", key);
+            Assert.Equal(key, (string)saved["CurrentVehicleKey"]);
+            Assert.NotNull(saved[key + "Tune"]);
+
+            // $5,000 left: a second car for cash is refused and owns nothing more.
+            host.Send("click UIController.ShowDealership");
+            host.Send("frames 10");
+            host.Send("click UIController.ShowModernStreet");
+            host.Send("frames 30");
+            host.Send("click UIController.BuyVehicleWithCash");
+            host.Send("frames 60");
+            Assert.Contains("label UI Root/messageScreen/messageLabel: Looks like you're out of cash! You can buy gold to continue", host.Screen());
+            Assert.Equal(key, (string)Saved(host)["OwnedVehicles"]);
+
+            host.Send("click UIController.MainScreen");
+            host.Send("frames 30");
+            host.Send("click UIController.ShowManageGarage");
+            host.Send("frames 5");
+            Assert.Contains("label UI Root/manageGarageScreen/sellCarLabel: Sell current car for: $15,000", host.Screen());
+            host.Send("click ManageGarageScreen.SellCar");
+            host.Send("frames 5");
+            Assert.Contains("label UI Root/yesNoBox/yesNoBoxLabel: Are you sure you want to sell your car? You will get $15,000 for it.", host.Screen());
+            host.Send("click yesButton");
+            host.Send("frames 30");
+            screen = host.Screen();
+            Assert.Contains("label UI Root/topHeader/cash: $20,000", screen);
+            Assert.Contains("label UI Root/messageScreen/messageLabel: Vehicle has been sold!", screen);
+            Assert.DoesNotContain("panel manageGarageScreen", screen);
+            saved = Saved(host);
+            Assert.Equal("", (string)saved["OwnedVehicles"]);
+            Assert.Equal("", (string)saved["CurrentVehicleKey"]);
+        }
+    }
+
+    // A save with two full garages (twelve cars): the garages page by six, and a further car asks for a new garage,
+    // which a player without gold cannot buy.
+    [Fact]
+    public void GaragesPageBySixAndAFullGarageOffersANewOne()
+    {
+        string dir = HostSession.NewDirectory();
+        try
+        {
+            File.WriteAllText(Path.Combine(dir, "player.prefs"), new JObject
+            {
+                ["FirstLoad"] = 0, ["TerritorySet"] = 1, ["HomeTerritory"] = 1, ["GarageCount"] = 2, ["CurrentVehicleKey"] = "Bite-1",
+                ["OwnedVehicles"] = string.Join("|", Enumerable.Range(1, 12).Select(i => "Bite-" + i)),
+            }.ToString());
+            using (var host = new HostSession(dir))
+            {
+                host.Send("frames 30");
+                Assert.Contains("label UI Root/Main/nextGarageLabels0: GARAGE 2", host.Screen());
+                host.Send("click UIController.NextGarage");
+                host.Send("frames 5");
+                Assert.Contains("label UI Root/Main/previousGarageLabels0: MAIN GARAGE", host.Screen());
+                Assert.Equal("Bite-7", (string)Saved(host)["CurrentVehicleKey"]);
+                host.Send("click UIController.NextGarage");   // no third garage
+                host.Send("click UIController.PreviousGarage");
+                host.Send("frames 5");
+                Assert.Contains("label UI Root/Main/nextGarageLabels0: GARAGE 2", host.Screen());
+                Assert.Equal("Bite-6", (string)Saved(host)["CurrentVehicleKey"]);
+
+                host.Send("click UIController.ShowDealership");
+                host.Send("frames 10");
+                host.Send("click UIController.ShowRetroStreet");
+                host.Send("frames 30");
+                host.Send("click UIController.BuyVehicleWithCash");
+                host.Send("frames 5");
+                var screen = host.Screen();
+                Assert.Contains("panel buyGaragePopup", screen);
+                Assert.Contains("label UI Root/buyGaragePopup/garageCostLabel: 200", screen);
+                host.Send("click UIController.PurchaseNewGarage");
+                host.Send("frames 5");
+                screen = host.Screen();
+                Assert.Contains("screen BuyCoins", screen);
+                Assert.Contains("label UI Root/messageScreen/messageLabel: Looks like you don't have enough gold to buy a new garage. Purchase some here!", screen);
+                Assert.Equal(2, (int)Saved(host)["GarageCount"]);
+                Assert.Equal(12, ((string)Saved(host)["OwnedVehicles"]).Split('|').Length);
+            }
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+}

@@ -1,0 +1,94 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The game's statics (GameState, PlayerPrefs) used in this process: one test at a time.
+[CollectionDefinition("In-process game", DisableParallelization = true)]
+public class InProcessGameCollection { }
+
+// J5 tune and J6 dyno.
+[Collection("In-process game")]
+public class TuneDynoTests
+{
+    [Fact]
+    public void SavedTuneReadsBackOnTheCarAndTheDynoShowsItsMaximumHorsepower()
+    {
+        string dir = HostSession.NewDirectory();
+        try
+        {
+            using (var host = new HostSession(dir))
+            {
+                foreach (var c in new[] { "frames 30", "click UIController.PickNorth", "frames 5", "click UIController.ShowDealership", "frames 10",
+                    "click UIController.ShowModernStreet", "frames 10", "click UIController.BuyVehicleWithCash", "frames 60",
+                    "click UIController.ShowTune", "frames 10", "click TuneScreen.NextPage", "click TuneScreen.BuyLaunch" })
+                    host.Send(c);
+                var screen = host.Screen();
+                Assert.Contains("label UI Root/Tune/currentLabel: Launch", screen);
+                Assert.Contains("label UI Root/topHeader/cash: $3,000", screen);   // the Adjustable Computer lifts the launch block
+                Assert.Contains("label UI Root/Tune/Launch/computer/launchRPM/valueLabel: 3500", screen);
+
+                foreach (var c in new[] { "click launchRPM/Increase", "click launchRPM/Increase", "click revLimiter/Decrease" }) host.Send(c);
+                for (int i = 0; i < 5; i++) host.Send("click TuneScreen.NextPage");
+                host.Send("type tuneName Strip");
+                host.Send("click TuneManagement.SaveTune");
+                screen = host.Screen();
+                Assert.Contains("label UI Root/messageScreen/messageLabel: Tune saved.", screen);
+                Assert.Contains("label UI Root/Tune/Saved Tunes/tuneLineGrid/tuneLinePrefab(Clone)/tuneNameLabel: Strip", screen);
+                host.Send("click TuneScreen.Close");
+
+                // No runs and no gold: the dyno offers runs, and buying sends the player to the gold store.
+                host.Send("click UIController.DynoNow");
+                host.Send("frames 10");
+                Assert.Contains("label UI Root/DynoRoom/buyRunsScreen/option1Cost: 100 Gold", host.Screen());
+                host.Send("click DynoRoomScreen.BuyOption1");
+                screen = host.Screen();
+                Assert.Contains("screen BuyCoins", screen);
+                Assert.Contains("label UI Root/messageScreen/messageLabel: You don't have enough gold. You can purchase some here.", screen);
+            }
+
+            // The daily dyno run a career race grants (DisplayResults), given here through the same call.
+            InGame(Path.Combine(dir, "player.prefs"), () => GameState.AddDynoRuns(1));
+
+            string maxHP;
+            using (var host = new HostSession(dir))
+            {
+                foreach (var c in new[] { "frames 30", "click UIController.ShowTune", "frames 10", "click TuneScreen.NextPage" }) host.Send(c);
+                var screen = host.Screen();
+                Assert.Contains("label UI Root/Tune/Launch/computer/launchRPM/valueLabel: 3700", screen);
+                Assert.Contains("label UI Root/Tune/Launch/computer/revLimiter/valueLabel: 7400", screen);
+                host.Send("click TuneScreen.Close");
+
+                foreach (var c in new[] { "click UIController.DynoNow", "frames 10", "click DynoRoomScreen.RunNow", "seconds 15" }) host.Send(c);
+                screen = host.Screen();
+                Assert.Contains("label UI Root/DynoRoom/results/runsLeft: You have 0 runs left.", screen);
+                maxHP = screen.Single(l => l.StartsWith("label UI Root/DynoRoom/results/maxHP: ")).Split(": ")[1];
+            }
+
+            // What the next race's RaceSetup reads (the car reloaded from its saved data), and its power curve.
+            string copy = Path.Combine(dir, "after.prefs");
+            File.Copy(Path.Combine(dir, "player.prefs"), copy);
+            InGame(copy, () =>
+            {
+                Vehicle car = GameState.CurrentVehicle;
+                car.LoadUserData(GameState.CurrentVehicleKey);
+                Assert.Equal(3700, car.tune.launchRPM);
+                Assert.Equal(7400f, car.tune.maxRPM, 0.01f);
+                Assert.Equal("Strip", car.CurrentTune);
+                Assert.Equal(3700, car.GetTunes().Single(t => t.tuneName == "Strip").launchRPM);
+
+                float expected = car.PowerCalculation.MaxPowerHalved;   // readings carry up to 0.5% noise, shown whole
+                Assert.InRange(float.Parse(maxHP, CultureInfo.InvariantCulture), expected * 0.995f - 0.5f, expected * 1.005f + 0.5f);
+            });
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+
+    static void InGame(string prefs, Action act)
+    {
+        try { EngineHost.PrefsPath = prefs; act(); }
+        finally { EngineHost.PrefsPath = null; }
+    }
+}

@@ -1,0 +1,78 @@
+using System.IO;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+// J4: upgrades.
+public class UpgradeTests
+{
+    [Fact]
+    public void ABoughtPartIsChargedInstalledAndSavedAndOneBeyondTheCashIsNot()
+    {
+        string dir = HostSession.NewDirectory();
+        try
+        {
+            using (var host = new HostSession(dir))
+            {
+                foreach (var c in new[] { "frames 30", "click UIController.PickNorth", "frames 5", "click UIController.ShowDealership", "frames 10",
+                    "click UIController.ShowModernStreet", "frames 10", "click UIController.BuyVehicleWithCash", "frames 60",
+                    "click UIController.ShowUpgrade", "frames 10", "click UpgradeListHandler.ApplyForcedInductionFilter", "frames 10" })
+                    host.Send(c);
+                var screen = host.Screen();
+                Assert.Contains("screen Upgrade", screen);
+                Assert.Contains("label UI Root/topHeader/cash: $5,000", screen);
+                Assert.Contains("label UI Root/Upgrade/list/parentPanel/panelPrefab(Clone)/name: Stage 1 Blower", screen);
+                Assert.Contains("label UI Root/Upgrade/list/parentPanel/panelPrefab(Clone)/cashCost: $3,500", screen);
+
+                host.Send("click DisplayModification.Buy");   // the panel in view: Stage 1 Blower
+                host.Send("frames 10");
+                screen = host.Screen();
+                Assert.Contains("label UI Root/messageScreen/messageLabel: Stage 1 Blower installed!", screen);
+                Assert.Contains("label UI Root/topHeader/cash: $1,500", screen);
+                Assert.Contains("label UI Root/Upgrade/list/parentPanel/panelPrefab(Clone)/buttonLabel: Installed", screen);
+
+                host.Send("click ItemList.SlideLeft");        // Stage 2 Blower, $5,000
+                host.Send("frames 60");
+                host.Send("click DisplayModification.Buy");
+                host.Send("frames 10");
+                screen = host.Screen();
+                Assert.Contains("screen BuyCoins", screen);
+                Assert.Contains("label UI Root/messageScreen/messageLabel: Looks like you're out of cash! You can buy gold to continue", screen);
+                Assert.Contains("label UI Root/topHeader/cash: $1,500", screen);
+            }
+            var prefs = JObject.Parse(File.ReadAllText(Path.Combine(dir, "player.prefs")));
+            Assert.Equal("24,1", (string)prefs[(string)prefs["CurrentVehicleKey"] + "Modifications"]);   // the blower alone, installed
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+
+    // What the panel saved above, read back as the garage and races do: the blower adds its power and
+    // works as a blower (not as the nitrous that the power-adder lookup falls back to).
+    [Fact]
+    public void ASavedBlowerRaisesThePowerAndIsTheCarsPowerAdder()
+    {
+        string key = "Backwoods-j4blowertest";
+        Vehicle stock = Vehicle.GetByKey(key);
+        DataStore.SetString(key + "Modifications", "24,1");
+        Vehicle car = Vehicle.GetByKey(key);
+
+        Assert.Equal(440f, stock.TotalPower);
+        Assert.Equal(528f, car.TotalPower, 3);   // +20%
+        Assert.True(car.hasBlower);
+        Assert.Equal(PowerAdderType.Blower, car.PowerAdder.Type);
+        Assert.Equal(1, car.PowerAdder.Stage);
+    }
+
+    // A car made current by its key alone (a swipe in the garage does so, with no garage reload)
+    // carries its saved parts, so the part panel installs beside them instead of saving over them.
+    [Fact]
+    public void TheCurrentCarKeepsItsSavedPartsWhenAnotherPartIsInstalled()
+    {
+        string key = "Backwoods-j4currenttest";
+        GameState.CurrentVehicleKey = key;
+        DataStore.SetString(key + "Modifications", "24,1");
+
+        Assert.True(GameState.CurrentVehicle.HasModificationInstalled(24));
+        GameState.CurrentVehicle.InstallModifications(new int[] { 4 });   // what the panel's Buy installs
+        Assert.Equal("24,1|4,1", DataStore.GetString(key + "Modifications"));
+    }
+}
