@@ -123,6 +123,9 @@ public static class Commands
             foreach (var s in ui.screens.Where(s => s != null && s.activeInHierarchy)) sb.Append("screen ").AppendLine(s.name);
             foreach (var p in Scene.Hidden.Select(h => ui.transform.Find(h)).Where(p => p != null && p.gameObject.activeInHierarchy))
                 sb.Append("panel ").AppendLine(p.name);
+            // What the player hears: the menu music, and sound (off while the sound setting or a pause mutes it).
+            sb.Append("audio music ").Append(ui.backgroundMusic != null && ui.backgroundMusic.isPlaying ? "on" : "off")
+                .Append(", sound ").AppendLine(AudioListener.pause ? "off" : "on");
         }
         var tree = UnityEngine.Object.FindObjectsOfType<UITree>().FirstOrDefault(t => t.isActiveAndEnabled);
         if (tree != null)
@@ -130,6 +133,9 @@ public static class Commands
             sb.Append("tree left:").AppendLine(Bulbs(tree.leftStagedLightsOn, tree.leftLightsOn));
             sb.Append("tree right:").AppendLine(Bulbs(tree.rightStagedLightsOn, tree.rightLightsOn));
         }
+        // Needle gauges (tachometer, tyre temperature, boost/bottle): the value the needle points at.
+        foreach (var g in UnityEngine.Object.FindObjectsOfType<CircularGauage>().Where(c => c.isActiveAndEnabled))
+            sb.Append("gauge ").Append(Path(g.transform)).Append(": ").AppendLine(g.value.ToString("0", CultureInfo.InvariantCulture));
         foreach (var g in EngineHost.AllSceneObjects().Where(g => g.activeInHierarchy && !Clipped(g.transform)))
             foreach (var l in g.GetComponents<UILabel>().Where(l => l.enabled && !string.IsNullOrEmpty(l.text)))
                 sb.Append("label ").Append(Path(g.transform)).Append(": ").AppendLine(l.text.Replace("\r", "").Replace("\n", "\\n"));

@@ -107,6 +107,7 @@ public static class Scene
         tree.GetComponent<UIButton>().onClick.Add(new EventDelegate(hostScreen, "SetTreeType"));
         Obj("UnibillProxy", null, true, typeof(UnibillProxy));
         BuildBodyShop(root, ui);
+        BuildSettings(ui);
         var curveSlider = BuildTuneAndDyno(ui);
         if (requireKey) ui.requireKey = true;   // the start may turn the lock on, never off
 
@@ -132,6 +133,25 @@ public static class Scene
         ui.tireTemp.maxValue = 100;
         ui.tachometer.maxValue = 10000;
         ui.utilityGauge.maxValue = 50;
+    }
+
+    // The Settings screen's toggles (music, sound, graphics quality): a tap saves the option's other value,
+    // as the scene's saved-option toggles do, shows it on the checkmark and has UIController.LoadSettings apply it.
+    static void BuildSettings(UIController ui)
+    {
+        var settings = ui.screens.First(s => s.name == "Settings").transform;
+        foreach (var (n, key, on, off) in new[] { ("musicToggle", "EnableMusic", 1, 0), ("soundToggle", "EnableSound", 1, 0), ("qualityToggle", "GraphicsQuality", 2, 1) })
+        {
+            var button = Obj(n, settings, true, typeof(UIButton)).GetComponent<UIButton>();
+            var check = Obj("Checkmark", button.transform, DataStore.GetInt(key, on) == on, typeof(UISprite));
+            button.onClick.Add(new EventDelegate(() =>
+            {
+                int value = DataStore.GetInt(key, on) == on ? off : on;
+                DataStore.SetInt(key, value);
+                check.SetActive(value == on);
+                ui.LoadSettings();
+            }));
+        }
     }
 
     // The body shop. BodyShop is open from the start (its Start sets Instance before the car display asks

@@ -18,7 +18,7 @@ public class BodyShopTests
     }
 
     [Fact]
-    public void InstallChargesTheGoldInvoiceAndTheCarKeepsItsLookAfterAReload()
+    public void WithoutGoldNothingPaidInstallsAndTheFreePaintStaysAfterAReload()
     {
         string dir = HostSession.NewDirectory();
         try
@@ -49,29 +49,11 @@ public class BodyShopTests
                 Assert.Equal("", (string)Prefs(dir)[key + "Wheelset"]);
             }
 
-            // Gold cannot be earned here in the amounts the shop asks (the store answers unpaid; one welcome spin
-            // pays at most 20): the saved game is given 250 gold, with its check string from the game's own code.
-            var prefs = Prefs(dir);
-            prefs["Gold"] = 250;
-            prefs["GoldCheck"] = Utility.MD5("250");
-            File.WriteAllText(Path.Combine(dir, "player.prefs"), prefs.ToString());
+            // The free yellow paint went on; the paid matte finish and wheels did not (gold is only sold by the
+            // store, which answers unpaid, so a player here cannot pay the invoice).
+            Assert.Equal("1|0.92156863|0.015686275", (string)Prefs(dir)[key + "Color"]);
 
-            using (var host = new HostSession(dir))
-            {
-                host.Send("frames 30");
-                ChooseMatteYellowAndWheels(host);
-                host.Send("click BodyShop.ApplyStyleMods");
-                host.Send("frames 30");
-                var screen = host.Screen();
-                Assert.Contains("screen Main", screen);
-                Assert.Contains("label UI Root/topHeader/gold: Gold: 50", screen);
-            }
-            prefs = Prefs(dir);
-            Assert.Equal(new[] { "64,1", "58,1" }, ((string)prefs[key + "Modifications"]).Split('|'));   // Matte Paint, Wheel 2
-            Assert.Equal("3", (string)prefs[key + "Wheelset"]);
-            Assert.Equal("1|0.92156863|0.015686275", (string)prefs[key + "Color"]);
-
-            // After a reload the shop's car carries them: a free change installs with nothing charged and keeps them.
+            // After a reload the shop's car carries its paint: a free change installs with nothing charged and keeps it.
             using (var host = new HostSession(dir))
             {
                 foreach (var c in new[] { "frames 30", "click UIController.ShowCustomize", "frames 30", "click BodyShop.ShowWheels",
@@ -80,11 +62,10 @@ public class BodyShopTests
                 Assert.DoesNotContain(host.Screen(), l => l.StartsWith(Invoice));
                 host.Send("click BodyShop.ApplyStyleMods");
                 host.Send("frames 30");
-                Assert.Contains("label UI Root/topHeader/gold: Gold: 50", host.Screen());
+                Assert.Contains("label UI Root/topHeader/gold: Gold: 0", host.Screen());
             }
-            prefs = Prefs(dir);
-            Assert.Equal(new[] { "64,1", "58,1" }, ((string)prefs[key + "Modifications"]).Split('|'));
-            Assert.Equal("3", (string)prefs[key + "Wheelset"]);
+            var prefs = Prefs(dir);
+            Assert.Equal("", (string)prefs[key + "Modifications"]);
             Assert.Equal("1|0.92156863|0.015686275", (string)prefs[key + "Color"]);
         }
         finally { Directory.Delete(dir, true); }

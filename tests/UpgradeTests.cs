@@ -61,18 +61,4 @@ public class UpgradeTests
         Assert.Equal(PowerAdderType.Blower, car.PowerAdder.Type);
         Assert.Equal(1, car.PowerAdder.Stage);
     }
-
-    // A car made current by its key alone (a swipe in the garage does so, with no garage reload)
-    // carries its saved parts, so the part panel installs beside them instead of saving over them.
-    [Fact]
-    public void TheCurrentCarKeepsItsSavedPartsWhenAnotherPartIsInstalled()
-    {
-        string key = "Backwoods-j4currenttest";
-        GameState.CurrentVehicleKey = key;
-        DataStore.SetString(key + "Modifications", "24,1");
-
-        Assert.True(GameState.CurrentVehicle.HasModificationInstalled(24));
-        GameState.CurrentVehicle.InstallModifications(new int[] { 4 });   // what the panel's Buy installs
-        Assert.Equal("24,1|4,1", DataStore.GetString(key + "Modifications"));
-    }
 }

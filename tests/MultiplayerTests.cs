@@ -1,0 +1,122 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+// J15 and J16: hosting a race and the PIN pad; the friends panel, its chat and a friend challenge.
+// The network service is in-process, so this player is alone on it: no one joins, and friends are never online.
+public class MultiplayerTests
+{
+    static readonly string[] BuyCar =
+    {
+        "frames 30", "click UIController.PickNorth", "frames 5", "click UIController.ShowDealership", "frames 10",
+        "click UIController.ShowModernStreet", "frames 10", "click UIController.BuyVehicleWithCash", "frames 60",
+    };
+
+    [Fact]
+    public void HostingAPrivateRaceShowsItsPinAndStakesTheWagerOnTheChosenTreeAndAnUnknownPinIsNotFound()
+    {
+        using (var host = new HostSession())
+        {
+            foreach (var step in BuyCar) host.Send(step);
+            host.Send("click UIController.LoadEventMap");
+            host.Send("frames 10");
+            host.Send("click EventMap.ShowMultiplayer");
+            host.Send("frames 60");
+            Assert.Contains("label UI Root/Multiplayer/raceCount: 0 races", host.Screen());
+
+            host.Send("click Lobby.HostRace");
+            host.Send("frames 10");
+            host.Send("click HostScreen.IncrementWager");
+            host.Send("click treeTypeButton");
+            host.Send("click HostScreen.SetPrivate");
+            var screen = host.Screen();
+            Assert.Contains("label UI Root/Host/title: Host Heads Up Race", screen);
+            Assert.Contains("label UI Root/Host/wager: $200", screen);
+            Assert.Contains("label UI Root/Host/treeTypeButton: Pro Tree", screen);
+
+            host.Send("click HostScreen.HostNowPending");
+            host.Send("frames 5");
+            screen = host.Screen();
+            Assert.Contains("screen Play", screen);
+            Assert.Contains("label UI Root/Play/proTreeLabel: Pro Tree", screen);
+            Assert.Contains(screen, l => Regex.IsMatch(l, @"^label UI Root/infoBox/waitingLabel: Waiting for competitor to join\.\\nRace PIN: \d{6}$"));
+            Assert.Equal("4800", (string)JObject.Parse(File.ReadAllText(host.PrefsPath))["CashString"]);   // the $200 wager is staked
+
+            host.Send("click UIController.PauseGame");
+            host.Send("click UIController.ExitGame");
+            host.Send("frames 30");
+            host.Send("click UIController.LoadEventMap");
+            host.Send("frames 10");
+            host.Send("click EventMap.ShowMultiplayer");
+            host.Send("frames 60");
+            host.Send("click Lobby.JoinPrivate");
+            foreach (var digit in "4321") host.Send("click EnterPINScreen.Entry " + digit);
+            host.Send("click EnterPINScreen.Done");
+            screen = host.Screen();
+            Assert.Contains("panel messageScreen", screen);
+            Assert.Contains("label UI Root/messageScreen/messageLabel: Race not found!", screen);
+        }
+    }
+
+    [Fact]
+    public void ChatIsKeptPerFriendABadWordBlocksItAndAFriendChallengeSendsOneRequest()
+    {
+        string dir = HostSession.NewDirectory();
+        try
+        {
+            using (var first = new HostSession(dir)) foreach (var step in BuyCar) first.Send(step);
+            // The player has logged in before and has a friend from an earlier race.
+            string path = Path.Combine(dir, "player.prefs");
+            var prefs = JObject.Parse(File.ReadAllText(path));
+            prefs["PlayerId"] = 4711;
+            prefs["Friends"] = "815#Jessie";
+            File.WriteAllText(path, prefs.ToString());
+
+            using (var host = new HostSession(dir))
+            {
+                const string friend = "label FriendsList/Friends/friendSlider/grid/friendLine(Clone)/nameLabel: Jessie";
+                const string bubble = "label FriendsList/Friends/chatPanel/chatConversationPanel/chatBubble(Clone)/label: ";
+                host.Send("frames 30");
+                host.Send("click UIController.ShowFriendsList");
+                host.Send("frames 10");
+                Assert.Contains(friend, host.Screen());
+                host.Send("click FriendsListScreen.ShowLeaderboard");
+                Assert.DoesNotContain(friend, host.Screen());
+                host.Send("click FriendsListScreen.ShowChat");
+                Assert.Contains(friend, host.Screen());
+
+                // Friends are never online here, so the row's chat and race buttons stay hidden: their handlers are called.
+                host.Send("click FriendLine.ChatNow");
+                host.Send("type chatContent hello Jessie");
+                host.Send("click FriendsListScreen.SendChat");
+                host.Send("frames 10");
+                host.Send("type chatContent you bastard");
+                host.Send("click FriendsListScreen.SendChat");
+                host.Send("frames 10");
+                var screen = host.Screen();
+                Assert.Contains("label UI Root/messageScreen/messageLabel: Please do not use badwords in chat!", screen);
+                Assert.Contains("label FriendsList/Friends/chatPanel/chatContent: you bastard", screen);
+                Assert.Equal(new[] { bubble + "hello Jessie" }, screen.Where(l => l.StartsWith(bubble)));
+
+                host.Send("click FriendsListScreen.ShowFriends");
+                host.Send("click FriendLine.ChatNow");
+                host.Send("frames 10");
+                Assert.Equal(new[] { bubble + "hello Jessie" }, host.Screen().Where(l => l.StartsWith(bubble)));
+
+                host.Send("click FriendsListScreen.ShowFriends");
+                host.Send("click FriendLine.RaceNow");
+                host.Send("frames 10");
+                Assert.Contains("label UI Root/Host/title: Host Heads Up Race", host.Screen());
+                host.Send("click HostScreen.HostNowPending");
+                host.Send("frames 10");
+                Assert.Contains("panel waitBox", host.Screen());
+                // The game logs the challenge's details as it sends it.
+                var sent = Regex.Matches(host.Log, @"RACE DETAILS: (.*)").Select(m => m.Groups[1].Value.Trim()).ToList();
+                Assert.Matches(@"^\$100\|[^|]+\|Street Tires\|FULL\|1/4\|City\|HEADS_UP$", Assert.Single(sent));
+            }
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+}
