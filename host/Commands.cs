@@ -130,8 +130,9 @@ public static class Commands
         var tree = UnityEngine.Object.FindObjectsOfType<UITree>().FirstOrDefault(t => t.isActiveAndEnabled);
         if (tree != null)
         {
-            sb.Append("tree left:").AppendLine(Bulbs(tree.leftStagedLightsOn, tree.leftLightsOn));
-            sb.Append("tree right:").AppendLine(Bulbs(tree.rightStagedLightsOn, tree.rightLightsOn));
+            int mine = RaceTiming.Instance != null ? RaceTiming.Instance.playerLaneIndex : -1;   // the lane the player's car is in
+            sb.Append(mine == 0 ? "tree left (you):" : "tree left:").AppendLine(Bulbs(tree.leftStagedLightsOn, tree.leftLightsOn));
+            sb.Append(mine == 1 ? "tree right (you):" : "tree right:").AppendLine(Bulbs(tree.rightStagedLightsOn, tree.rightLightsOn));
         }
         // Needle gauges (tachometer, tyre temperature, boost/bottle): the value the needle points at.
         foreach (var g in UnityEngine.Object.FindObjectsOfType<CircularGauage>().Where(c => c.isActiveAndEnabled))

@@ -29,6 +29,7 @@ public static class Fill
         { "DisplayResults.dialIn", 2 }, { "DisplayResults.rt", 2 }, { "DisplayResults.sixty", 2 }, { "DisplayResults.sixSixtyET", 2 },
         { "DisplayResults.sixSixtyMPH", 2 }, { "DisplayResults.quarterET", 2 }, { "DisplayResults.quarterMPH", 2 },
         { "DisplayResults.overUnder", 2 }, { "DisplayResults.runFPS", 2 },
+        { "DisplayResults.screens", new[] { "Timeslip", "Winnings", "Vehicle" } },
         { "EventMap.northTags", 4 }, { "EventMap.southTags", 4 }, { "EventMap.eastTags", 4 }, { "EventMap.westTags", 4 },
         { "MobileCarControllerProxy.purge", 2 }, { "ApplyVehicleStyle.zoomieFlames", 2 }, { "ApplyVehicleStyle.sideExitFlames", 2 },
         { "FriendsListScreen.screens", new[] { "Leaderboard", "Friends", "DragIllustrated", "SpeedSociety", "Settings" } },
@@ -71,6 +72,20 @@ public static class Fill
         foreach (var f in new[] { "chatContent", "sendButton", "conversation" }) Under["FriendsListScreen." + f] = "Friends/chatPanel";
         Under["FriendsListScreen.loadingLabel"] = "Friends/loadingPanel";
         Put("awardWindow", "awardMessage");
+        // The race's dashboard on the Play screen.
+        Put("Play", "shiftLabel", "launchLabel", "leftTimingBoard", "rightTimingBoard", "aiGear", "aiRPM");
+        Put("Play/normalTach", "tachometer", "tireTemp", "gear", "speed");
+        Put("Play/proTach", "proRPM", "proSlip", "proPump", "proLockup", "proTireTemp", "proBoost", "proStagingDepth");
+        Put("Play/utilityGaugeParent", "utilityGauge", "utilityGaugeValue", "utilityGaugeTitle", "utilityGaugeOutline", "utilityGaugeOutlineNitrous");
+        Put("Play/dialLabel", "leftDial", "rightDial");
+        Put("startWarning", "startCountdown");
+        // The RaceOver screen's pages (DisplayResults.screens, turned by NextScreen / PreviousScreen).
+        foreach (var f in new[] { "dialIn", "rt", "sixty", "sixSixtyET", "sixSixtyMPH", "quarterET", "quarterMPH", "overUnder", "runFPS" })
+            foreach (var n in new[] { f + "0", f + "1" }) Under["DisplayResults." + n] = "Timeslip";
+        foreach (var f in new[] { "margin", "et1320", "mph1320", "et660", "mph660", "overUnderLabel", "timeStamp", "hideTimes", "hideTimesButton", "myName", "theirName", "myCombo", "theirCombo" })
+            Under["DisplayResults." + f] = "Timeslip";
+        foreach (var f in new[] { "totalWinnings", "payout", "sponsorBonus", "xpEarned", "spinTokensEarned" }) Under["DisplayResults." + f] = "Winnings";
+        foreach (var f in new[] { "engineState", "tiresState", "repairCost", "repairCostGold", "repair" }) Under["DisplayResults." + f] = "Vehicle";
         Put("screenFade", "screenFadeLabel");
         Put("messageScreen", "messageLabel");
         Put("topHeader", "cash", "gold", "xp", "rep", "spinBalance", "license", "memberTag");

@@ -92,9 +92,13 @@ public static class Scene
         var upgrades = Obj("list", ui.screens.First(s => s.name == "Upgrade").transform, false, typeof(ItemList)).GetComponent<ItemList>();
         upgrades.recycle = true;
         upgrades.spacing = 300;
+        // The results screen's pages: the timeslip, the winnings and the car's wear and repair.
+        var over = ui.screens.First(s => s.name == "RaceOver").transform;
+        foreach (var page in new[] { "Timeslip", "Winnings", "Vehicle" }) Obj(page, over, false);
         // Race controls: 3D objects the touch holds (MobileCarControllerProxy reads the ray's hit name).
         var play = ui.screens.First(s => s.name == "Play").transform;
         foreach (var c in new[] { "Shift", "LaunchControl", "Brake", "Purge" }) Obj(c, play, true, typeof(BoxCollider));
+        foreach (var d in new[] { "normalTach", "proTach", "utilityGaugeParent", "dialLabel" }) Obj(d, play, true);   // dashboard parts
         ui.brakeButton = play.Find("Brake").gameObject;
         ui.purgeButton = play.Find("Purge").gameObject;
         ui.launchButton = play.Find("LaunchControl").gameObject;
@@ -123,6 +127,7 @@ public static class Scene
         tune.timingControl.curveToControl = CurveToControl.Timing;
         tune.boostControl.curveToControl = CurveToControl.Boost;
         tab.parent.GetComponent<FriendsListScreen>().chatBubble.AddComponent<UITexture>();   // the chat bubble prefab is a texture too
+        hostScreen.teamFilter.text = "Any Team"; hostScreen.classFilter.text = "Any Class";   // the Host screen's filters start open
         // The track's 3D tree: bulbs (pre-stage, stage, 3 ambers, green, red) whose material RaceTiming swaps.
         var timing = UnityEngine.Object.FindObjectOfType<RaceTiming>();
         foreach (var bulb in timing.leftLights.Concat(timing.rightLights)) bulb.AddComponent<MeshRenderer>();

@@ -742,7 +742,6 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 			return;
 		}
 
-		if (System.Environment.GetEnvironmentVariable("J89TRACE") != null && Time.frameCount % 5 == 0) Debug.Log("TRACE " + (isAI?"AI ":"PL ") + Time.time.ToString("0.00") + " z=" + transform.position.z.ToString("0.00") + " v=" + carRigidbody.velocity.z.ToString("0.00") + " rpm=" + carDrivetrain.rpm.ToString("0") + " g=" + carDrivetrain.gear + " thr=" + carDrivetrain.throttle + " brk=" + carController.brakeOverride + " clutchOut=" + carController.clutchDisengaged + " rg=" + carAxles.rearAxle.wheels[0].forwardGripFactor + " spin=" + carDrivetrain.poweredWheels[0].slipVelo.ToString("0.0") + " roll=" + rollForward + " pre=" + preStaged + " st=" + staged + " lau=" + launched+ " bo=" + burnoutStarted + "/" + burnoutComplete + " temp=" + UIController.Instance.tireTemp.value);
 		// calculate distance for prestage or staged
 
 		float targetDistance = RaceTiming.Instance.preStagedBeam.position.z;

@@ -373,7 +373,6 @@ public class RaceTiming : MonoBehaviour
 			return;
 		
 		ShowStagingLights(0);
-		if (System.Environment.GetEnvironmentVariable("J89TRACE") != null && Time.frameCount % 15 == 0) Debug.Log("RT " + Time.time.ToString("0.00") + " lane=" + playerLaneIndex + " rs=" + runStage[0] + "/" + runStage[1] + " race=" + raceStage + " en=" + enableTiming[0] + "/" + enableTiming[1] + " both=" + bothLanes + " tree=" + treeStatus[0] + "/" + treeStatus[1] + " asd=" + afterStageDelay[0] + " trig=" + triggeredTime[0] + "/" + triggeredTime[1] + " st=" + timeslips[0].startTime + "/" + timeslips[1].startTime);
 		ShowStagingLights(1);
 		// Frames are counted only while the player's run is live, for CalculateFPS.
 		if (timeslips[playerLaneIndex].startTime > 0 && !runComplete[playerLaneIndex]) {

@@ -80,7 +80,6 @@ public class TuneDynoTests
                 Assert.Equal(3700, car.GetTunes().Single(t => t.tuneName == "Strip").launchRPM);
 
                 float expected = car.PowerCalculation.MaxPowerHalved;   // readings carry up to 0.5% noise, shown whole
-                Assert.Equal("", string.Join(" ", car.PowerCalculation.FinalPowerCurveHalved.Select(x => x.ToString("0.0"))));
                 Assert.InRange(float.Parse(maxHP, CultureInfo.InvariantCulture), expected * 0.995f - 0.5f, expected * 1.005f + 0.5f);
             });
         }

@@ -44,8 +44,13 @@ public class UpgradeTests
         }
         finally { Directory.Delete(dir, true); }
     }
+}
 
-    // What the panel saved above, read back as the garage and races do: the blower adds its power and
+// Reads the game's statics (PlayerPrefs) in this process, so it runs apart from the other in-process tests.
+[Collection("In-process game")]
+public class UpgradeRuleTests
+{
+    // What the panel saved in UpgradeTests, read back as the garage and races do: the blower adds its power and
     // works as a blower (not as the nitrous that the power-adder lookup falls back to).
     [Fact]
     public void ASavedBlowerRaisesThePowerAndIsTheCarsPowerAdder()

@@ -37,8 +37,14 @@ namespace UnityEngine
         public static string PrefsPath;
         // Holds a touch on `target` (Input and Physics.Raycast report it) until Release().
         public static void Press(GameObject target) { Input.held = target; Input.pressFrame = EngineCore.frameCount + 1; }
-        // Lifts the held touch; GetMouseButtonUp is true on the next frame.
-        public static void Release() { if (Input.held != null) { Input.held = null; Input.releaseFrame = EngineCore.frameCount + 1; } }
+        // Lifts the held touch; GetMouseButtonUp is true on the next frame (after the press's first frame).
+        public static void Release()
+        {
+            if (Input.held == null) return;
+            Input.lifted = Input.held;
+            Input.held = null;
+            Input.releaseFrame = Math.Max(EngineCore.frameCount + 1, Input.pressFrame + 1);
+        }
         // Number of WWW requests still running in the background.
         public static int PendingRequests { get { return WWW.inFlight; } }
         // Live GameObjects of the scene (active or not; assets excluded).

@@ -13,9 +13,15 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static GameObject held;
+        internal static GameObject held, lifted;
         internal static int pressFrame = -1, releaseFrame = -1;
-        static bool Down { get { return held != null; } }
+        // What the finger is on: while held, and on the frame it lifts (a tap released before any frame
+        // ran is still down for one frame).
+        internal static GameObject Touched
+        {
+            get { return held ?? (lifted != null && EngineCore.frameCount >= pressFrame && EngineCore.frameCount <= releaseFrame ? lifted : null); }
+        }
+        static bool Down { get { return held != null || Touched != null && EngineCore.frameCount < releaseFrame; } }
         static bool Up { get { return releaseFrame == EngineCore.frameCount; } }
         // A touch is always reported at the centre of the screen.
         public static Vector3 mousePosition { get { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0); } }

@@ -80,12 +80,13 @@ namespace UnityEngine
     public static class Physics
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-        // Every ray hits the object the start is holding a touch on (EngineHost.Press); none without a touch.
+        // Every ray hits the object the start is holding a touch on (EngineHost.Press), also on the frame the
+        // touch lifts; none without a touch.
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Hit(out hit); }
         static bool Hit(out RaycastHit hit)
         {
             hit = default(RaycastHit);
-            var g = Input.held;
+            var g = Input.Touched;
             if (!g) return false;
             hit.collider = g.GetComponent<Collider>() ?? g.AddComponent<BoxCollider>();
             hit.point = g.transform.position;
