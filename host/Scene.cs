@@ -83,10 +83,12 @@ public static class Scene
         // ShowScreen hides the wrap colour picker's panel: wrapColorPicker.transform.parent.parent.
         var picker = Obj("ColorPicker", Obj("ColorPickerPanel", root, false).transform, true);
         ui.wrapColorPicker = Obj("wrapColorPicker", picker.transform, true, typeof(ColorPickerUnityUI)).GetComponent<ColorPickerUnityUI>();
-        // The race list pages of the Race screen, each with its own list.
+        // The Race screen's pages (RaceScreen.ShowScreen): test and tune ("Tune", which TestRunNow shows) and
+        // the championship groups. The career race list beside them is active in the scene, so its Start
+        // registers it the first time the screen shows; GoRacing fills it and hides the pages.
         var race = ui.screens.First(s => s.name == "Race").transform;
-        Obj("careerRaces", race, false, typeof(CareerRaceListHandler), typeof(ItemList));
-        Obj("raceGroups", race, true, typeof(RaceGroupListHandler), typeof(ItemList));
+        Obj("careerRaces", race, true, typeof(CareerRaceListHandler), typeof(ItemList));
+        race.GetComponent<RaceScreen>().pages = new[] { Obj("Tune", race, true), Obj("raceGroups", race, true, typeof(RaceGroupListHandler), typeof(ItemList)) };
         // The upgrade list sits inside Upgrade beside the type menu (BackToMain hides only the list);
         // the scene makes it a recycling carousel with its spacing.
         var upgrades = Obj("list", ui.screens.First(s => s.name == "Upgrade").transform, false, typeof(ItemList)).GetComponent<ItemList>();
