@@ -133,6 +133,11 @@ public static class Commands
             int mine = RaceTiming.Instance != null ? RaceTiming.Instance.playerLaneIndex : -1;   // the lane the player's car is in
             sb.Append(mine == 0 ? "tree left (you):" : "tree left:").AppendLine(Bulbs(tree.leftStagedLightsOn, tree.leftLightsOn));
             sb.Append(mine == 1 ? "tree right (you):" : "tree right:").AppendLine(Bulbs(tree.rightStagedLightsOn, tree.rightLightsOn));
+            // Where the player's car and the test and tune ghost are down the track (z, metres).
+            var you = RaceTiming.Instance != null ? RaceTiming.Instance.playerCarController : null;
+            var ghost = UnityEngine.Object.FindObjectOfType<RaceSetup>()?.ghostCar;
+            if (you != null) sb.Append("car you at z ").AppendLine(you.transform.position.z.ToString("0.0", CultureInfo.InvariantCulture));
+            if (ghost != null && ghost.activeInHierarchy) sb.Append("car ghost at z ").AppendLine(ghost.transform.position.z.ToString("0.0", CultureInfo.InvariantCulture));
         }
         // Needle gauges (tachometer, tyre temperature, boost/bottle): the value the needle points at.
         foreach (var g in UnityEngine.Object.FindObjectsOfType<CircularGauage>().Where(c => c.isActiveAndEnabled))

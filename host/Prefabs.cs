@@ -60,6 +60,7 @@ public static class Prefabs
         var body = Model("Body", Child(t, "Car").transform, 2);
         Child(t, "Car/Collider", typeof(BoxCollider));
         foreach (var part in new[] { "Hood_Stock", "Hood_Scoop", "Hood_Cowl", "Spoiler_Stock" }) Model(part, t.Find("Car"), 2);
+        Model("wheelieBars", t, 1);   // ApplyVehicleStyle shows the bars and turns their renderer on
         Child(t, "Car/ParachuteSystem/Parachutes/ChuteContainer", typeof(ChuteDeployer));
         foreach (var p in new[] { "Purge1", "Purge2" }) Child(t, "Car/PurgeSystem/" + p, typeof(ParticleSystem), typeof(ParticleSystemRenderer));
         foreach (var f in new[] { "SideExit", "SideExit/SideExit", "Zoomies/ZoomieDriver", "Zoomies/ZoomiePassenger" })
@@ -72,6 +73,7 @@ public static class Prefabs
         {
             var holder = Child(t, "wheel" + c, typeof(Wheel));
             holder.GetComponent<Wheel>().model = Model("01Whl Drag " + c, holder.transform, 2);
+            holder.GetComponent<Wheel>().radius = 0.4f;   // drag tyres, about 31 inches tall
         }
         car.AddComponent<Axles>();
         // The dashboard reads the car's own controller and drivetrain: not copies that RequireComponent adds.

@@ -99,6 +99,7 @@ public static class Scene
         foreach (var page in new[] { "Timeslip", "Winnings", "Vehicle" }) Obj(page, over, false);
         // Race controls: 3D objects the touch holds (MobileCarControllerProxy reads the ray's hit name).
         var play = ui.screens.First(s => s.name == "Play").transform;
+        root.Find("tutorial").SetParent(play, false);   // the tutorial's guide belongs to the race screen and goes with it
         foreach (var c in new[] { "Shift", "LaunchControl", "Brake", "Purge" }) Obj(c, play, true, typeof(BoxCollider));
         foreach (var d in new[] { "normalTach", "proTach", "utilityGaugeParent", "dialLabel" }) Obj(d, play, true);   // dashboard parts
         ui.brakeButton = play.Find("Brake").gameObject;
@@ -258,6 +259,11 @@ public static class Scene
         var street = new[] { "Drivetrain", "Launch", "Suspension", "Timing", "Fuel Rate", "Boost Control", "Saved Tunes" }.Select(n => tune.transform.Find(n).gameObject).ToArray();
         tune.streetPages = tune.dieselPages = tune.outlawPages = tune.prestigePages = street;
         tune.topFuelPages = street.Concat(new[] { Page("Clutch Setup"), Page("Data Log") }).ToArray();
+        // The data logger's clutch timer editor: a timer's lockup (0-1) and its time in seconds from the launch.
+        var logger = S("DataLogger").GetComponent<DataLoggerScreen>();
+        logger.changeTimer = Obj("changeTimer", logger.transform, false);
+        logger.changeTimerLockup = Slider(logger.changeTimer, "changeTimerLockup", 0f, 1f, 0.01f).GetComponent<TuningSlider>();
+        logger.changeTimerTiming = Slider(logger.changeTimer, "changeTimerTiming", 0f, 5f, 0.05f).GetComponent<TuningSlider>();
         tune.buttons = new GameObject[0];
         return curveSlider;
     }

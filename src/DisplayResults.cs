@@ -628,6 +628,7 @@ public class DisplayResults : MonoBehaviour {
 			GameState.AddCash(GameState.currentRace.payout);
 		} else if (timeslips[RaceTiming.Instance.playerLaneIndex].won) { // won
 			int winnings = 0;
+			if (GameState.currentRace.id == GameState.CareerProgress) GameState.CareerProgress++;
 			wonLost.text = "You won!";
 			winLoseBackground.color = new Color(0.0f, 0.35f, 0.0f);
 			if (GameState.currentRace.sponsorName != null) {

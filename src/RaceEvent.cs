@@ -1779,6 +1779,7 @@ public class RaceEvent
 				{
 					PlayerProgress.Instance.Licenses.Add(raceEvent.EarnedLicense);
 					raceEvent.LicenseEarned = raceEvent.EarnedLicense;
+					if (raceEvent.EarnedLicense == PlayerLicense.AMATUER_STREET && GameState.PlayerLevel < PlayerLevel.AMATEUR_STREET) GameState.PlayerLevel = PlayerLevel.AMATEUR_STREET;
 					PlayerProgress.Instance.Save();
 
 					UIController.Instance.AddAward("You just earned your \r\n " + Utility.LicenseName(raceEvent.LicenseEarned) + " license!");

@@ -59,6 +59,9 @@ public class Replay : MonoBehaviour
 		replayIndex = 0;
 		replaying = true;
 		replayTarget.gameObject.SetActive(true);
+		// Shown at once at the first step, not for a frame where it was made: the recording's
+		// steps were taken from the launch on, as this one is.
+		ReplayStep();
 	}
 
 	public void StopReplay()
@@ -120,19 +123,24 @@ public class Replay : MonoBehaviour
 
 		if (replaying && replayTarget != null)
 		{
-			if (replayIndex >= positions.Count)
-			{
-				replaying = false;
-				return;
-			}
-			Vector3 p = positions[replayIndex];
-			if (overridePositions.x != 0f) p.x = positionOverrideValue.x;
-			if (overridePositions.y != 0f) p.y = positionOverrideValue.y;
-			if (overridePositions.z != 0f) p.z = positionOverrideValue.z;
-			replayTarget.position = p;
-			replayTarget.rotation = rotations[replayIndex];
-			replayIndex++;
+			ReplayStep();
 		}
+	}
+
+	void ReplayStep()
+	{
+		if (replayIndex >= positions.Count)
+		{
+			replaying = false;
+			return;
+		}
+		Vector3 p = positions[replayIndex];
+		if (overridePositions.x != 0f) p.x = positionOverrideValue.x;
+		if (overridePositions.y != 0f) p.y = positionOverrideValue.y;
+		if (overridePositions.z != 0f) p.z = positionOverrideValue.z;
+		replayTarget.position = p;
+		replayTarget.rotation = rotations[replayIndex];
+		replayIndex++;
 	}
 
 	static string F(float value)

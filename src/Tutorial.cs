@@ -61,7 +61,7 @@ public class Tutorial : MonoBehaviour
     {
         ++currentStep;
 
-        if (currentStep > Steps.Length)
+        if (currentStep >= Steps.Length)
         {
             Reset();
             Hide();

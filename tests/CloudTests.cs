@@ -1,80 +1,66 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Http;
-using System.Threading;
-using CloudServerStandIn;
 using Newtonsoft.Json.Linq;
-using UnityEngine;
 using Xunit;
 
 // J14: leaderboards and cloud data, as a player who has logged in before (PlayerId and Password in the prefs file).
 public class CloudTests
 {
+    static readonly string[] BuyFirstCar =
+    {
+        "click UIController.ShowDealership", "frames 10", "click UIController.ShowModernStreet", "frames 10", "click UIController.BuyVehicleWithCash", "frames 60",
+    };
+
     [Fact]
-    public void ScoresSubmittedByTheGameShowOnTheirBoardInOrder()
+    public void ARaceSubmitsItsScoresAndTheBoardListsThemInOrder()
     {
         string dir = HostSession.NewDirectory();
         try
         {
-            // Races are not driven here: the game's own CloudManager calls submit, in this process, to the stand-in.
-            FirstStart(dir, "click UIController.ShowDealership", "frames 10", "click UIController.ShowModernStreet", "frames 10",
-                "click UIController.BuyVehicleWithCash", "frames 60");
-            int ace, bo;
-            using (var server = new CloudServer(Path.Combine(dir, "cloud.json")))
-            {
-                server.Start();
-                HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + server.Port);
-                File.Copy(Path.Combine(dir, "player.prefs"), Path.Combine(dir, "submit.prefs"));   // the same player's saved game
-                EngineHost.PrefsPath = Path.Combine(dir, "submit.prefs");
-                var cloud = new GameObject("CloudManager", typeof(CloudManager)).GetComponent<CloudManager>();
-                try
-                {
-                    ace = CreateRacer(cloud, "Ace", "Aces", "pw-ace");
-                    bo = CreateRacer(cloud, "Bo", "", "pw-bo");
-                    SubmitQuarterMile(cloud, ace, "pw-ace", 12.345f);
-                    SubmitQuarterMile(cloud, bo, "pw-bo", 11.9f);
-                }
-                finally
-                {
-                    UnityEngine.Object.DestroyImmediate(cloud.gameObject);
-                    EngineHost.PrefsPath = null;
-                }
-            }
-
-            LogIn(dir, ace, "pw-ace");
+            // Two other racers are on the Quarter Mile ET board already: Bo quicker, Cy slower.
+            File.WriteAllText(Path.Combine(dir, "cloud.json"), @"{ ""Players"": [
+                { ""PlayerId"": 1, ""DisplayName"": ""Ace"", ""TeamName"": ""Aces"", ""PasswordHash"": """ + Utility.MD5("pw-ace") + @""" },
+                { ""PlayerId"": 2, ""DisplayName"": ""Bo"", ""PasswordHash"": ""-"" }, { ""PlayerId"": 3, ""DisplayName"": ""Cy"", ""PasswordHash"": ""-"" } ],
+              ""Runs"": [ { ""RunId"": 1, ""PlayerId"": 2 }, { ""RunId"": 2, ""PlayerId"": 3 } ],
+              ""Scores"": [ { ""ScoreId"": 1, ""LeaderboardId"": 1, ""PlayerId"": 2, ""RunId"": 1, ""Value"": 9.5 },
+                            { ""ScoreId"": 2, ""LeaderboardId"": 1, ""PlayerId"": 3, ""RunId"": 2, ""Value"": 14.25 } ] }");
+            FirstStart(dir, BuyFirstCar);
+            LogIn(dir, 1, "pw-ace");
             using (var host = new HostSession(dir))
             {
                 host.Send("frames 30");
+                float et = float.Parse(Label(Race(host), "RaceOver/Timeslip/quarterET0"), CultureInfo.InvariantCulture);
+                host.Send("wait");
+                host.Send("wait");   // the run's id comes back, then its scores go
+
                 host.Send("click UIController.ShowLeaderboards");
                 host.Send("wait");
                 host.Send("wait");   // each board asks for its leader
                 var screen = host.Screen();
-                Assert.Contains("screen Leaderboards", screen);
-                Assert.Equal(13, screen.Count(l => l.Contains("leaderboardSummary(Clone)/nameLabel:")));
-                Assert.Contains(screen, l => l.EndsWith("leaderboardSummary(Clone)/nameLabel: Quarter Mile ET"));
-                Assert.Contains(screen, l => l.EndsWith("leaderboardSummary(Clone)/leaderLabel: Leader: Bo @ 11.9"));
+                Assert.Equal(13, screen.Count(l => l.Contains("leaderboardSummary(Clone)/nameLabel: ")));
+                Assert.Contains(screen, l => l.EndsWith("leaderboardSummary(Clone)/leaderLabel: Leader: Bo @ 9.5"));
 
-                host.Send("click LeaderboardSummary.ShowScores");   // the first row: Quarter Mile ET, lowest first
+                host.Send("click LeaderboardSummary.ShowScores");   // the first board: Quarter Mile ET, lowest first
                 host.Send("wait");
                 screen = host.Screen();
-                Assert.Contains("label UI Root/Leaderboards/title: Quarter Mile ET", screen);
-                var rows = screen.Where(l => l.Contains("leaderboardScore(Clone)/")).Select(l => l.Substring(l.IndexOf("(Clone)/") + 8)).ToList();
-                Assert.Equal(new[]
-                {
-                    "racerNameLabel: Bo", "scoreLabel: 11.9", "rankLabel: 1)", "teamNameLabel: None",
-                    "racerNameLabel: Ace", "scoreLabel: 12.345", "rankLabel: 2)", "teamNameLabel: Aces",
-                }, rows);
+                Assert.Equal("Quarter Mile ET", Label(screen, "Leaderboards/title"));
                 Assert.DoesNotContain(screen, l => l.Contains("leaderboardSummary(Clone)/"));
+                var rows = screen.Where(l => l.Contains("leaderboardScore(Clone)/")).Select(l => l.Substring(l.IndexOf("(Clone)/") + 8)).ToList();
+                Assert.Equal(12, rows.Count);
+                Assert.Equal(new[] { "racerNameLabel: Bo", "rankLabel: 1)", "racerNameLabel: Ace", "rankLabel: 2)", "teamNameLabel: Aces", "racerNameLabel: Cy", "rankLabel: 3)" },
+                    rows.Where(r => r.StartsWith("racerName") || r.StartsWith("rank") || r == "teamNameLabel: Aces"));
+                Assert.Equal(et, float.Parse(rows[5].Substring("scoreLabel: ".Length), CultureInfo.InvariantCulture), 3);
 
                 host.Send("click LeaderboardScreen.ShowLeaderboards");   // back to the boards
                 host.Send("frames 2");
-                screen = host.Screen();
-                Assert.Contains(screen, l => l.EndsWith("leaderboardSummary(Clone)/leaderLabel: Leader: Bo @ 11.9"));
-                Assert.DoesNotContain(screen, l => l.Contains("leaderboardScore(Clone)/"));
+                Assert.DoesNotContain(host.Screen(), l => l.Contains("leaderboardScore(Clone)/"));
             }
+            // A stock street car on street tyres: the boards DisplayResults chose for the run.
+            var scores = JObject.Parse(File.ReadAllText(Path.Combine(dir, "cloud.json")))["Scores"].Where(s => (int)s["PlayerId"] == 1);
+            Assert.Equal(new[] { 1, 2, 3, 4, 11, 12 }, scores.Select(s => (int)s["LeaderboardId"]).OrderBy(b => b));
         }
         finally { Directory.Delete(dir, true); }
     }
@@ -100,9 +86,7 @@ public class CloudTests
 
                 host.Send("click UIController.SubmitBalanceData");
                 host.Send("wait");
-                foreach (var step in new[] { "click UIController.ShowDealership", "frames 10", "click UIController.ShowModernStreet", "frames 10",
-                    "click UIController.BuyVehicleWithCash", "frames 60" })
-                    host.Send(step);
+                foreach (var step in BuyFirstCar) host.Send(step);
                 Assert.Contains("label UI Root/topHeader/cash: $5,000", host.Screen());
 
                 host.Send("click UIController.SerializeData");
@@ -135,37 +119,45 @@ public class CloudTests
         File.WriteAllText(path, prefs.ToString());
     }
 
-    static int CreateRacer(CloudManager cloud, string name, string team, string password)
+    // A test-and-tune run: burnout, stage, launch on green, a shift at 7500 rpm in each gear; returns the RaceOver screen.
+    static List<string> Race(HostSession host)
     {
-        GameState.PlayerId = 0;
-        GameState.Password = null;
-        CloudRequest reply = null;
-        cloud.CreateNewRacer(name.ToLower() + "@example.org", name, Utility.MD5(password), team, r => reply = r);
-        RunUntil(() => reply != null);
-        return int.Parse(reply.Response[0]["PlayerId"].ToString());
-    }
-
-    static void SubmitQuarterMile(CloudManager cloud, int playerId, string password, float et)
-    {
-        GameState.PlayerId = playerId;
-        GameState.Password = password;
-        CloudRequest run = null;
-        var slip = new Timeslip { reactionTime = 0.5f, sixtyFootTime = 1.6f, sixSixtyFootTime = et * 0.64f, finishTime = et, quarterMileTime = et, trap1320MPH = 110f };
-        cloud.SubmitRun(slip, 0, 0, (int)RaceType.QUICK, false, 1320, "", r => run = r);
-        RunUntil(() => run != null);
-        Assert.False(run.HadError, run.ReturnData);
-        cloud.SubmitScore(1, long.Parse(run.Response[0]["RunId"].ToString()), et);
-        RunUntil(() => EngineHost.PendingRequests == 0);
-    }
-
-    static void RunUntil(Func<bool> done)
-    {
-        var until = DateTime.UtcNow.AddSeconds(10);
-        while (!done() && DateTime.UtcNow < until)
+        foreach (var c in new[] { "click UIController.TestRunNow", "frames 10", "click RaceScreen.TestAndTune", "frames 10", "press Shift", "seconds 3.4", "release" })
+            host.Send(c);
+        Until(host, s => Mine(s).Contains("prestage"), 40, 10);
+        host.Send("press Shift");
+        Until(host, s => Label(s, "Play/shiftLabel") == "Shift", 10);
+        host.Send("release");
+        host.Send("press LaunchControl");
+        Until(host, s => Mine(s).Contains("green"), 30);
+        host.Send("release");
+        for (int gear = 0; gear < 5; gear++)
         {
-            EngineHost.Frame();
-            Thread.Sleep(2);
+            Until(host, s => Rpm(s) >= 7500, 10);
+            foreach (var c in new[] { "press Shift", "frames 1", "release", "frames 1" }) host.Send(c);
         }
-        Assert.True(done());
+        return Until(host, s => s.Contains("screen RaceOver"), 70, 10);
+    }
+
+    static List<string> Until(HostSession host, Func<List<string>, bool> done, float seconds, int step = 1)
+    {
+        for (int frames = 0; frames < seconds * 50; frames += step)
+        {
+            var screen = host.Screen();
+            if (done(screen)) return screen;
+            host.Send("frames " + step);
+        }
+        throw new TimeoutException("never shown:\n" + string.Join("\n", host.Screen()));
+    }
+
+    static string Mine(List<string> screen) => screen.Single(l => l.StartsWith("tree ") && l.Contains("(you)"));
+
+    static float Rpm(List<string> screen) =>
+        float.Parse(screen.Single(l => l.StartsWith("gauge UI Root/Play/normalTach/tachometer: ")).Split(' ').Last(), CultureInfo.InvariantCulture);
+
+    static string Label(List<string> screen, string path)
+    {
+        string head = "label UI Root/" + path + ": ";
+        return screen.Where(l => l.StartsWith(head)).Select(l => l.Substring(head.Length)).SingleOrDefault();
     }
 }

@@ -36,12 +36,18 @@ namespace UnityEngine
         // File that PlayerPrefs loads from and writes to on every change (null: kept in memory only).
         public static string PrefsPath;
         // Holds a touch on `target` (Input and Physics.Raycast report it) until Release().
-        public static void Press(GameObject target) { Input.held = target; Input.pressFrame = EngineCore.frameCount + 1; }
+        public static void Press(GameObject target)
+        {
+            Release();
+            Input.held = target;
+            Input.pressFrame = Math.Max(EngineCore.frameCount + 1, Input.releaseFrame + 1);
+        }
         // Lifts the held touch; GetMouseButtonUp is true on the next frame (after the press's first frame).
         public static void Release()
         {
             if (Input.held == null) return;
             Input.lifted = Input.held;
+            Input.liftedPress = Input.pressFrame;
             Input.held = null;
             Input.releaseFrame = Math.Max(EngineCore.frameCount + 1, Input.pressFrame + 1);
         }

@@ -4,7 +4,8 @@
 //   freely, rising with throttle and falling to idle without it;
 // - in gear: rpm follows the driven wheels through gear * final ratio (a slipping clutch lets it
 //   fall there gradually), the power curve at that rpm pushes the car through its Rigidbody,
-//   scaled by (1 - spinLoss) and capped by the rear tyres' grip; the excess spins the tyres.
+//   less the driveline's losses, scaled by (1 - spinLoss) and capped by the rear tyres' grip; the excess spins the tyres;
+// - the air drags a moving car back with the square of its speed.
 // Above maxRPM the limiter cuts the fuel for revLimiterTime, so rpm passes maxRPM slightly.
 using UnityEngine;
 
@@ -15,6 +16,8 @@ public class Drivetrain : MonoBehaviour
     const float EngineInertia = 0.2f;   // kg m^2
     const float EngineBraking = 0.1f;   // share of maxTorque holding back without throttle
     const float BrakeDecel = 15f;       // m/s^2
+    const float AirDrag = 0.5f;         // N per (m/s)^2: half the air density times drag area
+    const float Efficiency = 0.85f;     // share of the crank's torque that reaches the tyres
     const float SpinDecay = 30f;        // m/s^2 the tyres stop spinning when not driven
     const float Watt = 745.7f;          // per hp
     const float ToRPM = 60f / (2f * Mathf.PI);
@@ -98,7 +101,7 @@ public class Drivetrain : MonoBehaviour
             if (useManualRPM) rpm = manualRPM;
             float torque = Mathf.Min(Horsepower(rpm) * Watt / (Mathf.Max(rpm, IdleRPM) / ToRPM), maxTorque) * fuel;
             float hold = (1f - fuel) * EngineBraking * maxTorque * Mathf.Clamp01(tread);
-            float drive = (torque - hold) * k / radius * (1f - spinLoss);
+            float drive = (torque * Efficiency - hold) * k / radius * (1f - spinLoss);
             float gripForce = mass * -Physics.gravity.y * 0.25f * grip;
             float wheelMass = (inertia + EngineInertia * k * k) / (radius * radius);
             float push = drive * mass / (mass + wheelMass);
@@ -115,6 +118,7 @@ public class Drivetrain : MonoBehaviour
             wheelTireVelo = (velo * dir + spin) * dir;
         }
 
+        if (!onRollers) accel -= AirDrag * velo * Mathf.Abs(velo) / mass;   // the air holds the car back
         if (input != null && input.brakeOverride)
         {
             accel += Mathf.Clamp(-velo / dt - accel, -BrakeDecel, BrakeDecel);
