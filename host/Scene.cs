@@ -259,9 +259,17 @@ public static class Scene
         var street = new[] { "Drivetrain", "Launch", "Suspension", "Timing", "Fuel Rate", "Boost Control", "Saved Tunes" }.Select(n => tune.transform.Find(n).gameObject).ToArray();
         tune.streetPages = tune.dieselPages = tune.outlawPages = tune.prestigePages = street;
         tune.topFuelPages = street.Concat(new[] { Page("Clutch Setup"), Page("Data Log") }).ToArray();
-        // The data logger's clutch timer editor: a timer's lockup (0-1) and its time in seconds from the launch.
+        // The data logger (Funny Car / Top Fuel): the run's graph in its holder, shown first; the clutch page (its graph,
+        // the timers and the timer editor: a lockup 0-1 at a time in seconds from the launch) hidden until asked for.
         var logger = S("DataLogger").GetComponent<DataLoggerScreen>();
-        logger.changeTimer = Obj("changeTimer", logger.transform, false);
+        logger.slipGraphHolder = Obj("slipGraphHolder", logger.transform, true);
+        logger.graph = Obj("graph", logger.slipGraphHolder.transform, true, typeof(WMG_Axis_Graph)).GetComponent<WMG_Axis_Graph>();
+        logger.noData = Obj("noData", logger.transform, false);
+        logger.clutchGraphHolder = Obj("clutchGraphHolder", logger.transform, false);
+        logger.clutchSetupGraph = Obj("clutchSetupGraph", logger.clutchGraphHolder.transform, true, typeof(WMG_Axis_Graph)).GetComponent<WMG_Axis_Graph>();
+        logger.clutchTuning = Obj("clutchTuning", logger.transform, false);
+        logger.timersPanel = Obj("timersPanel", logger.clutchTuning.transform, true);
+        logger.changeTimer = Obj("changeTimer", logger.clutchTuning.transform, false);
         logger.changeTimerLockup = Slider(logger.changeTimer, "changeTimerLockup", 0f, 1f, 0.01f).GetComponent<TuningSlider>();
         logger.changeTimerTiming = Slider(logger.changeTimer, "changeTimerTiming", 0f, 5f, 0.05f).GetComponent<TuningSlider>();
         tune.buttons = new GameObject[0];

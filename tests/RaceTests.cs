@@ -42,7 +42,7 @@ public class RaceTests
     static void Tap(HostSession host, string control) { host.Send("press " + control); host.Send("frames 1"); host.Send("release"); host.Send("frames 1"); }
 
     // The player's run: burnout, roll to pre-stage, creep into stage, launch control held until the tree
-    // (green, or `releaseAt` for a jump start), then a shift at 7500 rpm in each gear; returns the RaceOver screen.
+    // (green, or `releaseAt` for a jump start), then a shift at 7400 rpm in each gear (the engine of a stock car is good for 7500); returns the RaceOver screen.
     static List<string> Drive(HostSession host, out string board, string releaseAt = "green")
     {
         host.Send("press Shift");
@@ -57,7 +57,7 @@ public class RaceTests
         host.Send("release");
         for (int shift = 0; shift < 5; shift++)
         {
-            Until(host, s => Tach(s) >= 7500, 10);
+            Until(host, s => Tach(s) >= 7400, 10);
             Tap(host, "Shift");
         }
         // The timing board over the player's lane shows the time at the finish, before the results.
@@ -96,6 +96,43 @@ public class RaceTests
                 host.Send(c);
             float blown = Seconds(Label(Drive(host, out board), "RaceOver/Timeslip/quarterET0"));
             Assert.True(blown < stock, "with the blower " + blown + " s, stock " + stock + " s");
+        }
+    }
+
+    [Fact]
+    public void ALaunchBeforeTheGreenAgainstTheAIIsARedLightAndLoses()
+    {
+        using (var host = new HostSession())
+        {
+            foreach (var c in BuyFirstCar.Concat(new[] { "click UIController.TestRunNow", "frames 10", "click RaceScreen.ShowScreen raceGroups", "frames 10",
+                "click RaceGroupDisplay.GoRacing", "frames 10" }))
+                host.Send(c);
+            Assert.Contains("label UI Root/Race/careerRaces/parentPanel/panelPrefab(Clone)/name: City Championship #1", host.Screen());
+            host.Send("click DisplayRace.OnRaceNow");
+            host.Send("frames 10");
+
+            var slip = Drive(host, out string board, "amber2");
+            Assert.Contains("screen RaceOver", slip);
+            Assert.StartsWith("-", Label(slip, "RaceOver/Timeslip/rt0"));
+            Assert.True(Seconds(Label(slip, "RaceOver/Timeslip/rt1")) > 0);   // the AI left on the green
+            Assert.True(Seconds(Label(slip, "RaceOver/Timeslip/quarterET1")) > 0);
+            Assert.Equal("Redlight", Label(slip, "RaceOver/Timeslip/margin"));
+            Assert.Equal("You lost!", Label(slip, "RaceOver/wonLost"));
+            Assert.Equal("$5,000", Label(slip, "topHeader/cash"));   // a lost career race pays nothing
+
+            host.Send("click DisplayResults.NextScreen");
+            host.Send("click DisplayResults.NextScreen");
+            var car = host.Screen();
+            Assert.Equal("Vehicle", Label(car, "RaceOver/currentScreen"));
+            Assert.Equal("100%", Label(car, "RaceOver/Vehicle/engineState"));
+            Assert.Equal("$0", Label(car, "RaceOver/Vehicle/repairCost"));
+
+            host.Send("click DisplayResults.RetryRace");   // the same race again, from the start
+            host.Send("frames 10");
+            var again = host.Screen();
+            Assert.Contains("screen Play", again);
+            Assert.Equal("Burnout", Label(again, "Play/shiftLabel"));
+            Assert.Contains(again, l => l.StartsWith("tree ") && l.EndsWith("(you): dark"));
         }
     }
 }
