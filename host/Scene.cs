@@ -68,6 +68,7 @@ public static class Scene
         Obj("RaceTiming", null, true, typeof(RaceTiming));
         Obj("RaceSetup", null, true, typeof(RaceSetup));
         Obj("carCamera", null, true, typeof(Camera), typeof(AudioListener), typeof(CarCameras));   // the race camera
+        Obj("track", null, true);   // where the race's cars go (UIController and RaceSetup share it)
         var tab = Obj("Friends", Obj("FriendsList", null, true, typeof(FriendsListScreen)).transform, true).transform;
         Obj("friendSlider", tab, true); Obj("loadingPanel", tab, false);
         Obj("chatConversationPanel", Obj("chatPanel", tab, false).transform, true, typeof(UIDraggablePanel));

@@ -108,7 +108,7 @@ public class GhostAndLoggerRuleTests
     [Fact]
     public void ARecordedRunReplaysTheSamePositionsInTheOtherLane()
     {
-        InGame(() =>
+        InGame(false, () =>
         {
             var recorder = new GameObject("replayManager", typeof(Replay)).GetComponent<Replay>();
             var player = new GameObject("player");
@@ -144,10 +144,6 @@ public class GhostAndLoggerRuleTests
             replay.SendMessage("FixedUpdate");
             Assert.False(replay.replaying);
             Assert.Equal(path.Last().z, ghost.transform.position.z, 3);
-            UnityEngine.Object.DestroyImmediate(recorder.gameObject);
-            UnityEngine.Object.DestroyImmediate(replay.gameObject);
-            UnityEngine.Object.DestroyImmediate(player);
-            UnityEngine.Object.DestroyImmediate(ghost);
         });
     }
 
@@ -157,7 +153,7 @@ public class GhostAndLoggerRuleTests
     [Fact]
     public void AClutchTimerChangedOnTheDataLoggerIsSavedOnTheCarAndReadBack()
     {
-        InGame(() =>
+        InGame(true, () =>
         {
             GameState.CurrentVehicleKey = "FunnyCar-j12clutchtest";
             var logger = new GameObject("DataLogger", typeof(DataLoggerScreen)).GetComponent<DataLoggerScreen>();
@@ -199,8 +195,6 @@ public class GhostAndLoggerRuleTests
             clutch.UpdateTune();
             Assert.Equal(0.24f, clutch.CurrentLockupPercentage(0.35f), 3);
             Assert.Equal(0.30f, clutch.CurrentLockupPercentage(0.70f), 3);
-            foreach (var g in new[] { logger.gameObject, logger.timersPanel, logger.changeTimer, logger.timerModifier, clutch.gameObject })
-                UnityEngine.Object.DestroyImmediate(g);
         });
     }
 
@@ -217,16 +211,24 @@ public class GhostAndLoggerRuleTests
         return logger.currentTimerModifiers.Select(g => label(g.GetComponent<ClutchTimerSettings>()).text).ToArray();
     }
 
-    // The game's classes in this process, on the saved game of a player who has started once.
-    static void InGame(Action act)
+    // The game's classes in this process on a saved game of its own (of a player who has started once, when
+    // `started`: GameState needs one); the objects made are removed afterwards.
+    static void InGame(bool started, Action act)
     {
         string dir = HostSession.NewDirectory();
+        var before = new HashSet<GameObject>(EngineHost.AllSceneObjects());
         try
         {
-            using (var host = new HostSession(dir)) { host.Send("frames 30"); host.Send("click UIController.PickNorth"); }
+            if (started)
+                using (var host = new HostSession(dir)) { host.Send("frames 30"); host.Send("click UIController.PickNorth"); }
             EngineHost.PrefsPath = Path.Combine(dir, "player.prefs");
             act();
         }
-        finally { EngineHost.PrefsPath = null; Directory.Delete(dir, true); }
+        finally
+        {
+            foreach (var g in EngineHost.AllSceneObjects().Where(g => !before.Contains(g)).ToList()) UnityEngine.Object.DestroyImmediate(g);
+            EngineHost.PrefsPath = null;
+            Directory.Delete(dir, true);
+        }
     }
 }
