@@ -59,8 +59,8 @@ public class RaceInfoScreen : MonoBehaviour
 		if (race != null)
 		{
 			opponent.text = race.opponentName;
-			// "0,0" groups thousands, so 2500 shows as "$2,500".
-			payout.text = "$" + race.payout.ToString("0,0");
+			// "#,0" groups thousands, so 2500 shows as "$2,500" and 0 as "$0".
+			payout.text = "$" + race.payout.ToString("#,0");
 		}
 	}
 

@@ -1062,6 +1062,7 @@ public class UIController : MonoBehaviour
 
     public void TutorialNow()
     {
+        GameState.currentEvent = null;
         GameState.currentRace = Race.Tutorial();
         tutorial.GetComponent<Tutorial>().Initialize();
         StartRace(0, true);

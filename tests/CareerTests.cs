@@ -110,6 +110,7 @@ public class CareerTests
                 Assert.Contains("screen RaceInfo", screen);
                 Assert.Equal("License Test", Label(screen, "RaceInfo/eventType"));
                 Assert.Equal("Goal: 12.500 or quicker", Label(screen, "RaceInfo/goal"));
+                Assert.Equal("$0", Label(screen, "RaceInfo/payout"));
 
                 host.Send("click RaceInfoScreen.RaceNow");
                 host.Send("frames 10");
@@ -152,39 +153,52 @@ public class CareerTests
         finally { Directory.Delete(dir, true); }
     }
 
+    // After the licence test (an event race), the tutorial race is a race of its own: not scored as the event's.
     [Fact]
     public void TheTutorialShowsItsStepsInOrderToTheLast()
     {
-        using (var host = new HostSession())
+        string dir = HostSession.NewDirectory();
+        try
         {
-            foreach (var c in BuyFirstCar) host.Send(c);
-            host.Send("click UIController.TutorialNow");
-            host.Send("frames 20");
-            string Shown() => Label(host.Screen(), "Play/tutorial/textBox");
-            Assert.Equal(Tutorial.Steps[0], Shown());
-            for (int i = 1; i <= 8; i++)
+            using (var host = new HostSession(dir))
             {
-                host.Send("click Tutorial.Next");
-                host.Send("frames 5");
-                Assert.Equal(Tutorial.Steps[i], Shown());
-            }
-            var seen = new List<string>();
-            var screen = Drive(host, stage =>
-            {
-                // Pre-staged (told once the car has stopped at the beam) and staged are read with the race paused; Next goes on.
-                if (stage == "prestaged" || stage == "staged")
+                foreach (var c in BuyFirstCar) host.Send(c);
+                foreach (var c in new[] { "click UIController.LoadEventMap", "frames 10", "click raceTagPrefab(Clone)", "frames 10", "click RaceInfoScreen.RaceNow", "frames 10" })
+                    host.Send(c);
+                Drive(host);
+                CloseAwards(host);
+                host.Send("click UIController.MainScreen");
+                host.Send("click UIController.TutorialNow");
+                host.Send("frames 20");
+                string Shown() => Label(host.Screen(), "Play/tutorial/textBox");
+                Assert.Equal(Tutorial.Steps[0], Shown());
+                for (int i = 1; i <= 8; i++)
                 {
-                    Until(host, s => Label(s, "Play/tutorial/textBox") != seen.Last(), 20, 5);
-                    seen.Add(Shown());
                     host.Send("click Tutorial.Next");
+                    host.Send("frames 5");
+                    Assert.Equal(Tutorial.Steps[i], Shown());
                 }
-                seen.Add(Shown());
-            });
-            Assert.Equal(new[] { 9, 10, 11, 12, 13, 14 }.Select(i => Tutorial.Steps[i]), seen);
-            Assert.Equal(Tutorial.Steps.Last(), seen.Last());
-            // The tutorial race ends back in the garage, with the guide gone.
-            Assert.Contains("screen Main", screen);
-            Assert.Null(Label(screen, "Play/tutorial/textBox"));
+                var seen = new List<string>();
+                var screen = Drive(host, stage =>
+                {
+                    // Pre-staged (told once the car has stopped at the beam) and staged are read with the race paused; Next goes on.
+                    if (stage == "prestaged" || stage == "staged")
+                    {
+                        Until(host, s => Label(s, "Play/tutorial/textBox") != seen.Last(), 20, 5);
+                        seen.Add(Shown());
+                        host.Send("click Tutorial.Next");
+                    }
+                    seen.Add(Shown());
+                });
+                Assert.Equal(new[] { 9, 10, 11, 12, 13, 14 }.Select(i => Tutorial.Steps[i]), seen);
+                Assert.Equal(Tutorial.Steps.Last(), seen.Last());
+                // The tutorial race ends back in the garage, with the guide gone.
+                Assert.Contains("screen Main", screen);
+                Assert.Null(Label(screen, "Play/tutorial/textBox"));
+            }
+            var progress = JObject.Parse((string)JObject.Parse(File.ReadAllText(Path.Combine(dir, "player.prefs")))["PlayerProgress"]);
+            Assert.Equal(1, (int)progress["AmatuerStreetRacesWon"] + (int)progress["AmatuerStreetRacesLost"]);   // the licence test alone
         }
+        finally { Directory.Delete(dir, true); }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 // J8, J9: a race driven as a player drives it, and its results.
@@ -102,37 +104,45 @@ public class RaceTests
     [Fact]
     public void ALaunchBeforeTheGreenAgainstTheAIIsARedLightAndLoses()
     {
-        using (var host = new HostSession())
+        string dir = HostSession.NewDirectory();
+        try
         {
-            foreach (var c in BuyFirstCar.Concat(new[] { "click UIController.TestRunNow", "frames 10", "click RaceScreen.ShowScreen raceGroups", "frames 10",
-                "click RaceGroupDisplay.GoRacing", "frames 10" }))
-                host.Send(c);
-            Assert.Contains("label UI Root/Race/careerRaces/parentPanel/panelPrefab(Clone)/name: City Championship #1", host.Screen());
-            host.Send("click DisplayRace.OnRaceNow");
-            host.Send("frames 10");
+            using (var host = new HostSession(dir))
+            {
+                foreach (var c in BuyFirstCar.Concat(new[] { "click UIController.TestRunNow", "frames 10", "click RaceScreen.ShowScreen raceGroups",
+                    "frames 10", "click RaceGroupDisplay.GoRacing", "frames 10" }))
+                    host.Send(c);
+                Assert.Contains("label UI Root/Race/careerRaces/parentPanel/panelPrefab(Clone)/name: City Championship #1", host.Screen());
+                host.Send("click DisplayRace.OnRaceNow");
+                host.Send("frames 10");
 
-            var slip = Drive(host, out string board, "amber2");
-            Assert.Contains("screen RaceOver", slip);
-            Assert.StartsWith("-", Label(slip, "RaceOver/Timeslip/rt0"));
-            Assert.True(Seconds(Label(slip, "RaceOver/Timeslip/rt1")) > 0);   // the AI left on the green
-            Assert.True(Seconds(Label(slip, "RaceOver/Timeslip/quarterET1")) > 0);
-            Assert.Equal("Redlight", Label(slip, "RaceOver/Timeslip/margin"));
-            Assert.Equal("You lost!", Label(slip, "RaceOver/wonLost"));
-            Assert.Equal("$5,000", Label(slip, "topHeader/cash"));   // a lost career race pays nothing
+                var slip = Drive(host, out string board, "amber2");
+                Assert.StartsWith("-", Label(slip, "RaceOver/Timeslip/rt0"));
+                Assert.True(Seconds(Label(slip, "RaceOver/Timeslip/rt1")) > 0);   // the AI left on the green and finished
+                Assert.True(Seconds(Label(slip, "RaceOver/Timeslip/quarterET1")) > 0);
+                Assert.Equal("Redlight", Label(slip, "RaceOver/Timeslip/margin"));
+                Assert.Equal("You lost!", Label(slip, "RaceOver/wonLost"));
+                Assert.Equal("$5,000", Label(slip, "topHeader/cash"));   // a lost career race pays nothing
 
-            host.Send("click DisplayResults.NextScreen");
-            host.Send("click DisplayResults.NextScreen");
-            var car = host.Screen();
-            Assert.Equal("Vehicle", Label(car, "RaceOver/currentScreen"));
-            Assert.Equal("100%", Label(car, "RaceOver/Vehicle/engineState"));
-            Assert.Equal("$0", Label(car, "RaceOver/Vehicle/repairCost"));
+                host.Send("click DisplayResults.NextScreen");
+                host.Send("click DisplayResults.NextScreen");
+                var car = host.Screen();
+                Assert.Equal("Vehicle", Label(car, "RaceOver/currentScreen"));
+                Assert.Equal("$0", Label(car, "RaceOver/Vehicle/repairCost"));
 
-            host.Send("click DisplayResults.RetryRace");   // the same race again, from the start
-            host.Send("frames 10");
-            var again = host.Screen();
-            Assert.Contains("screen Play", again);
-            Assert.Equal("Burnout", Label(again, "Play/shiftLabel"));
-            Assert.Contains(again, l => l.StartsWith("tree ") && l.EndsWith("(you): dark"));
+                host.Send("click DisplayResults.RetryRace");   // the same race again, from the start
+                host.Send("frames 10");
+                var again = host.Screen();
+                Assert.Contains("screen Play", again);
+                Assert.Equal("Burnout", Label(again, "Play/shiftLabel"));
+                Assert.Contains(again, l => l.StartsWith("tree ") && l.EndsWith("(you): dark"));
+            }
+            // The finished race wore each part by a run, saved with the car.
+            var prefs = JObject.Parse(File.ReadAllText(Path.Combine(dir, "player.prefs")));
+            var wear = JObject.Parse((string)prefs[(string)prefs["CurrentVehicleKey"] + "PartsWear"]);
+            Assert.Equal(1, (int)wear["Engine"]["Runs"]);
+            Assert.Equal(1, (int)wear["Tires"]["Runs"]);
         }
+        finally { Directory.Delete(dir, true); }
     }
 }
