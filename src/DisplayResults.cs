@@ -106,8 +106,8 @@ public class DisplayResults : MonoBehaviour {
 				UIController.Instance.AddAward("You've earned your daily dyno run!");
 				GameState.RacesToday = 0;
 				GameState.NegativeRepAvailable = 10;
+				DataStore.SetInt("LastOpenedSum", tempToday);
 			}
-			DataStore.SetInt("LastOpenedSum", tempToday);
 		}
 		catch {
 			Debug.Log("Had an exception calculating daily dyno bonus");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -47,10 +48,21 @@ public class TuneDynoTests
                 screen = host.Screen();
                 Assert.Contains("screen BuyCoins", screen);
                 Assert.Contains("label UI Root/messageScreen/messageLabel: You don't have enough gold. You can purchase some here.", screen);
-            }
 
-            // The daily dyno run a career race grants (DisplayResults), given here through the same call.
-            InGame(Path.Combine(dir, "player.prefs"), () => GameState.AddDynoRuns(1));
+                // The licence test opens the events; the day's first race of an event earns the daily dyno run.
+                foreach (var c in new[] { "click UIController.LoadEventMap", "frames 10", "click raceTagPrefab(Clone)", "frames 10", "click RaceInfoScreen.RaceNow", "frames 10" })
+                    host.Send(c);
+                Drive(host);
+                var awards = CloseAwards(host);
+                Assert.Contains("You just earned your \\n Street license!", awards);
+                Assert.DoesNotContain("You've earned your daily dyno run!", awards);   // not for the licence test
+                host.Send("click UIController.LoadEventMap");
+                host.Send("frames 10");
+                string tag = host.Screen().Single(l => l.EndsWith("/raceTagPrefab(Clone)/title: Quick Race")).Split('/')[2];
+                foreach (var c in new[] { "click " + tag + "/raceTagPrefab(Clone)", "frames 10", "click RaceInfoScreen.RaceNow", "frames 10" }) host.Send(c);
+                Drive(host);
+                Assert.Contains("You've earned your daily dyno run!", CloseAwards(host));
+            }
 
             string maxHP;
             using (var host = new HostSession(dir))
@@ -84,6 +96,53 @@ public class TuneDynoTests
             });
         }
         finally { Directory.Delete(dir, true); }
+    }
+
+    static List<string> Until(HostSession host, Func<List<string>, bool> done, float seconds, int step = 1)
+    {
+        for (int frames = 0; frames < seconds * 50; frames += step)
+        {
+            var screen = host.Screen();
+            if (done(screen)) return screen;
+            host.Send("frames " + step);
+        }
+        throw new TimeoutException("never shown:\n" + string.Join("\n", host.Screen()));
+    }
+
+    static string Mine(List<string> screen) => screen.Single(l => l.StartsWith("tree ") && l.Contains("(you)"));
+
+    static float Rpm(List<string> screen) =>
+        float.Parse(screen.Single(l => l.StartsWith("gauge UI Root/Play/normalTach/tachometer: ")).Split(' ').Last(), CultureInfo.InvariantCulture);
+
+    // The race as CareerTests drives it: burnout, stage, launch control to the green, a shift near the limiter (7400) in each gear.
+    static void Drive(HostSession host)
+    {
+        foreach (var c in new[] { "press Shift", "seconds 3.4", "release" }) host.Send(c);
+        Until(host, s => Mine(s).Contains("prestage"), 40, 10);
+        host.Send("press Shift");
+        Until(host, s => s.Contains("label UI Root/Play/shiftLabel: Shift"), 10);
+        host.Send("release");
+        host.Send("press LaunchControl");
+        Until(host, s => Mine(s).Contains("green"), 30);
+        host.Send("release");
+        for (int gear = 0; gear < 5; gear++)
+        {
+            Until(host, s => Rpm(s) >= 7300, 10);
+            foreach (var c in new[] { "press Shift", "frames 1", "release", "frames 1" }) host.Send(c);
+        }
+        Until(host, s => s.Contains("screen RaceOver"), 60, 10);
+    }
+
+    // The award messages the player taps through.
+    static List<string> CloseAwards(HostSession host)
+    {
+        var seen = new List<string>();
+        for (var screen = host.Screen(); screen.Contains("panel awardWindow"); screen = host.Screen())
+        {
+            seen.Add(screen.Single(l => l.StartsWith("label UI Root/awardWindow/awardMessage: ")).Split(": ", 2)[1]);
+            host.Send("click UIController.CloseAward");
+        }
+        return seen;
     }
 
     static void InGame(string prefs, Action act)
