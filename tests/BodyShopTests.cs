@@ -1,13 +1,11 @@
 using System.IO;
-using Newtonsoft.Json.Linq;
 using Xunit;
+using static HostSession;
 
 // J7: the body shop.
 public class BodyShopTests
 {
     static readonly string Invoice = "label UI Root/BodyShopInvoice/invoice/invoiceLabel: ";
-
-    static JObject Prefs(string dir) => JObject.Parse(File.ReadAllText(Path.Combine(dir, "player.prefs")));
 
     // Paint (matte, yellow) and wheels 03 chosen in the shop, back on its main buttons with the invoice.
     static void ChooseMatteYellowAndWheels(HostSession host)
@@ -26,9 +24,7 @@ public class BodyShopTests
             string key;
             using (var host = new HostSession(dir))
             {
-                foreach (var c in new[] { "frames 30", "click UIController.PickNorth", "frames 5", "click UIController.ShowDealership", "frames 10",
-                    "click UIController.ShowModernStreet", "frames 10", "click UIController.BuyVehicleWithCash", "frames 60" })
-                    host.Send(c);
+                host.BuyFirstCar();
                 ChooseMatteYellowAndWheels(host);
                 var screen = host.Screen();
                 Assert.Contains(Invoice + @"Matte Paint: 100\nWheels: 100\n--------------\nTotal: 200", screen);

@@ -6,16 +6,12 @@ using Xunit;
 // J2, J3: buying a car at the dealership, the garage pages, selling a car.
 public class CarPurchaseTests
 {
-    static JObject Saved(HostSession host) => JObject.Parse(File.ReadAllText(host.PrefsPath));
-
     [Fact]
     public void BuyingWithCashChargesAndOwnsTheCarABuyWithoutFundsOwnsNothingAndSellingPaysAndRemovesIt()
     {
         using (var host = new HostSession())
         {
-            host.Send("frames 30");
-            host.Send("click UIController.PickNorth");
-            host.Send("frames 5");
+            host.FirstStart();
             host.Send("click UIController.ShowDealership");
             host.Send("frames 30");
             var screen = host.Screen();
@@ -31,30 +27,22 @@ public class CarPurchaseTests
             Assert.Contains("screen BuyCoins", screen);
             Assert.Contains("label UI Root/messageScreen/messageLabel: Looks like you're out of cash! You can buy gold to continue", screen);
             Assert.Contains("label UI Root/topHeader/cash: $25,000", screen);
-            Assert.Equal("", (string)Saved(host)["OwnedVehicles"] ?? "");
+            Assert.Equal("", (string)host.Prefs()["OwnedVehicles"] ?? "");
 
-            host.Send("click UIController.ShowDealership");
-            host.Send("frames 30");
-            host.Send("click UIController.BuyVehicleWithCash");
-            host.Send("frames 60");
+            host.BuyCar(classButton: null, shown: 30);
             screen = host.Screen();
             Assert.Contains("screen Main", screen);
             Assert.Contains("label UI Root/topHeader/cash: $5,000", screen);
-            var saved = Saved(host);
+            var saved = host.Prefs();
             string key = (string)saved["OwnedVehicles"];
             Assert.Matches("^[A-Za-z0-9]+-[0-9]+$", key);
             Assert.Equal(key, (string)saved["CurrentVehicleKey"]);
             Assert.NotNull(saved[key + "Tune"]);
 
             // $5,000 left: a second car for cash is refused and owns nothing more.
-            host.Send("click UIController.ShowDealership");
-            host.Send("frames 10");
-            host.Send("click UIController.ShowModernStreet");
-            host.Send("frames 30");
-            host.Send("click UIController.BuyVehicleWithCash");
-            host.Send("frames 60");
+            host.BuyCar("ShowModernStreet", shown: 30);
             Assert.Contains("label UI Root/messageScreen/messageLabel: Looks like you're out of cash! You can buy gold to continue", host.Screen());
-            Assert.Equal(key, (string)Saved(host)["OwnedVehicles"]);
+            Assert.Equal(key, (string)host.Prefs()["OwnedVehicles"]);
 
             host.Send("click UIController.MainScreen");
             host.Send("frames 30");
@@ -70,7 +58,7 @@ public class CarPurchaseTests
             Assert.Contains("label UI Root/topHeader/cash: $20,000", screen);
             Assert.Contains("label UI Root/messageScreen/messageLabel: Vehicle has been sold!", screen);
             Assert.DoesNotContain("panel manageGarageScreen", screen);
-            saved = Saved(host);
+            saved = host.Prefs();
             Assert.Equal("", (string)saved["OwnedVehicles"]);
             Assert.Equal("", (string)saved["CurrentVehicleKey"]);
         }
@@ -96,19 +84,14 @@ public class CarPurchaseTests
                 host.Send("click UIController.NextGarage");
                 host.Send("frames 5");
                 Assert.Contains("label UI Root/Main/previousGarageLabels0: MAIN GARAGE", host.Screen());
-                Assert.Equal("Bite-7", (string)Saved(host)["CurrentVehicleKey"]);
+                Assert.Equal("Bite-7", (string)host.Prefs()["CurrentVehicleKey"]);
                 host.Send("click UIController.NextGarage");   // no third garage
                 host.Send("click UIController.PreviousGarage");
                 host.Send("frames 5");
                 Assert.Contains("label UI Root/Main/nextGarageLabels0: GARAGE 2", host.Screen());
-                Assert.Equal("Bite-6", (string)Saved(host)["CurrentVehicleKey"]);
+                Assert.Equal("Bite-6", (string)host.Prefs()["CurrentVehicleKey"]);
 
-                host.Send("click UIController.ShowDealership");
-                host.Send("frames 10");
-                host.Send("click UIController.ShowRetroStreet");
-                host.Send("frames 30");
-                host.Send("click UIController.BuyVehicleWithCash");
-                host.Send("frames 5");
+                host.BuyCar("ShowRetroStreet", shown: 30, after: 5);
                 var screen = host.Screen();
                 Assert.Contains("panel buyGaragePopup", screen);
                 Assert.Contains("label UI Root/buyGaragePopup/garageCostLabel: 200", screen);
@@ -117,8 +100,8 @@ public class CarPurchaseTests
                 screen = host.Screen();
                 Assert.Contains("screen BuyCoins", screen);
                 Assert.Contains("label UI Root/messageScreen/messageLabel: Looks like you don't have enough gold to buy a new garage. Purchase some here!", screen);
-                Assert.Equal(2, (int)Saved(host)["GarageCount"]);
-                Assert.Equal(12, ((string)Saved(host)["OwnedVehicles"]).Split('|').Length);
+                Assert.Equal(2, (int)host.Prefs()["GarageCount"]);
+                Assert.Equal(12, ((string)host.Prefs()["OwnedVehicles"]).Split('|').Length);
             }
         }
         finally { Directory.Delete(dir, true); }

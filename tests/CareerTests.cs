@@ -5,82 +5,21 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static HostSession;
 
 // J10 career events and career races, J11 the tutorial.
 public class CareerTests
 {
-    static readonly string[] BuyFirstCar =
-    {
-        "frames 30", "click UIController.PickNorth", "frames 5", "click UIController.ShowDealership", "frames 10",
-        "click UIController.ShowModernStreet", "frames 10", "click UIController.BuyVehicleWithCash", "frames 60",
-    };
-
-    // Runs frames until the screen passes `done` (at most `seconds` of game time); returns that screen.
-    static List<string> Until(HostSession host, Func<List<string>, bool> done, float seconds, int step = 1)
-    {
-        for (int frames = 0; frames < seconds * 50; frames += step)
-        {
-            var screen = host.Screen();
-            if (done(screen)) return screen;
-            host.Send("frames " + step);
-        }
-        throw new TimeoutException("screen never showed what was waited for:\n" + string.Join("\n", host.Screen()));
-    }
-
-    static string Label(List<string> screen, string path)
-    {
-        string head = "label UI Root/" + path + ": ";
-        return screen.Where(l => l.StartsWith(head)).Select(l => l.Substring(head.Length)).FirstOrDefault();
-    }
-
-    static bool MyTree(List<string> screen, string bulb) { return screen.Single(l => l.StartsWith("tree ") && l.Contains("(you)")).Contains(bulb); }
-
-    static float Tach(List<string> screen)
-    {
-        string line = screen.Single(l => l.StartsWith("gauge UI Root/Play/normalTach/tachometer: "));
-        return float.Parse(line.Substring(line.LastIndexOf(' ') + 1), CultureInfo.InvariantCulture);
-    }
-
-    // The run as a player drives it: burnout, roll to pre-stage, creep into stage, launch control held
-    // to the green, a shift at 7500 rpm in each gear. `step` is told each stage the car reaches.
+    // The run as a player drives it, a shift at 7500 rpm in each gear; `step` is told each stage the car reaches, a frame
+    // after it (at once when staged). Returns the screen after the race screen.
     static List<string> Drive(HostSession host, Action<string> step = null)
     {
-        step = step ?? (s => { });
-        host.Send("press Shift");
-        host.Send("seconds 3.4");
-        host.Send("release");
-        host.Send("frames 1");
-        step("burnout");
-        Until(host, s => MyTree(s, "prestage"), 40, 10);
-        host.Send("frames 1");
-        step("prestaged");
-        host.Send("press Shift");
-        Until(host, s => Label(s, "Play/shiftLabel") == "Shift", 10);
-        host.Send("release");
-        step("staged");
-        host.Send("press LaunchControl");
-        Until(host, s => MyTree(s, "green"), 30);
-        host.Send("release");
-        host.Send("frames 1");
-        step("launched");
-        for (int shift = 0; shift < 5; shift++)
+        host.DriveRace(7500, stage: stage =>
         {
-            Until(host, s => Tach(s) >= 7500, 10);
-            host.Send("press Shift"); host.Send("frames 1"); host.Send("release"); host.Send("frames 1");
-        }
-        return Until(host, s => !s.Contains("screen Play"), 60, 10);
-    }
-
-    // The award messages the player taps through.
-    static List<string> CloseAwards(HostSession host)
-    {
-        var seen = new List<string>();
-        for (var screen = host.Screen(); screen.Contains("panel awardWindow"); screen = host.Screen())
-        {
-            seen.Add(Label(screen, "awardWindow/awardMessage"));
-            host.Send("click UIController.CloseAward");
-        }
-        return seen;
+            if (stage != "staged") host.Send("frames 1");
+            step?.Invoke(stage);
+        });
+        return host.Until(s => !s.Contains("screen Play"), 60, 10);
     }
 
     static List<string> Tags(List<string> screen)
@@ -97,7 +36,7 @@ public class CareerTests
         {
             using (var host = new HostSession(dir))
             {
-                foreach (var c in BuyFirstCar) host.Send(c);
+                host.BuyFirstCar();
                 host.Send("click UIController.LoadEventMap");
                 host.Send("frames 10");
                 var screen = host.Screen();
@@ -119,7 +58,7 @@ public class CareerTests
                 Assert.Contains("screen RaceOver", screen);
                 Assert.Equal("You won!", Label(screen, "RaceOver/wonLost"));
                 Assert.True(float.Parse(Label(screen, "RaceOver/Timeslip/quarterET0"), CultureInfo.InvariantCulture) <= 12.5f);
-                Assert.Contains("You just earned your \\n Street license!", CloseAwards(host));
+                Assert.Contains("You just earned your \\n Street license!", host.CloseAwards());
                 Assert.Equal("Amateur Street", Label(host.Screen(), "topHeader/license"));
 
                 // With the licence the map offers the Amateur Street events, one to a track of the home territory.
@@ -128,22 +67,18 @@ public class CareerTests
                 Assert.Equal(new[] { "Championship", "Points Event", "Quick Race" }, Tags(host.Screen()));
 
                 // The first career race of the City Championship, won, unlocks the next: the beaten one now pays half.
-                foreach (var c in new[] { "click UIController.TestRunNow", "frames 10", "click RaceScreen.ShowScreen raceGroups", "frames 10",
-                    "click RaceGroupDisplay.GoRacing", "frames 20" })
-                    host.Send(c);
+                host.ShowCareerRaces(20);
                 screen = host.Screen();
-                Assert.Equal("City Championship #1", Label(screen, "Race/careerRaces/parentPanel/panelPrefab(Clone)/name"));
-                Assert.Equal("$250", Label(screen, "Race/careerRaces/parentPanel/panelPrefab(Clone)/payout"));
+                Assert.Equal("City Championship #1", Label(screen, "Race/careerRaces/parentPanel/panelPrefab(Clone)/name", first: true));
+                Assert.Equal("$250", Label(screen, "Race/careerRaces/parentPanel/panelPrefab(Clone)/payout", first: true));
                 host.Send("click DisplayRace.OnRaceNow");
                 host.Send("frames 10");
                 Assert.Equal("You won!", Label(Drive(host), "RaceOver/wonLost"));
-                CloseAwards(host);
-                foreach (var c in new[] { "click UIController.TestRunNow", "frames 10", "click RaceScreen.ShowScreen raceGroups", "frames 10",
-                    "click RaceGroupDisplay.GoRacing", "frames 20" })
-                    host.Send(c);
-                Assert.Equal("$125", Label(host.Screen(), "Race/careerRaces/parentPanel/panelPrefab(Clone)/payout"));
+                host.CloseAwards();
+                host.ShowCareerRaces(20);
+                Assert.Equal("$125", Label(host.Screen(), "Race/careerRaces/parentPanel/panelPrefab(Clone)/payout", first: true));
             }
-            var prefs = JObject.Parse(File.ReadAllText(Path.Combine(dir, "player.prefs")));
+            var prefs = Prefs(dir);
             Assert.Contains(1, JObject.Parse((string)prefs["PlayerProgress"])["Licenses"].Select(l => (int)l));   // PlayerLicense.AMATUER_STREET
             Assert.Equal(2, (int)prefs["CareerProgress"]);
             var events = JArray.Parse((string)prefs["Events_Street"]);
@@ -162,11 +97,10 @@ public class CareerTests
         {
             using (var host = new HostSession(dir))
             {
-                foreach (var c in BuyFirstCar) host.Send(c);
-                foreach (var c in new[] { "click UIController.LoadEventMap", "frames 10", "click raceTagPrefab(Clone)", "frames 10", "click RaceInfoScreen.RaceNow", "frames 10" })
-                    host.Send(c);
+                host.BuyFirstCar();
+                host.RaceFirstEvent();
                 Drive(host);
-                CloseAwards(host);
+                host.CloseAwards();
                 host.Send("click UIController.MainScreen");
                 host.Send("click UIController.TutorialNow");
                 host.Send("frames 20");
@@ -184,7 +118,7 @@ public class CareerTests
                     // Pre-staged (told once the car has stopped at the beam) and staged are read with the race paused; Next goes on.
                     if (stage == "prestaged" || stage == "staged")
                     {
-                        Until(host, s => Label(s, "Play/tutorial/textBox") != seen.Last(), 20, 5);
+                        host.Until(s => Label(s, "Play/tutorial/textBox") != seen.Last(), 20, 5);
                         seen.Add(Shown());
                         host.Send("click Tutorial.Next");
                     }
@@ -196,7 +130,7 @@ public class CareerTests
                 Assert.Contains("screen Main", screen);
                 Assert.Null(Label(screen, "Play/tutorial/textBox"));
             }
-            var progress = JObject.Parse((string)JObject.Parse(File.ReadAllText(Path.Combine(dir, "player.prefs")))["PlayerProgress"]);
+            var progress = JObject.Parse((string)Prefs(dir)["PlayerProgress"]);
             Assert.Equal(1, (int)progress["AmatuerStreetRacesWon"] + (int)progress["AmatuerStreetRacesLost"]);   // the licence test alone
         }
         finally { Directory.Delete(dir, true); }

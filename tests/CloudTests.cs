@@ -1,19 +1,14 @@
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static HostSession;
 
 // J14: leaderboards and cloud data, as a player who has logged in before (PlayerId and Password in the prefs file).
 public class CloudTests
 {
-    static readonly string[] BuyFirstCar =
-    {
-        "click UIController.ShowDealership", "frames 10", "click UIController.ShowModernStreet", "frames 10", "click UIController.BuyVehicleWithCash", "frames 60",
-    };
-
     [Fact]
     public void ARaceSubmitsItsScoresAndTheBoardListsThemInOrder()
     {
@@ -27,7 +22,7 @@ public class CloudTests
               ""Runs"": [ { ""RunId"": 1, ""PlayerId"": 2 }, { ""RunId"": 2, ""PlayerId"": 3 } ],
               ""Scores"": [ { ""ScoreId"": 1, ""LeaderboardId"": 1, ""PlayerId"": 2, ""RunId"": 1, ""Value"": 9.5 },
                             { ""ScoreId"": 2, ""LeaderboardId"": 1, ""PlayerId"": 3, ""RunId"": 2, ""Value"": 14.25 } ] }");
-            FirstStart(dir, BuyFirstCar);
+            using (var first = new HostSession(dir)) first.BuyFirstCar();
             LogIn(dir, 1, "pw-ace");
             using (var host = new HostSession(dir))
             {
@@ -73,7 +68,7 @@ public class CloudTests
         {
             File.WriteAllText(Path.Combine(dir, "cloud.json"),
                 "{\"Players\":[{\"PlayerId\":1,\"DisplayName\":\"Ace\",\"PasswordHash\":\"" + Utility.MD5("pw-ace") + "\"}]}");
-            FirstStart(dir);
+            using (var first = new HostSession(dir)) first.FirstStart();
             LogIn(dir, 1, "pw-ace");
             using (var host = new HostSession(dir))
             {
@@ -86,7 +81,7 @@ public class CloudTests
 
                 host.Send("click UIController.SubmitBalanceData");
                 host.Send("wait");
-                foreach (var step in BuyFirstCar) host.Send(step);
+                host.BuyCar();
                 Assert.Contains("label UI Root/topHeader/cash: $5,000", host.Screen());
 
                 host.Send("click UIController.SerializeData");
@@ -95,69 +90,26 @@ public class CloudTests
                 Assert.Contains("label UI Root/topHeader/cash: $25,000", screen);
                 Assert.Contains("label UI Root/topHeader/spinBalance: 1", screen);
             }
-            Assert.Equal("25000", (string)JObject.Parse(File.ReadAllText(Path.Combine(dir, "player.prefs")))["CashString"]);
+            Assert.Equal("25000", (string)Prefs(dir)["CashString"]);
         }
         finally { Directory.Delete(dir, true); }
-    }
-
-    // A first start: territory picked, then the given steps.
-    static void FirstStart(string dir, params string[] steps)
-    {
-        using (var first = new HostSession(dir))
-        {
-            foreach (var step in new[] { "frames 30", "click UIController.PickNorth", "frames 5" }.Concat(steps)) first.Send(step);
-        }
     }
 
     // The player has logged in before: PlayerId and Password in the prefs file.
     static void LogIn(string dir, int playerId, string password)
     {
-        string path = Path.Combine(dir, "player.prefs");
-        var prefs = JObject.Parse(File.ReadAllText(path));
-        prefs["PlayerId"] = playerId;
-        prefs["Password"] = password;
-        File.WriteAllText(path, prefs.ToString());
+        EditPrefs(dir, prefs =>
+        {
+            prefs["PlayerId"] = playerId;
+            prefs["Password"] = password;
+        });
     }
 
-    // A test-and-tune run: burnout, stage, launch on green, a shift at 7500 rpm in each gear; returns the RaceOver screen.
+    // A test-and-tune run: a shift at 7500 rpm in each gear; returns the RaceOver screen.
     static List<string> Race(HostSession host)
     {
-        foreach (var c in new[] { "click UIController.TestRunNow", "frames 10", "click RaceScreen.TestAndTune", "frames 10", "press Shift", "seconds 3.4", "release" })
-            host.Send(c);
-        Until(host, s => Mine(s).Contains("prestage"), 40, 10);
-        host.Send("press Shift");
-        Until(host, s => Label(s, "Play/shiftLabel") == "Shift", 10);
-        host.Send("release");
-        host.Send("press LaunchControl");
-        Until(host, s => Mine(s).Contains("green"), 30);
-        host.Send("release");
-        for (int gear = 0; gear < 5; gear++)
-        {
-            Until(host, s => Rpm(s) >= 7500, 10);
-            foreach (var c in new[] { "press Shift", "frames 1", "release", "frames 1" }) host.Send(c);
-        }
-        return Until(host, s => s.Contains("screen RaceOver"), 70, 10);
-    }
-
-    static List<string> Until(HostSession host, Func<List<string>, bool> done, float seconds, int step = 1)
-    {
-        for (int frames = 0; frames < seconds * 50; frames += step)
-        {
-            var screen = host.Screen();
-            if (done(screen)) return screen;
-            host.Send("frames " + step);
-        }
-        throw new TimeoutException("never shown:\n" + string.Join("\n", host.Screen()));
-    }
-
-    static string Mine(List<string> screen) => screen.Single(l => l.StartsWith("tree ") && l.Contains("(you)"));
-
-    static float Rpm(List<string> screen) =>
-        float.Parse(screen.Single(l => l.StartsWith("gauge UI Root/Play/normalTach/tachometer: ")).Split(' ').Last(), CultureInfo.InvariantCulture);
-
-    static string Label(List<string> screen, string path)
-    {
-        string head = "label UI Root/" + path + ": ";
-        return screen.Where(l => l.StartsWith(head)).Select(l => l.Substring(head.Length)).SingleOrDefault();
+        host.StartTestAndTune();
+        host.DriveRace(7500);
+        return host.Until(s => s.Contains("screen RaceOver"), 70, 10);
     }
 }

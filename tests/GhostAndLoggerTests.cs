@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static HostSession;
 
 // J12: the test and tune ghost, driven as a player: the first run with the ghost on is saved, the retry
 // races the saved run as a ghost car in the other lane, which stops where the saved run ended.
@@ -19,16 +19,15 @@ public class GhostAndLoggerTests
         {
             using (var host = new HostSession(dir))
             {
-                foreach (var c in new[] { "frames 30", "click UIController.PickNorth", "frames 5", "click UIController.ShowDealership", "frames 10",
-                    "click UIController.ShowModernStreet", "frames 10", "click UIController.BuyVehicleWithCash", "frames 60",
-                    "click UIController.TestRunNow", "frames 10", "click RaceScreen.ToggleGhost" })
+                host.BuyFirstCar();
+                foreach (var c in new[] { "click UIController.TestRunNow", "frames 10", "click RaceScreen.ToggleGhost" })
                     host.Send(c);
                 Assert.Contains("label UI Root/Race/ghostLabel: Ghost: ON", host.Screen());
                 host.Send("click RaceScreen.TestAndTune");
                 host.Send("frames 10");
                 Drive(host, s => Assert.DoesNotContain(s, l => l.StartsWith("car ghost")));
 
-                var prefs = JObject.Parse(File.ReadAllText(Path.Combine(dir, "player.prefs")));
+                var prefs = Prefs(dir);
                 string key = (string)prefs["CurrentVehicleKey"];
                 string[] saved = ((string)prefs[key.Substring(0, key.IndexOf('-')) + "_Replay"]).Split(';');
                 Assert.True(saved.Length > 400);   // a step each 0.02 s from the launch to the finish
@@ -55,46 +54,12 @@ public class GhostAndLoggerTests
 
     static float Z(string line) { return float.Parse(line.Substring(line.LastIndexOf(' ') + 1), CultureInfo.InvariantCulture); }
 
-    static string Label(List<string> screen, string path)
-    {
-        string head = "label UI Root/" + path + ": ";
-        return screen.Where(l => l.StartsWith(head)).Select(l => l.Substring(head.Length)).SingleOrDefault();
-    }
-
-    // Runs frames until the screen passes `done`, showing each screen to `seen`; returns that screen.
-    static List<string> Until(HostSession host, Func<List<string>, bool> done, float seconds, Action<List<string>> seen, int step = 1)
-    {
-        for (int frames = 0; frames < seconds * 50; frames += step)
-        {
-            var screen = host.Screen();
-            seen(screen);
-            if (done(screen)) return screen;
-            host.Send("frames " + step);
-        }
-        throw new TimeoutException(string.Join("\n", host.Screen()));
-    }
-
-    // Burnout, pre-stage, stage, launch control until green, a shift at 7500 rpm in each gear; the screen at the finish.
+    // A shift at 7500 rpm in each gear; the screen at the finish.
     static List<string> Drive(HostSession host, Action<List<string>> seen)
     {
-        Func<List<string>, string> tree = s => s.Single(l => l.StartsWith("tree ") && l.Contains("(you)"));
-        host.Send("press Shift");
-        host.Send("seconds 3.4");
-        host.Send("release");
-        Until(host, s => tree(s).Contains("prestage"), 40, seen, 10);
-        host.Send("press Shift");
-        Until(host, s => Label(s, "Play/shiftLabel") == "Shift", 10, seen);
-        host.Send("release");
-        host.Send("press LaunchControl");
-        Until(host, s => tree(s).Contains("green"), 30, seen);
-        host.Send("release");
-        for (int shift = 0; shift < 5; shift++)
-        {
-            Until(host, s => Z(s.Single(l => l.StartsWith("gauge UI Root/Play/normalTach/tachometer: "))) >= 7500, 10, seen);
-            foreach (var c in new[] { "press Shift", "frames 1", "release", "frames 1" }) host.Send(c);
-        }
-        var finished = Until(host, Finished, 60, seen, 5);
-        Until(host, s => s.Contains("screen RaceOver"), 10, s => { }, 10);
+        host.DriveRace(7500, seen: seen);
+        var finished = host.Until(Finished, 60, 5, seen);
+        host.Until(s => s.Contains("screen RaceOver"), 10, 10);
         return finished;
     }
 }
@@ -220,7 +185,7 @@ public class GhostAndLoggerRuleTests
         try
         {
             if (started)
-                using (var host = new HostSession(dir)) { host.Send("frames 30"); host.Send("click UIController.PickNorth"); }
+                using (var host = new HostSession(dir)) host.FirstStart(frames: 0);
             EngineHost.PrefsPath = Path.Combine(dir, "player.prefs");
             act();
         }

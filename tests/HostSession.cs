@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
+using Newtonsoft.Json.Linq;
 
 // Runs the built start (Host.dll, copied next to the tests) as a player would: one command a line on its
 // standard input, each answered by the lines it prints up to "ok" (or an "error: ..." line).
@@ -61,6 +64,175 @@ public sealed class HostSession : IDisposable
     }
 
     public List<string> Screen() => Send("screen");
+
+    // The saved PlayerPrefs of a start in `directory`, read as JSON.
+    public static JObject Prefs(string directory) => JObject.Parse(File.ReadAllText(Path.Combine(directory, "player.prefs")));
+    public JObject Prefs() => Prefs(Directory);
+
+    // Changes the saved PlayerPrefs in `directory` (between starts).
+    public static void EditPrefs(string directory, Action<JObject> change)
+    {
+        var prefs = Prefs(directory);
+        change(prefs);
+        File.WriteAllText(Path.Combine(directory, "player.prefs"), prefs.ToString());
+    }
+
+    // The text of the label at `path` under UI Root, or null when none is shown; `first`: the first of several (rows of a
+    // list share their path), else there must be one at most.
+    public static string Label(List<string> screen, string path, bool first = false)
+    {
+        string head = "label UI Root/" + path + ": ";
+        var texts = screen.Where(l => l.StartsWith(head)).Select(l => l.Substring(head.Length));
+        return first ? texts.FirstOrDefault() : texts.SingleOrDefault();
+    }
+
+    // The player's lane of the christmas tree, e.g. "tree left (you): prestage".
+    public static string MyTree(List<string> screen) => screen.Single(l => l.StartsWith("tree ") && l.Contains("(you)"));
+
+    // The timing board over the player's lane.
+    public static string MyTimingBoard(List<string> screen) => MyTree(screen).StartsWith("tree left") ? "Play/leftTimingBoard" : "Play/rightTimingBoard";
+
+    // The rpm the tach shows.
+    public static float Tach(List<string> screen)
+    {
+        string line = screen.Single(l => l.StartsWith("gauge UI Root/Play/normalTach/tachometer: "));
+        return float.Parse(line.Substring(line.LastIndexOf(' ') + 1), CultureInfo.InvariantCulture);
+    }
+
+    // Runs `step` frames at a time until the screen passes `done` (at most `seconds` of game time), showing each screen
+    // read to `seen`; returns that screen.
+    public List<string> Until(Func<List<string>, bool> done, float seconds, int step = 1, Action<List<string>> seen = null)
+    {
+        for (int frames = 0; frames < seconds * 50; frames += step)
+        {
+            var screen = Screen();
+            seen?.Invoke(screen);
+            if (done(screen)) return screen;
+            Send("frames " + step);
+        }
+        throw new TimeoutException("screen never showed what was waited for:\n" + string.Join("\n", Screen()));
+    }
+
+    // A first start: the game comes up and the home territory is picked; `frames` run after the pick.
+    public void FirstStart(string territory = "North", int frames = 5)
+    {
+        Send("frames 30");
+        Send("click UIController.Pick" + territory);
+        if (frames > 0) Send("frames " + frames);
+    }
+
+    // Buys for cash the car the dealership shows first in a class list (`classButton`, the UIController handler; null: the
+    // list the dealership opens on), `shown` frames after the list opens; `after` frames run after the buy.
+    public void BuyCar(string classButton = "ShowModernStreet", int shown = 10, int after = 60)
+    {
+        Send("click UIController.ShowDealership");
+        if (classButton != null)
+        {
+            Send("frames 10");
+            Send("click UIController." + classButton);
+        }
+        Send("frames " + shown);
+        Send("click UIController.BuyVehicleWithCash");
+        Send("frames " + after);
+    }
+
+    // A first start in the north, then a first car bought for cash out of the $25,000 granted (see BuyCar).
+    public void BuyFirstCar(string classButton = "ShowModernStreet")
+    {
+        FirstStart();
+        BuyCar(classButton);
+    }
+
+    // From the garage to the career races of the first race group, `frames` after the group opens.
+    public void ShowCareerRaces(int frames)
+    {
+        foreach (var c in new[] { "click UIController.TestRunNow", "frames 10", "click RaceScreen.ShowScreen raceGroups", "frames 10", "click RaceGroupDisplay.GoRacing" })
+            Send(c);
+        Send("frames " + frames);
+    }
+
+    // From the garage to the upgrade shop, its parts of one type (`filter`, e.g. "ForcedInduction") listed.
+    public void ShowUpgrades(string filter)
+    {
+        foreach (var c in new[] { "click UIController.ShowUpgrade", "frames 10", "click UpgradeListHandler.Apply" + filter + "Filter", "frames 10" })
+            Send(c);
+    }
+
+    // From the garage to a test-and-tune run: the race screen, then Test and tune.
+    public void StartTestAndTune()
+    {
+        foreach (var c in new[] { "click UIController.TestRunNow", "frames 10", "click RaceScreen.TestAndTune", "frames 10" })
+            Send(c);
+    }
+
+    // From the garage to the race of the event map's first tag (for a fresh player's car, the licence test).
+    public void RaceFirstEvent()
+    {
+        foreach (var c in new[] { "click UIController.LoadEventMap", "frames 10", "click raceTagPrefab(Clone)", "frames 10", "click RaceInfoScreen.RaceNow", "frames 10" })
+            Send(c);
+    }
+
+    // From the garage to the multiplayer lobby on the event map.
+    public void ShowMultiplayer()
+    {
+        foreach (var c in new[] { "click UIController.LoadEventMap", "frames 10", "click EventMap.ShowMultiplayer", "frames 60" })
+            Send(c);
+    }
+
+    // A touch on a race control for a frame, then a frame after it.
+    public void Tap(string control)
+    {
+        Send("press " + control);
+        Send("frames 1");
+        Send("release");
+        Send("frames 1");
+    }
+
+    // The start of a run as a player drives it: the burnout (Shift held 3.4 s: tyres at about 50, where the grip is best),
+    // the roll to pre-stage (looked for every `prestagePoll` frames), a creep into stage with Shift held (pro street staging),
+    // launch control held until the player's tree shows `releaseAt` (the green; an amber jumps the start). `stage` is told
+    // "burnout", "prestaged", "staged" and "launched" as the car gets there; `seen` is shown each screen read on the way.
+    public void Launch(string releaseAt = "green", int prestagePoll = 10, Action<string> stage = null, Action<List<string>> seen = null)
+    {
+        stage = stage ?? (s => { });
+        Send("press Shift");
+        Send("seconds 3.4");
+        Send("release");
+        stage("burnout");
+        Until(s => MyTree(s).Contains("prestage"), 40, prestagePoll, seen);
+        stage("prestaged");
+        Send("press Shift");
+        Until(s => Label(s, "Play/shiftLabel") == "Shift", 10, seen: seen);
+        Send("release");
+        stage("staged");
+        Send("press LaunchControl");
+        Until(s => MyTree(s).Contains(releaseAt), 30, seen: seen);
+        Send("release");
+        stage("launched");
+    }
+
+    // A run: Launch, then a tap on Shift once the tach reaches `shiftRpm`, in each of five gears.
+    public void DriveRace(float shiftRpm, string releaseAt = "green", Action<string> stage = null, Action<List<string>> seen = null)
+    {
+        Launch(releaseAt, 10, stage, seen);
+        for (int gear = 0; gear < 5; gear++)
+        {
+            Until(s => Tach(s) >= shiftRpm, 10, seen: seen);
+            Tap("Shift");
+        }
+    }
+
+    // Taps through the award messages shown; returns them in order.
+    public List<string> CloseAwards()
+    {
+        var seen = new List<string>();
+        for (var screen = Screen(); screen.Contains("panel awardWindow"); screen = Screen())
+        {
+            seen.Add(screen.Single(l => l.StartsWith("label UI Root/awardWindow/awardMessage: ")).Split(": ", 2)[1]);
+            Send("click UIController.CloseAward");
+        }
+        return seen;
+    }
 
     public void Dispose()
     {

@@ -1,29 +1,19 @@
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 // J15 and J16: hosting a race and the PIN pad; the friends panel, its chat and a friend challenge.
 // The network service is in-process, so this player is alone on it: no one joins, and friends are never online.
 public class MultiplayerTests
 {
-    static readonly string[] BuyCar =
-    {
-        "frames 30", "click UIController.PickNorth", "frames 5", "click UIController.ShowDealership", "frames 10",
-        "click UIController.ShowModernStreet", "frames 10", "click UIController.BuyVehicleWithCash", "frames 60",
-    };
-
     [Fact]
     public void HostingAPrivateRaceShowsItsPinAndStakesTheWagerOnTheChosenTreeAndAnUnknownPinIsNotFound()
     {
         using (var host = new HostSession())
         {
-            foreach (var step in BuyCar) host.Send(step);
-            host.Send("click UIController.LoadEventMap");
-            host.Send("frames 10");
-            host.Send("click EventMap.ShowMultiplayer");
-            host.Send("frames 60");
+            host.BuyFirstCar();
+            host.ShowMultiplayer();
             Assert.Contains("label UI Root/Multiplayer/raceCount: 0 races", host.Screen());
 
             host.Send("click Lobby.HostRace");
@@ -42,15 +32,12 @@ public class MultiplayerTests
             Assert.Contains("screen Play", screen);
             Assert.Contains("label UI Root/Play/proTreeLabel: Pro Tree", screen);
             Assert.Contains(screen, l => Regex.IsMatch(l, @"^label UI Root/infoBox/waitingLabel: Waiting for competitor to join\.\\nRace PIN: \d{6}$"));
-            Assert.Equal("4800", (string)JObject.Parse(File.ReadAllText(host.PrefsPath))["CashString"]);   // the $200 wager is staked
+            Assert.Equal("4800", (string)host.Prefs()["CashString"]);   // the $200 wager is staked
 
             host.Send("click UIController.PauseGame");
             host.Send("click UIController.ExitGame");
             host.Send("frames 30");
-            host.Send("click UIController.LoadEventMap");
-            host.Send("frames 10");
-            host.Send("click EventMap.ShowMultiplayer");
-            host.Send("frames 60");
+            host.ShowMultiplayer();
             host.Send("click Lobby.JoinPrivate");
             foreach (var digit in "4321") host.Send("click EnterPINScreen.Entry " + digit);
             host.Send("click EnterPINScreen.Done");
@@ -66,13 +53,13 @@ public class MultiplayerTests
         string dir = HostSession.NewDirectory();
         try
         {
-            using (var first = new HostSession(dir)) foreach (var step in BuyCar) first.Send(step);
+            using (var first = new HostSession(dir)) first.BuyFirstCar();
             // The player has logged in before and has a friend from an earlier race.
-            string path = Path.Combine(dir, "player.prefs");
-            var prefs = JObject.Parse(File.ReadAllText(path));
-            prefs["PlayerId"] = 4711;
-            prefs["Friends"] = "815#Jessie";
-            File.WriteAllText(path, prefs.ToString());
+            HostSession.EditPrefs(dir, prefs =>
+            {
+                prefs["PlayerId"] = 4711;
+                prefs["Friends"] = "815#Jessie";
+            });
 
             using (var host = new HostSession(dir))
             {

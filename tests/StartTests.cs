@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 // J1: starting the game.
@@ -26,7 +25,7 @@ public class StartTests
                 Assert.DoesNotContain("panel territoryPicker", screen);
                 Assert.Contains(screen, l => l.StartsWith("label UI Root/awardWindow/awardMessage: Welcome to the WEST!"));
             }
-            Assert.Equal(4, (int)JObject.Parse(File.ReadAllText(Path.Combine(dir, "player.prefs")))["HomeTerritory"]);   // Territory.WEST
+            Assert.Equal(4, (int)HostSession.Prefs(dir)["HomeTerritory"]);   // Territory.WEST
 
             // The next start keeps the territory and the balances (the welcome spin token too): no picker, no new grant.
             using (var again = new HostSession(dir))

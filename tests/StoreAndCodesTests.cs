@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 // J13 slot machine, J17 store and membership, J18 codes and the beta lock.
@@ -18,9 +17,7 @@ public class StoreAndCodesTests
     {
         using (var host = new HostSession())
         {
-            host.Send("frames 30");
-            host.Send("click UIController.PickNorth");
-            host.Send("frames 5");
+            host.FirstStart();
             host.Send("click UIController.ShowSpinScreen");
             host.Send("frames 2");
             Assert.Contains("label UI Root/spinScreen/spinBalanceLabel: 1", host.Screen());
@@ -60,20 +57,15 @@ public class StoreAndCodesTests
         string dir = HostSession.NewDirectory();
         try
         {
-            using (var host = new HostSession(dir))
-            {
-                host.Send("frames 30");
-                host.Send("click UIController.PickNorth");
-                host.Send("frames 5");
-            }
+            using (var host = new HostSession(dir)) host.FirstStart();
             // A Gold VIP member whose pass ran out yesterday, saved as the game saves it (plain values).
-            string path = Path.Combine(dir, "player.prefs");
-            var prefs = JObject.Parse(File.ReadAllText(path));
-            prefs["UsedKeys"] = (string)prefs["UsedKeys"] + "IsMember}int|ML}int|VED}long|";
-            prefs["IsMember"] = 1;
-            prefs["ML"] = (int)MemberLevel.Gold;
-            prefs["VED"] = DateTime.Now.AddDays(-1).Ticks.ToString();
-            File.WriteAllText(path, prefs.ToString());
+            HostSession.EditPrefs(dir, vip =>
+            {
+                vip["UsedKeys"] = (string)vip["UsedKeys"] + "IsMember}int|ML}int|VED}long|";
+                vip["IsMember"] = 1;
+                vip["ML"] = (int)MemberLevel.Gold;
+                vip["VED"] = DateTime.Now.AddDays(-1).Ticks.ToString();
+            });
 
             using (var host = new HostSession(dir))
             {
@@ -95,7 +87,7 @@ public class StoreAndCodesTests
                 Assert.Contains(Gold + "0", screen);
                 Assert.Contains(Cash + "$25,000", screen);
             }
-            prefs = JObject.Parse(File.ReadAllText(path));
+            var prefs = HostSession.Prefs(dir);
             Assert.Equal(0, (int)prefs["IsMember"]);
             Assert.Equal((int)MemberLevel.None, (int)prefs["ML"]);
             Assert.Equal("-1", (string)prefs["VED"]);
@@ -142,7 +134,7 @@ public class StoreAndCodesTests
                     Assert.Contains("label UI Root/messageScreen/messageLabel: Invalid BETA PIN.", screen);
                     Assert.Contains("panel enterCode", screen);
                 }
-            Assert.Null(JObject.Parse(File.ReadAllText(Path.Combine(dir, "player.prefs")))["BUL"]);
+            Assert.Null(HostSession.Prefs(dir)["BUL"]);
         }
         finally { Directory.Delete(dir, true); }
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -22,9 +21,8 @@ public class TuneDynoTests
         {
             using (var host = new HostSession(dir))
             {
-                foreach (var c in new[] { "frames 30", "click UIController.PickNorth", "frames 5", "click UIController.ShowDealership", "frames 10",
-                    "click UIController.ShowModernStreet", "frames 10", "click UIController.BuyVehicleWithCash", "frames 60",
-                    "click UIController.ShowTune", "frames 10", "click TuneScreen.NextPage", "click TuneScreen.BuyLaunch" })
+                host.BuyFirstCar();
+                foreach (var c in new[] { "click UIController.ShowTune", "frames 10", "click TuneScreen.NextPage", "click TuneScreen.BuyLaunch" })
                     host.Send(c);
                 var screen = host.Screen();
                 Assert.Contains("label UI Root/Tune/currentLabel: Launch", screen);
@@ -50,10 +48,9 @@ public class TuneDynoTests
                 Assert.Contains("label UI Root/messageScreen/messageLabel: You don't have enough gold. You can purchase some here.", screen);
 
                 // The licence test opens the events; the day's first race of an event earns the daily dyno run.
-                foreach (var c in new[] { "click UIController.LoadEventMap", "frames 10", "click raceTagPrefab(Clone)", "frames 10", "click RaceInfoScreen.RaceNow", "frames 10" })
-                    host.Send(c);
+                host.RaceFirstEvent();
                 Drive(host);
-                var awards = CloseAwards(host);
+                var awards = host.CloseAwards();
                 Assert.Contains("You just earned your \\n Street license!", awards);
                 Assert.DoesNotContain("You've earned your daily dyno run!", awards);   // not for the licence test
                 host.Send("click UIController.LoadEventMap");
@@ -61,7 +58,7 @@ public class TuneDynoTests
                 string tag = host.Screen().Single(l => l.EndsWith("/raceTagPrefab(Clone)/title: Quick Race")).Split('/')[2];
                 foreach (var c in new[] { "click " + tag + "/raceTagPrefab(Clone)", "frames 10", "click RaceInfoScreen.RaceNow", "frames 10" }) host.Send(c);
                 Drive(host);
-                Assert.Contains("You've earned your daily dyno run!", CloseAwards(host));
+                Assert.Contains("You've earned your daily dyno run!", host.CloseAwards());
             }
 
             string maxHP;
@@ -98,51 +95,11 @@ public class TuneDynoTests
         finally { Directory.Delete(dir, true); }
     }
 
-    static List<string> Until(HostSession host, Func<List<string>, bool> done, float seconds, int step = 1)
-    {
-        for (int frames = 0; frames < seconds * 50; frames += step)
-        {
-            var screen = host.Screen();
-            if (done(screen)) return screen;
-            host.Send("frames " + step);
-        }
-        throw new TimeoutException("never shown:\n" + string.Join("\n", host.Screen()));
-    }
-
-    static string Mine(List<string> screen) => screen.Single(l => l.StartsWith("tree ") && l.Contains("(you)"));
-
-    static float Rpm(List<string> screen) =>
-        float.Parse(screen.Single(l => l.StartsWith("gauge UI Root/Play/normalTach/tachometer: ")).Split(' ').Last(), CultureInfo.InvariantCulture);
-
-    // The race as CareerTests drives it: burnout, stage, launch control to the green, a shift near the limiter (7400) in each gear.
+    // The race as CareerTests drives it: a shift near the limiter (7400) in each gear.
     static void Drive(HostSession host)
     {
-        foreach (var c in new[] { "press Shift", "seconds 3.4", "release" }) host.Send(c);
-        Until(host, s => Mine(s).Contains("prestage"), 40, 10);
-        host.Send("press Shift");
-        Until(host, s => s.Contains("label UI Root/Play/shiftLabel: Shift"), 10);
-        host.Send("release");
-        host.Send("press LaunchControl");
-        Until(host, s => Mine(s).Contains("green"), 30);
-        host.Send("release");
-        for (int gear = 0; gear < 5; gear++)
-        {
-            Until(host, s => Rpm(s) >= 7300, 10);
-            foreach (var c in new[] { "press Shift", "frames 1", "release", "frames 1" }) host.Send(c);
-        }
-        Until(host, s => s.Contains("screen RaceOver"), 60, 10);
-    }
-
-    // The award messages the player taps through.
-    static List<string> CloseAwards(HostSession host)
-    {
-        var seen = new List<string>();
-        for (var screen = host.Screen(); screen.Contains("panel awardWindow"); screen = host.Screen())
-        {
-            seen.Add(screen.Single(l => l.StartsWith("label UI Root/awardWindow/awardMessage: ")).Split(": ", 2)[1]);
-            host.Send("click UIController.CloseAward");
-        }
-        return seen;
+        host.DriveRace(7300);
+        host.Until(s => s.Contains("screen RaceOver"), 60, 10);
     }
 
     static void InGame(string prefs, Action act)

@@ -1,5 +1,4 @@
 using System.IO;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 // J4: upgrades.
@@ -13,10 +12,8 @@ public class UpgradeTests
         {
             using (var host = new HostSession(dir))
             {
-                foreach (var c in new[] { "frames 30", "click UIController.PickNorth", "frames 5", "click UIController.ShowDealership", "frames 10",
-                    "click UIController.ShowModernStreet", "frames 10", "click UIController.BuyVehicleWithCash", "frames 60",
-                    "click UIController.ShowUpgrade", "frames 10", "click UpgradeListHandler.ApplyForcedInductionFilter", "frames 10" })
-                    host.Send(c);
+                host.BuyFirstCar();
+                host.ShowUpgrades("ForcedInduction");
                 var screen = host.Screen();
                 Assert.Contains("screen Upgrade", screen);
                 Assert.Contains("label UI Root/topHeader/cash: $5,000", screen);
@@ -39,7 +36,7 @@ public class UpgradeTests
                 Assert.Contains("label UI Root/messageScreen/messageLabel: Looks like you're out of cash! You can buy gold to continue", screen);
                 Assert.Contains("label UI Root/topHeader/cash: $1,500", screen);
             }
-            var prefs = JObject.Parse(File.ReadAllText(Path.Combine(dir, "player.prefs")));
+            var prefs = HostSession.Prefs(dir);
             Assert.Equal("24,1", (string)prefs[(string)prefs["CurrentVehicleKey"] + "Modifications"]);   // the blower alone, installed
         }
         finally { Directory.Delete(dir, true); }
