@@ -11,12 +11,10 @@ namespace Crosstales.BadWord
     [Flags]
     public enum ManagerMask
     {
-        None = 0,
         BadWord = 1,
         Domain = 2,
         Capitalization = 4,
-        Punctuation = 8,
-        All = BadWord | Domain | Capitalization | Punctuation
+        Punctuation = 8
     }
 
     public static class MultiManager

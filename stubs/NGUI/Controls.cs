@@ -12,12 +12,6 @@ public class UIButton : MonoBehaviour
     public Color pressed = new Color(1f, 1f, 1f, 1f);
     public Color disabledColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 
-    public bool isEnabled
-    {
-        get { return enabled; }
-        set { enabled = value; UpdateColor(value, true); }
-    }
-
     /// <summary>Gives the button's widget (on this object, else its "Background" child) the normal or disabled colour.</summary>
     public void UpdateColor(bool shouldBeEnabled, bool immediate)
     {
@@ -60,15 +54,11 @@ public class UISlider : MonoBehaviour
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
     public float cellWidth = 200f;
-    public float cellHeight = 200f;
     /// <summary>Set to lay the children out on the next Update.</summary>
     public bool repositionNow;
 
-    /// <summary>Places the active children one cell apart, in child order, in a row or a column.</summary>
+    /// <summary>Places the active children one cell apart, in child order, in a row.</summary>
     public void Reposition()
     {
         int n = 0;
@@ -77,9 +67,7 @@ public class UIGrid : MonoBehaviour
             Transform t = transform.GetChild(i);
             if (!t.gameObject.activeSelf) continue;
             float z = t.localPosition.z;
-            t.localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * n, 0f, z)
-                : new Vector3(0f, -cellHeight * n, z);
+            t.localPosition = new Vector3(cellWidth * n, 0f, z);
             n++;
         }
     }

@@ -83,13 +83,6 @@ public class EventDelegate
         if (list != null && del != null && !list.Contains(del)) list.Add(del);
     }
 
-    public static void Set(List<EventDelegate> list, EventDelegate del)
-    {
-        if (list == null) return;
-        list.Clear();
-        Add(list, del);
-    }
-
     public static void Clear(List<EventDelegate> list)
     {
         if (list != null) list.Clear();

@@ -9,33 +9,28 @@ namespace ExitGames.Client.Photon.Chat
     public enum ChatState
     {
         Uninitialized, ConnectingToNameServer, ConnectedToNameServer, Authenticating, Authenticated,
-        DisconnectingFromNameServer, ConnectingToFrontEnd, ConnectedToFrontEnd, DisconnectingFromFrontEnd,
-        QueuedComingFromFrontEnd, Disconnecting, Disconnected
+        ConnectingToFrontEnd, ConnectedToFrontEnd, Disconnecting, Disconnected
     }
 
     public static class ChatUserStatus
     {
-        public const int Offline = 0, Invisible = 1, Online = 2, Away = 3, DND = 4, LFG = 5, Playing = 6;
+        public const int Offline = 0, Online = 2, Playing = 6;
     }
 
     public class AuthenticationValues
     {
         public string UserId { get; set; }
-        public AuthenticationValues() { }
         public AuthenticationValues(string userId) { UserId = userId; }
     }
 
     public interface IChatClientListener
     {
-        void DebugReturn(DebugLevel level, string message);
         void OnDisconnected();
         void OnConnected();
         void OnChatStateChange(ChatState state);
-        void OnGetMessages(string channelName, string[] senders, object[] messages);
         void OnPrivateMessage(string sender, object message, string channelName);
         void OnSubscribed(string[] channels, bool[] results);
         void OnUnsubscribed(string[] channels);
-        void OnStatusUpdate(string user, int status, bool gotMessage, object message);
     }
 
     public class ChatClient

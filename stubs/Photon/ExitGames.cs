@@ -13,7 +13,7 @@ namespace ExitGames.Client.Photon
         }
     }
 
-    public enum ConnectionProtocol { Udp = 0, Tcp = 1 }
+    public enum ConnectionProtocol { Udp = 0 }
 
-    public enum DebugLevel { OFF = 0, ERROR = 1, WARNING = 2, INFO = 3, ALL = 5 }
+    public enum DebugLevel { }
 }

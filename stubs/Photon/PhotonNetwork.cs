@@ -9,14 +9,11 @@ using UnityEngine;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 using Object = UnityEngine.Object;
 
-public enum ConnectionState { Disconnected, Connecting, Connected, Disconnecting, InitializingApplication }
+public enum ConnectionState { Disconnected, Connecting, Connected }
 
-public enum DisconnectCause { ExceptionOnConnect, SecurityExceptionOnConnect, DisconnectByServerTimeout, DisconnectByClientTimeout, DisconnectByServerLogic, DisconnectByServerUserLimit, InvalidAuthentication, MaxCcuReached, InvalidRegion, Exception, InternalReceiveException }
+public enum DisconnectCause { }
 
-public class TypedLobby
-{
-    public string Name;
-}
+public class TypedLobby { }
 
 public class RoomOptions
 {
@@ -283,7 +280,6 @@ public static class PhotonNetwork
         if (pump == null)
         {
             var g = new GameObject("PhotonMono");
-            g.hideFlags = HideFlags.HideAndDontSave;
             Object.DontDestroyOnLoad(g);
             pump = g.AddComponent<PhotonPump>();
         }

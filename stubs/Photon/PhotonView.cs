@@ -26,12 +26,6 @@ public class PhotonStream
     readonly List<object> data = new List<object>();
     int read;
 
-    public PhotonStream(bool write, object[] incoming)
-    {
-        isWriting = write;
-        if (incoming != null) data.AddRange(incoming);
-    }
-
     public bool isWriting { get; private set; }
 
     public void Serialize(ref Vector3 v) { if (isWriting) data.Add(v); else v = (Vector3)data[read++]; }

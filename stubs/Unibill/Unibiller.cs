@@ -6,7 +6,7 @@ using System;
 using Unibill.Impl;
 
 // Global: UIController names it without importing Unibill.
-public enum UnibillState { SUCCESS, SUCCESS_WITH_ERRORS, CRITICAL_ERROR }
+public enum UnibillState { SUCCESS, CRITICAL_ERROR }
 
 namespace Unibill
 {
@@ -66,5 +66,5 @@ namespace Unibill
 
 namespace Unibill.Impl
 {
-    public enum BillerErrors { NONE }
+    public enum BillerErrors { }
 }

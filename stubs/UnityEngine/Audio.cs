@@ -6,7 +6,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; set; }
-        public AudioClip() { name = ""; }
     }
     public class AudioSource : Behaviour
     {
@@ -30,7 +29,6 @@ namespace UnityEngine
     }
     public class AudioListener : Behaviour
     {
-        public static float volume = 1f;
         public static bool pause;
     }
 

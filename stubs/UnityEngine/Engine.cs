@@ -16,14 +16,13 @@ namespace UnityEngine
         internal static int frameCount;
 
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal class Inv { public MonoBehaviour owner; public string name; public double at; public float repeat; }
+        internal class Inv { public MonoBehaviour owner; public string name; public double at; }
         internal static readonly List<Inv> invokes = new List<Inv>();
         static readonly List<Object> pendingDestroy = new List<Object>();
         static readonly List<KeyValuePair<double, Object>> delayedDestroy = new List<KeyValuePair<double, Object>>();
         internal static readonly Dictionary<int, KeyValuePair<string, Action>> scenes = new Dictionary<int, KeyValuePair<string, Action>>();
         internal static Action<string> additiveFallback;
         internal static object pendingLevel; internal static bool pendingAdditive;
-        internal static int loadedLevel; internal static string loadedLevelName = "";
 
         internal static IEnumerable<GameObject> SceneObjects() { return all.ToArray().Where(g => !g.destroyed && !g.IsAsset); }
 
@@ -57,12 +56,12 @@ namespace UnityEngine
             if (name == "OnEnable") { if (b.on) return; b.on = true; }
             if (name == "OnDisable") { if (!b.on) return; b.on = false; }
             var r = Invoke(b, name, null, false, out _);
-            if (r is IEnumerator e && b is MonoBehaviour mb) StartCoroutine(mb, e, name);
+            if (r is IEnumerator e && b is MonoBehaviour mb) StartCoroutine(mb, e);
         }
         internal static bool Send(MonoBehaviour b, string name, object arg)
         {
             var r = Invoke(b, name, arg, true, out bool found);
-            if (r is IEnumerator e) StartCoroutine(b, e, name);
+            if (r is IEnumerator e) StartCoroutine(b, e);
             return found;
         }
 
@@ -87,7 +86,7 @@ namespace UnityEngine
                     if (o.activeInHierarchy != now) break;   // changed again by an earlier Awake/OnEnable
                     if (!(c is Behaviour b) || b.destroyed) continue;
                     if (now) Wake(b);
-                    else { Call(b, "OnDisable"); if (b is MonoBehaviour mb) StopCoroutines(mb, x => true); }
+                    else { Call(b, "OnDisable"); if (b is MonoBehaviour mb) StopCoroutines(mb); }
                 }
         }
         internal static void WakeScene()
@@ -118,7 +117,7 @@ namespace UnityEngine
                 if (c is Behaviour b) { Call(b, "OnDisable"); if (b.awoken) Call(b, "OnDestroy"); }
                 c.destroyed = true;
                 c.gameObject?.components.Remove(c);
-                if (c is MonoBehaviour mb) { StopCoroutines(mb, x => true); invokes.RemoveAll(i => i.owner == (object)mb); }
+                if (c is MonoBehaviour mb) { StopCoroutines(mb); invokes.RemoveAll(i => i.owner == (object)mb); }
             }
             else o.destroyed = true;
         }
@@ -130,7 +129,7 @@ namespace UnityEngine
             foreach (var c in g.components)
             {
                 c.destroyed = true;
-                if (c is MonoBehaviour mb) { StopCoroutines(mb, x => true); invokes.RemoveAll(i => i.owner == (object)mb); }
+                if (c is MonoBehaviour mb) { StopCoroutines(mb); invokes.RemoveAll(i => i.owner == (object)mb); }
             }
             g.destroyed = true;
             all.Remove(g);
@@ -207,19 +206,19 @@ namespace UnityEngine
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (!owner.gameObject.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because " + owner.name + " is inactive"); return null; }
-            var c = new Coroutine { owner = owner, root = routine, method = method };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             coroutines.Add(c);
             Step(c);
             return c;
         }
-        internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (var c in coroutines) if (c.owner == (object)owner && which(c)) c.done = true;
+            foreach (var c in coroutines) if (c.owner == (object)owner) c.done = true;
         }
         static void Step(Coroutine c)
         {
@@ -296,7 +295,7 @@ namespace UnityEngine
             RunCoroutines(1);
             foreach (var i in invokes.Where(i => time >= i.at - 1e-6).ToArray())
             {
-                if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
+                invokes.Remove(i);
                 if (!i.owner.destroyed) Invoke(i.owner, i.name, null, false);
             }
             foreach (var d in delayedDestroy.Where(d => time >= d.Key).ToArray()) { delayedDestroy.Remove(d); ScheduleDestroy(d.Value, 0); }
@@ -321,7 +320,6 @@ namespace UnityEngine
             {
                 foreach (var g in SceneObjects().Where(x => x.transform.parent == null && !x.keepOnLoad).ToArray()) DestroyNow(g);
                 pendingDestroy.Clear(); delayedDestroy.Clear();
-                loadedLevel = index; loadedLevelName = scene.Key;
             }
             deferAwake = true;
             try

@@ -1,7 +1,6 @@
 // Not part of Unity: the calls the start (host/) makes to drive this engine stand-in.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {

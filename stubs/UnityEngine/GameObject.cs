@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: GameObject (components, activation, messages, Find).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -14,7 +13,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
         public GameObject(string name, params Type[] types)
         {
@@ -75,12 +73,6 @@ namespace UnityEngine
         static bool Live(Component c) { return !c.destroyed; }
         public T GetComponent<T>() { foreach (var c in components) if (c is T t && Live(c)) return t; return default(T); }
         public Component GetComponent(Type type) { foreach (var c in components) if (type.IsInstanceOfType(c) && Live(c)) return c; return null; }
-        public Component GetComponent(string type) { foreach (var c in components) if (Live(c) && HasTypeName(c.GetType(), type)) return c; return null; }
-        static bool HasTypeName(Type t, string n)
-        {
-            for (; t != null; t = t.BaseType) if (t.Name == n) return true;
-            return false;
-        }
         public T[] GetComponents<T>() { return components.Where(Live).OfType<T>().ToArray(); }
 
         IEnumerable<GameObject> Tree(bool inactive)
@@ -90,7 +82,6 @@ namespace UnityEngine
             foreach (var ch in transform.children.ToArray())
                 foreach (var g in ch.gameObject.Tree(inactive)) yield return g;
         }
-        public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Tree(includeInactive || IsAsset).SelectMany(g => g.GetComponents<T>()).ToArray(); }
         public T GetComponentInParent<T>()
@@ -100,7 +91,6 @@ namespace UnityEngine
         }
 
         public void SendMessage(string m) { SendMessage(m, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string m, object v) { SendMessage(m, v, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string m, SendMessageOptions o) { SendMessage(m, null, o); }
         public void SendMessage(string m, object v, SendMessageOptions o)
         {
@@ -109,12 +99,6 @@ namespace UnityEngine
                 foreach (var c in components.ToArray())
                     if (c is MonoBehaviour b && !b.destroyed) any |= EngineCore.Send(b, m, v);
             if (!any && o == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + m + " has no receiver on " + name);
-        }
-        public void BroadcastMessage(string m) { BroadcastMessage(m, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string m, object v) { BroadcastMessage(m, v, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string m, object v, SendMessageOptions o)
-        {
-            foreach (var g in Tree(false).ToArray()) g.SendMessage(m, v, SendMessageOptions.DontRequireReceiver);
         }
 
         public static GameObject Find(string name)
@@ -130,7 +114,5 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return EngineCore.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
     }
 }

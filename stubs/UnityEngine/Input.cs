@@ -3,13 +3,13 @@ using System;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Stationary, Ended }
     public struct Touch
     {
         public Vector2 position;
         public TouchPhase phase;
     }
-    public enum KeyCode { None = 0, R = 114 }
+    public enum KeyCode { R = 114 }
 
     public static class Input
     {

@@ -12,9 +12,7 @@ namespace UnityEngine
         internal bool destroyed;
         string _name;
         public virtual string name { get { return _name; } set { _name = value; } }
-        public HideFlags hideFlags;
 
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
         public override int GetHashCode() { return id; }
         public override bool Equals(object o) { return o is Object ob ? this == ob : o == null && destroyed; }
@@ -70,18 +68,11 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public Component GetComponent(Type t) { return go.GetComponent(t); }
-        public Component GetComponent(string t) { return go.GetComponent(t); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
         public void SendMessage(string m) { go.SendMessage(m); }
-        public void SendMessage(string m, object v) { go.SendMessage(m, v); }
-        public void SendMessage(string m, SendMessageOptions o) { go.SendMessage(m, o); }
-        public void SendMessage(string m, object v, SendMessageOptions o) { go.SendMessage(m, v, o); }
-        public void BroadcastMessage(string m) { go.BroadcastMessage(m); }
-        public void BroadcastMessage(string m, object v) { go.BroadcastMessage(m, v); }
     }
 
     public class Behaviour : Component
@@ -101,7 +92,6 @@ namespace UnityEngine
         public bool isActiveAndEnabled { get { return _enabled && go != null && go.activeInHierarchy; } }
     }
 
-    public enum HideFlags { None = 0, HideAndDontSave = 61 }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -110,11 +100,6 @@ namespace UnityEngine
         public Type m_Type0;
         public RequireComponent(Type t) { m_Type0 = t; }
     }
-    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 
-    public class UnityException : Exception
-    {
-        public UnityException() { }
-        public UnityException(string m) : base(m) { }
-    }
+    public class UnityException : Exception { }
 }

@@ -3,37 +3,27 @@ using System;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Force = 0, Acceleration = 5 }
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        FreezePositionX = 2, FreezePositionZ = 8, FreezeRotationY = 32, FreezeRotationZ = 64
     }
     public class Rigidbody : Component
     {
         public float mass = 1f, drag, angularDrag = 0.05f;
-        public Vector3 velocity, angularVelocity, centerOfMass;
-        public bool isKinematic, useGravity = true;
+        public Vector3 velocity;
+        public bool isKinematic;
         public RigidbodyConstraints constraints;
         Vector3 force, accel;
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
         public void AddForce(Vector3 f, ForceMode mode)
         {
             if (isKinematic) return;
-            switch (mode)
-            {
-                case ForceMode.Force: force += f; break;
-                case ForceMode.Acceleration: accel += f; break;
-                case ForceMode.Impulse: velocity += f / mass; Freeze(); break;
-                case ForceMode.VelocityChange: velocity += f; Freeze(); break;
-            }
+            if (mode == ForceMode.Acceleration) accel += f; else force += f;
         }
-        public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f)); }
-        public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.TransformDirection(f), mode); }
         // No rotation is simulated: a force at a point moves the body as a whole.
         public void AddForceAtPosition(Vector3 f, Vector3 p) { AddForce(f); }
         public void AddForceAtPosition(Vector3 f, Vector3 p, ForceMode mode) { AddForce(f, mode); }
@@ -42,7 +32,6 @@ namespace UnityEngine
         void Freeze()
         {
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0;
-            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0;
         }
         // One fixed step (run by the frame loop after FixedUpdate). Gravity and ground contact are not
@@ -64,7 +53,6 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled = true;
         public PhysicMaterial material;
     }
     public class BoxCollider : Collider { public Vector3 center; }
@@ -74,7 +62,6 @@ namespace UnityEngine
     {
         public Vector3 point;
         public Collider collider;
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public static class Physics

@@ -41,7 +41,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float d) { return D.TryGetValue(key, out var v) && v.Type == JTokenType.Float ? (float)v : d; }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string d) { return D.TryGetValue(key, out var v) && v.Type == JTokenType.String ? (string)v : d; }
-        public static bool HasKey(string key) { return D.ContainsKey(key); }
         public static void DeleteKey(string key) { if (D.Remove(key)) Save(); }
         public static void DeleteAll() { D.Clear(); Save(); }
     }

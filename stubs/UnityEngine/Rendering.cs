@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: rendering objects (nothing is drawn; values are stored for the game to read back).
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -22,18 +21,14 @@ namespace UnityEngine
         T Get<T>(string n, T d) { return props.TryGetValue(n, out var v) && v is T t ? t : d; }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public bool HasProperty(string n) { return true; }
         public void CopyPropertiesFromMaterial(Material m) { props = new Dictionary<string, object>(m.props); }
         public void SetColor(string n, Color c) { props[n] = c; }
         public Color GetColor(string n) { return Get(n, Color.white); }
         public void SetTexture(string n, Texture t) { props[n] = t; }
         public Texture GetTexture(string n) { return Get<Texture>(n, null); }
         public void SetFloat(string n, float f) { props[n] = f; }
-        public float GetFloat(string n) { return Get(n, 0f); }
         public void SetTextureScale(string n, Vector2 s) { props[n + "#scale"] = s; }
-        public Vector2 GetTextureScale(string n) { return Get(n + "#scale", Vector2.one); }
         public void SetTextureOffset(string n, Vector2 o) { props[n + "#offset"] = o; }
-        public Vector2 GetTextureOffset(string n) { return Get(n + "#offset", Vector2.zero); }
     }
 
     public class Texture : Object
@@ -72,35 +67,13 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public Matrix4x4 projectionMatrix = Matrix4x4.identity;
-        // The first enabled camera tagged MainCamera (else any enabled camera) on an active object.
-        public static Camera main
-        {
-            get
-            {
-                var all = Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
-                return all.FirstOrDefault(c => c.gameObject.tag == "MainCamera") ?? all.FirstOrDefault();
-            }
-        }
         float Focal { get { return Screen.height / 2f / Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2); } }
-        // Pinhole projection from the camera's transform (z: distance in front of the camera).
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            var v = transform.InverseTransformPoint(p);
-            float z = Math.Abs(v.z) < 1e-5f ? 1e-5f : v.z;
-            return new Vector3(Screen.width / 2f + v.x * Focal / z, Screen.height / 2f + v.y * Focal / z, v.z);
-        }
         public Ray ScreenPointToRay(Vector3 s)
         {
             return new Ray(transform.position, transform.TransformDirection(new Vector3(s.x - Screen.width / 2f, s.y - Screen.height / 2f, Focal)));
         }
         public void ResetProjectionMatrix() { projectionMatrix = Matrix4x4.identity; }
         public void ResetWorldToCameraMatrix() { }
-    }
-
-    public class Light : Behaviour
-    {
-        public Color color = Color.white;
-        public float intensity = 1f;
     }
 
     public static class RenderSettings

@@ -9,7 +9,6 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>();
         static readonly Dictionary<string, Object> blanks = new Dictionary<string, Object>();
         public static Object Load(string path) { return Load(path, typeof(Object)); }
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path, Type type)
         {
             if (registered.TryGetValue(path, out var o) && o)

@@ -8,7 +8,6 @@ namespace UnityEngine
         public static float time { get { return (float)EngineCore.time; } }
         public static float deltaTime { get { return EngineCore.deltaTime; } }
         public static float realtimeSinceStartup { get { return (float)EngineCore.unscaledTime; } }
-        public static float fixedDeltaTime { get { return EngineCore.fixedDeltaTime; } }
         public static float timeScale { get { return EngineCore.timeScale; } set { EngineCore.timeScale = Math.Max(0, value); } }
         public static int frameCount { get { return EngineCore.frameCount; } }
     }
@@ -19,7 +18,6 @@ namespace UnityEngine
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         // inclusive of max: draw over 2^24+1 steps so both ends can come up
         public static float Range(float min, float max) { return min + rng.Next(0x1000001) / (float)0x1000000 * (max - min); }
-        public static float value { get { return (float)rng.NextDouble(); } }
     }
 
     public static class Debug

@@ -11,7 +11,6 @@ namespace UnityEngine
     public class WWWForm
     {
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-        public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
         public void AddField(string name, string value) { fields.Add(new KeyValuePair<string, string>(name, value ?? "")); }
         public void AddField(string name, int value) { AddField(name, value.ToString()); }
         public byte[] data
@@ -25,7 +24,7 @@ namespace UnityEngine
         }
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
         static HttpClient client;
         internal static int inFlight;
@@ -64,9 +63,7 @@ namespace UnityEngine
         }
         public bool isDone { get { return done; } }
         public string error { get { return done ? _error : null; } }
-        public byte[] bytes { get { return done ? _bytes : new byte[0]; } }
         public string text { get { return done ? Encoding.UTF8.GetString(_bytes) : ""; } }
-        public void Dispose() { }
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s).Replace("%20", "+"); }
     }
 }
