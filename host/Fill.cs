@@ -169,7 +169,7 @@ public static class Fill
         {
             var named = built.Select(c => c.gameObject).Distinct().Where(g => string.Equals(g.name, name, StringComparison.OrdinalIgnoreCase)).ToList();
             var own = named.FirstOrDefault(g => Within(g.transform, owner.transform));
-            if (own != null || named.Count > 0) return own ?? named[0];
+            if (named.Count > 0) return own ?? named[0];
             return Blank(owner, name);
         }
         if (typeof(Component).IsAssignableFrom(t))

@@ -49,13 +49,16 @@ public static class Scene
         };
     }
 
-    public static GameObject Obj(string name, Transform parent, bool active, params Type[] parts)
+    static GameObject Obj(string name, Transform parent, bool active, params Type[] parts)
     {
         var g = new GameObject(name, parts);
         if (parent != null) g.transform.SetParent(parent, false);
         g.SetActive(active);
         return g;
     }
+
+    // The screen object of that name.
+    static Transform S(UIController ui, string n) => ui.screens.First(s => s.name == n).transform;
 
     static void BuildMain(bool requireKey)
     {
@@ -87,19 +90,19 @@ public static class Scene
         // The Race screen's pages (RaceScreen.ShowScreen): test and tune ("Tune", which TestRunNow shows) and
         // the championship groups. The career race list beside them is active in the scene, so its Start
         // registers it the first time the screen shows; GoRacing fills it and hides the pages.
-        var race = ui.screens.First(s => s.name == "Race").transform;
+        var race = S(ui, "Race");
         Obj("careerRaces", race, true, typeof(CareerRaceListHandler), typeof(ItemList));
         race.GetComponent<RaceScreen>().pages = new[] { Obj("Tune", race, true), Obj("raceGroups", race, true, typeof(RaceGroupListHandler), typeof(ItemList)) };
         // The upgrade list sits inside Upgrade beside the type menu (BackToMain hides only the list);
         // the scene makes it a recycling carousel with its spacing.
-        var upgrades = Obj("list", ui.screens.First(s => s.name == "Upgrade").transform, false, typeof(ItemList)).GetComponent<ItemList>();
+        var upgrades = Obj("list", S(ui, "Upgrade"), false, typeof(ItemList)).GetComponent<ItemList>();
         upgrades.recycle = true;
         upgrades.spacing = 300;
         // The results screen's pages: the timeslip, the winnings and the car's wear and repair.
-        var over = ui.screens.First(s => s.name == "RaceOver").transform;
+        var over = S(ui, "RaceOver");
         foreach (var page in new[] { "Timeslip", "Winnings", "Vehicle" }) Obj(page, over, false);
         // Race controls: 3D objects the touch holds (MobileCarControllerProxy reads the ray's hit name).
-        var play = ui.screens.First(s => s.name == "Play").transform;
+        var play = S(ui, "Play");
         root.Find("tutorial").SetParent(play, false);   // the tutorial's guide belongs to the race screen and goes with it
         foreach (var c in new[] { "Shift", "LaunchControl", "Brake", "Purge" }) Obj(c, play, true, typeof(BoxCollider));
         foreach (var d in new[] { "normalTach", "proTach", "utilityGaugeParent", "dialLabel" }) Obj(d, play, true);   // dashboard parts
@@ -108,7 +111,7 @@ public static class Scene
         ui.launchButton = play.Find("LaunchControl").gameObject;
         // The tree's name on the Play screen; the Host screen's tree choice, a cycle button that tells HostScreen.
         foreach (var t in new[] { "Full", "Pro", "Instant" }) Obj(t.ToLower() + "TreeLabel", play, false, typeof(UILabel)).GetComponent<UILabel>().text = t + " Tree";
-        var hostScreen = ui.screens.First(s => s.name == "Host").GetComponent<HostScreen>();
+        var hostScreen = S(ui, "Host").GetComponent<HostScreen>();
         var tree = Obj("treeTypeButton", hostScreen.transform, true, typeof(UILabel), typeof(CycleButton), typeof(UIButton));
         tree.GetComponent<CycleButton>().options = new[] { "Full Tree", "Pro Tree", "Instant Tree" };
         tree.GetComponent<UIButton>().onClick.Add(new EventDelegate(tree.GetComponent<CycleButton>(), "Cycle"));
@@ -148,7 +151,7 @@ public static class Scene
     // as the scene's saved-option toggles do, shows it on the checkmark and has UIController.LoadSettings apply it.
     static void BuildSettings(UIController ui)
     {
-        var settings = ui.screens.First(s => s.name == "Settings").transform;
+        var settings = S(ui, "Settings");
         foreach (var (n, key, on, off) in new[] { ("musicToggle", "EnableMusic", 1, 0), ("soundToggle", "EnableSound", 1, 0), ("qualityToggle", "GraphicsQuality", 2, 1) })
         {
             var button = Obj(n, settings, true, typeof(UIButton)).GetComponent<UIButton>();
@@ -169,33 +172,32 @@ public static class Scene
     // characters 1-2 of the tile's texture name), wheel colours, bead locks and body mods.
     static void BuildBodyShop(Transform root, UIController ui)
     {
-        Transform S(string n) => ui.screens.First(s => s.name == n).transform;
         var shop = Obj("BodyShopController", root, true, typeof(BodyShop)).GetComponent<BodyShop>();
-        shop.mainButtons = S("MainBodyShop").gameObject; shop.paintScreen = S("PaintShop").gameObject;
-        shop.wheelScreen = S("WheelShop").gameObject; shop.wrapScreen = S("WrapShop").gameObject; shop.bodyScreen = S("BodyShop").gameObject;
-        var bill = S("BodyShopInvoice");
+        shop.mainButtons = S(ui, "MainBodyShop").gameObject; shop.paintScreen = S(ui, "PaintShop").gameObject;
+        shop.wheelScreen = S(ui, "WheelShop").gameObject; shop.wrapScreen = S(ui, "WrapShop").gameObject; shop.bodyScreen = S(ui, "BodyShop").gameObject;
+        var bill = S(ui, "BodyShopInvoice");
         shop.invoice = Obj("invoice", bill, false);
         shop.invoiceFree = Obj("invoiceFree", bill, false);
         shop.invoiceLabel = Obj("invoiceLabel", shop.invoice.transform, true, typeof(UILabel)).GetComponent<UILabel>();
         shop.cost = Obj("cost", shop.invoice.transform, true, typeof(UILabel)).GetComponent<UILabel>();
-        ui.colorPicker = Obj("colorPicker", S("PaintShop"), false, typeof(ColorPickerUnityUI));
+        ui.colorPicker = Obj("colorPicker", S(ui, "PaintShop"), false, typeof(ColorPickerUnityUI));
         shop.carColorPicker = ui.colorPicker.GetComponent<ColorPickerUnityUI>();
         var colors = new[] { ("Red", Color.red), ("Green", Color.green), ("Yellow", Color.yellow), ("Black", Color.black), ("White", Color.white) };
         foreach (var (n, c) in colors.Append(("Custom", Color.white)))
-            Obj(n, S("PaintShop"), true, typeof(UISprite), typeof(ChangeCarColor)).GetComponent<UISprite>().color = c;
-        shop.wheelTiles = Obj("wheelTiles", S("WheelShop"), false);
+            Obj(n, S(ui, "PaintShop"), true, typeof(UISprite), typeof(ChangeCarColor)).GetComponent<UISprite>().color = c;
+        shop.wheelTiles = Obj("wheelTiles", S(ui, "WheelShop"), false);
         for (int i = 1; i <= 14; i++)
             Obj("Texture", Obj("Wheels" + i.ToString("00"), shop.wheelTiles.transform, true, typeof(TryWheels)).transform, true, typeof(UITexture))
                 .GetComponent<UITexture>().mainTexture = new Texture2D(2, 2) { name = "W" + i.ToString("00") };
-        shop.wheelColorTiles = Obj("wheelColorTiles", S("WheelShop"), false);
-        shop.beadLockTiles = Obj("beadLockTiles", S("WheelShop"), false);
+        shop.wheelColorTiles = Obj("wheelColorTiles", S(ui, "WheelShop"), false);
+        shop.beadLockTiles = Obj("beadLockTiles", S(ui, "WheelShop"), false);
         foreach (var (n, c) in colors.Prepend(("None", Color.white)))
         {
             Obj("Texture", Obj(n, shop.wheelColorTiles.transform, true, typeof(TryWheelColor)).transform, true, typeof(UITexture)).GetComponent<UITexture>().color = c;
             Obj(n, shop.beadLockTiles.transform, true, typeof(UITexture), typeof(TryBeadLock)).GetComponent<UITexture>().color = c;
             shop.wheelColorTiles.transform.Find(n).GetComponent<TryWheelColor>().isNone = shop.beadLockTiles.transform.Find(n).GetComponent<TryBeadLock>().isNone = n == "None";
         }
-        var body = S("BodyShop");
+        var body = S(ui, "BodyShop");
         foreach (var h in new[] { "Cowl", "Scoop", "Stock" })
         {
             var mod = Obj(h + "Hood", body, true, typeof(TryBodyMod)).GetComponent<TryBodyMod>();
@@ -215,9 +217,8 @@ public static class Scene
     // hidden when the results show) is its own object.
     static GameObject BuildTuneAndDyno(UIController ui)
     {
-        Transform S(string n) => ui.screens.First(s => s.name == n).transform;
-        var tune = S("Tune").GetComponent<TuneScreen>();
-        var dyno = S("DynoRoom").GetComponent<DynoRoomScreen>();
+        var tune = S(ui, "Tune").GetComponent<TuneScreen>();
+        var dyno = S(ui, "DynoRoom").GetComponent<DynoRoomScreen>();
         dyno.dynoRoom = Obj("room", dyno.transform, false);
         foreach (var (panel, labels) in new[] { ("results", new[] { "maxHP", "maxTQ", "avgHP", "avgTQ", "runsLeft" }), ("buyRunsScreen", new[] { "option1Cost", "option2Cost", "option3Cost" }) })
         {
@@ -262,7 +263,7 @@ public static class Scene
         tune.topFuelPages = street.Concat(new[] { Page("Clutch Setup"), Page("Data Log") }).ToArray();
         // The data logger (Funny Car / Top Fuel): the run's graph in its holder, shown first; the clutch page (its graph,
         // the timers and the timer editor: a lockup 0-1 at a time in seconds from the launch) hidden until asked for.
-        var logger = S("DataLogger").GetComponent<DataLoggerScreen>();
+        var logger = S(ui, "DataLogger").GetComponent<DataLoggerScreen>();
         logger.slipGraphHolder = Obj("slipGraphHolder", logger.transform, true);
         logger.graph = Obj("graph", logger.slipGraphHolder.transform, true, typeof(WMG_Axis_Graph)).GetComponent<WMG_Axis_Graph>();
         logger.noData = Obj("noData", logger.transform, false);

@@ -13,16 +13,15 @@ public class CameraRotate : MonoBehaviour
 	public bool disableSlide;
 
 	/// <summary>
-	/// Set to take the camera's present offset from the target as the orbit again.
+	/// Set to take the camera's present offset from the target as the orbit again (on at first).
 	/// </summary>
-	public bool switchedGarages;
+	public bool switchedGarages = true;
 
 	public float autoRotateSpeed = 5f;
 	public float dragSpeed = 0.3f;
 	public float swipeThreshold = 100f;
 
 	Vector3 offset;
-	bool hasOffset;
 	Vector2 touchDown;
 	Vector2 lastTouch;
 
@@ -33,10 +32,9 @@ public class CameraRotate : MonoBehaviour
 			return;
 		}
 
-		if (switchedGarages || !hasOffset)
+		if (switchedGarages)
 		{
 			offset = transform.position - targetObject.position;
-			hasOffset = true;
 			switchedGarages = false;
 		}
 

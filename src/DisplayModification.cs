@@ -19,18 +19,15 @@ public class DisplayModification : MonoBehaviour, IListItem {
 
 	public Modification modification;
 
-	public void SetData(object dataObject){
-		if(dataObject is Modification){
-			SetData((Modification)dataObject);
-		}
-	}
-
 	public void IsActive(){
 		RefreshState();
 	}
 
-	public void SetData(Modification modification){
-		this.modification = modification;
+	public void SetData(object dataObject){
+		if(!(dataObject is Modification)){
+			return;
+		}
+		modification = (Modification)dataObject;
 
 		name.text = modification.name;
 		description.text = modification.description;

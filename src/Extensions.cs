@@ -8,17 +8,6 @@ public static class Extensions
 	/// </summary>
 	public static bool Contains(this int[] array, int value)
 	{
-		if (array == null)
-		{
-			return false;
-		}
-		foreach (int item in array)
-		{
-			if (item == value)
-			{
-				return true;
-			}
-		}
-		return false;
+		return array != null && System.Array.IndexOf(array, value) >= 0;
 	}
 }

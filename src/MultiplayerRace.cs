@@ -18,14 +18,13 @@ public class MultiplayerRace : Race
 	public string vehicleClassRestriction;
 	public int opponentPlayerId;
 	public int opponentXP;
-	public int opponentRep;
 	public Territory opponentTerritory;
 	public int opponentBlockType;
 	public string opponentTeam;
 	public string opponentTeamRestriction;
 
 	/// <summary>
-	/// racerName, dialIn, powerAdder, tires and rep describe the host; the wager is the payout.
+	/// racerName, dialIn, powerAdder and tires describe the host (rep is not kept); the wager is the payout.
 	/// tireType and comboType 0 mean any (else Vehicle.TireType() / ComboType() values).
 	/// </summary>
 	public MultiplayerRace(string racerName, float dialIn, int wager, string powerAdder, string tires, MultiplayerRaceType multiplayerRaceType,
@@ -44,7 +43,6 @@ public class MultiplayerRace : Race
 		this.tireType = tireType;
 		this.comboType = comboType;
 		this.blockType = blockType;
-		opponentRep = rep;
 	}
 
 	/// <summary>

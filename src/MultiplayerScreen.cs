@@ -17,10 +17,9 @@ public class MultiplayerScreen : MonoBehaviour
 
 	public void LoadRaces()
 	{
-		Lobby l = lobby != null ? lobby : UIController.Instance.multiplayerLobby;
-		if (l != null && l.gameObject.activeInHierarchy && l.track != null)
+		if (lobby != null && lobby.gameObject.activeInHierarchy && lobby.track != null)
 		{
-			l.Refresh();
+			lobby.Refresh();
 		}
 	}
 }

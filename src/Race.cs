@@ -123,7 +123,6 @@ public class Race
 		race.opponentResourceName = opponent.ResourceName(VehicleClass.Street);
 		race.opponentPoweradder = "Naturally Aspirated";
 		race.OpponentTires = "Street Tires";
-		race.opponentPowerBase = 300f;
 		race.opponentPowerMin = 300f;
 		race.opponentSkill = 0.85f;
 		return race;
@@ -180,14 +179,12 @@ public class Race
 
 		float step = lastIndex > 0 ? (float)index / lastIndex : 0f;
 		race.opponentPowerMin = Mathf.Round(tierPower[tier] + (tierPower[tier + 1] - tierPower[tier]) * step);
-		race.opponentPowerBase = race.opponentPowerMin;
 		race.opponentSkill = tierSkill[tier];
 		race.opponentPoweradder = powerAdders[race.id % powerAdders.Length];
 		race.OpponentTires = tierTires[tier];
 
 		race.payout = tierPayout[tier] + tierPayout[tier] * index / 10;
 		race.calculatedPayout = race.payout;
-		race.xpPayout = tier + 1;
 
 		Name opponent = Names.GetByOutlawRank(LAST_CAREER_RACE_ID + 1 - race.id);
 		race.opponentName = opponent.Full;

@@ -103,9 +103,4 @@ public class RaceInfoScreen : MonoBehaviour
 		// The integer Range excludes its maximum, so the lane is 0 or 1.
 		UIController.Instance.StartRace(Random.Range(0, 2), true);
 	}
-
-	public void Back()
-	{
-		UIController.Instance.LoadEventMap();
-	}
 }

@@ -20,7 +20,6 @@ public class Replay : MonoBehaviour
 	public Vector3 overridePositions;
 	public Vector3 positionOverrideValue;
 
-	public bool replayLoaded;
 	public bool recording;
 	public bool replaying;
 
@@ -28,13 +27,20 @@ public class Replay : MonoBehaviour
 	List<Quaternion> rotations = new List<Quaternion>();
 	int replayIndex;
 
+	/// <summary>
+	/// A path is held (loaded, or recorded on this instance) to replay.
+	/// </summary>
+	public bool replayLoaded
+	{
+		get { return positions.Count > 0; }
+	}
+
 	public void Clear()
 	{
 		positions.Clear();
 		rotations.Clear();
 		recording = false;
 		replaying = false;
-		replayLoaded = false;
 		replayIndex = 0;
 	}
 
@@ -110,7 +116,6 @@ public class Replay : MonoBehaviour
 			positions.Add(new Vector3(P(v[0]), P(v[1]), P(v[2])));
 			rotations.Add(new Quaternion(P(v[3]), P(v[4]), P(v[5]), P(v[6])));
 		}
-		replayLoaded = positions.Count > 0;
 	}
 
 	void FixedUpdate()

@@ -5,12 +5,10 @@ public class SlotItemData
 {
 	public int cashPrize;
 	public int goldPrize;
-	public int spinPrize;
 
 	public SlotItemData(int cashPrize, int goldPrize, int spinPrize)
 	{
 		this.cashPrize = cashPrize;
 		this.goldPrize = goldPrize;
-		this.spinPrize = spinPrize;
 	}
 }

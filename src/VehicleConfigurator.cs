@@ -11,8 +11,9 @@ public static class VehicleConfigurator
 	/// keyOrResourceName is an owned car's key ("Fox-abc...") or a catalogue resource name ("Fox").
 	/// currentVehicle: the data is GameState.CurrentVehicle itself, with its unsaved body shop
 	/// try-ons, instead of a fresh load by key. displayOnly: driving, physics and mesh colliders
-	/// are stripped, as the garage previews do. shadow: the ShadowPlacement stays (reflections
-	/// drop it). stock: the car is shown as the dealer sells it, reset to stock.
+	/// are stripped, as the garage previews do. shadow: with displayOnly, the ShadowPlacement
+	/// stays (reflections drop it; a car that is not display only always keeps it). stock: the
+	/// car is shown as the dealer sells it, reset to stock.
 	/// </summary>
 	public static GameObject MakeVehicle(string keyOrResourceName, bool currentVehicle, bool displayOnly, bool shadow, bool stock)
 	{
@@ -46,13 +47,6 @@ public static class VehicleConfigurator
 			GameObject.Destroy(car.GetComponent<Drivetrain>());
 			Utility.RemoveAllComponents(car, true, true, shadow);
 			GameObject.Destroy(car.GetComponent<Rigidbody>());
-		}
-		else if (!shadow)
-		{
-			foreach (ShadowPlacement s in car.GetComponentsInChildren<ShadowPlacement>(true))
-			{
-				GameObject.Destroy(s);
-			}
 		}
 
 		VehicleData vehicleData = car.GetComponent<VehicleData>();
@@ -96,11 +90,7 @@ public static class VehicleConfigurator
 	/// </summary>
 	public static void ApplyStyle(GameObject car, ApplyVehicleStyle styleController, VehicleData vehicleData)
 	{
-		if (styleController == null)
-		{
-			styleController = car.GetComponent<ApplyVehicleStyle>();
-		}
-		if (styleController == null || vehicleData == null || vehicleData.Data == null)
+		if (styleController == null || vehicleData.Data == null)
 		{
 			return;
 		}
@@ -139,7 +129,7 @@ public static class VehicleConfigurator
 		shake.vehicleDrivetrain = drivetrain;
 
 		// Nitro engines rock the body harder.
-		if (vehicleData != null && vehicleData.Data != null && vehicleData.Data.IsNitro())
+		if (vehicleData.Data != null && vehicleData.Data.IsNitro())
 		{
 			shake.minShakeMagnitude = 3f;
 			shake.maxShakeMagnitude = 3f;
