@@ -61,10 +61,12 @@ public static class Commands
         Frames(2);   // coroutines waiting on a finished request resume on the next frame
     }
 
+    // The named object, where a tap reaches it (see Buttons).
     static GameObject Find(string name)
     {
         var g = GameObject.Find(name);
         if (g == null) throw new ArgumentException("no active object " + name);
+        if (!Buttons.Reachable(g)) throw new ArgumentException(name + " is under the open popup " + Buttons.TopPopup().name);
         return g;
     }
 
@@ -83,11 +85,12 @@ public static class Commands
             if (button != null && button.enabled) EventDelegate.Execute(button.onClick);
             return;
         }
-        string name = target.Substring(dot + 1);
+        string name = target.Substring(dot + 1), handler = type.Name + "." + name;
+        if (!Buttons.Calls(handler)) throw new ArgumentException("no button calls " + handler);
         // Of several (a list's panels), the tap lands on the one in view: nearest the centre.
-        var instance = Object.FindObjectsOfType(type).OfType<Behaviour>().Where(b => b.isActiveAndEnabled)
+        var instance = Object.FindObjectsOfType(type).OfType<Behaviour>().Where(b => b.isActiveAndEnabled && Buttons.Shown(b, handler))
             .OrderBy(b => b.transform.position.sqrMagnitude).FirstOrDefault();
-        if (instance == null) throw new ArgumentException("no active " + type.Name);
+        if (instance == null) throw new ArgumentException("no button for " + handler + " on the screen");
         int given = value == null ? 0 : 1;
         var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
             .Where(m => m.Name == name && m.GetParameters().Length >= given && m.GetParameters().Skip(given).All(p => p.IsOptional))

@@ -194,7 +194,7 @@ public static class Fill
         return asset;
     }
 
-    static bool Within(Transform t, Transform root) { for (; t != null; t = t.parent) if (t == root) return true; return false; }
+    public static bool Within(Transform t, Transform root) { for (; t != null; t = t.parent) if (t == root) return true; return false; }
 
     static GameObject Blank(MonoBehaviour owner, string name)
     {

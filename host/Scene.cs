@@ -125,6 +125,9 @@ public static class Scene
         Fill.Run();
         EngineHost.MakeAsset(curveSlider);
 
+        // The code entry's cancel button.
+        var pin = root.Find("enterCode").GetComponent<EnterPINScreen>();
+        pin.cancelButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(pin, "Cancel"));
         // Values the scene sets in the inspector that the code relies on.
         var slot = root.Find("spinScreen").GetComponent<SlotMachine>();
         slot.verticalMaxSpeed = 1000;

@@ -28,8 +28,9 @@ public class CarPurchaseTests
             Assert.Contains("label UI Root/messageScreen/messageLabel: Looks like you're out of cash! You can buy gold to continue", screen);
             Assert.Contains("label UI Root/topHeader/cash: $25,000", screen);
             Assert.Equal("", (string)host.Prefs()["OwnedVehicles"] ?? "");
+            host.Send("click UIController.HideMessage");
 
-            host.BuyCar(classButton: null, shown: 30);
+            host.BuyCar(shown: 30);
             screen = host.Screen();
             Assert.Contains("screen Main", screen);
             Assert.Contains("label UI Root/topHeader/cash: $5,000", screen);
@@ -44,6 +45,7 @@ public class CarPurchaseTests
             Assert.Contains("label UI Root/messageScreen/messageLabel: Looks like you're out of cash! You can buy gold to continue", host.Screen());
             Assert.Equal(key, (string)host.Prefs()["OwnedVehicles"]);
 
+            host.Send("click UIController.HideMessage");
             host.Send("click UIController.MainScreen");
             host.Send("frames 30");
             host.Send("click UIController.ShowManageGarage");

@@ -42,6 +42,7 @@ public class CareerTests
                 var screen = host.Screen();
                 Assert.Contains("screen EventMap", screen);
                 Assert.Equal(new[] { "License Test" }, Tags(screen));
+                host.CloseAwards();   // the map's hint
 
                 host.Send("click raceTagPrefab(Clone)");
                 host.Send("frames 10");
@@ -62,7 +63,7 @@ public class CareerTests
                 Assert.Equal("Amateur Street", Label(host.Screen(), "topHeader/license"));
 
                 // With the licence the map offers the Amateur Street events, one to a track of the home territory.
-                host.Send("click UIController.LoadEventMap");
+                host.FromGarage("LoadEventMap");
                 host.Send("frames 10");
                 Assert.Equal(new[] { "Championship", "Points Event", "Quick Race" }, Tags(host.Screen()));
 
@@ -112,6 +113,7 @@ public class CareerTests
                     host.Send("frames 5");
                     Assert.Equal(Tutorial.Steps[i], Shown());
                 }
+                Assert.Throws<InvalidOperationException>(() => host.Send("click Tutorial.Next"));   // step 8 has no Next: the burnout moves on
                 var seen = new List<string>();
                 var screen = Drive(host, stage =>
                 {

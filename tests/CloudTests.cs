@@ -31,7 +31,7 @@ public class CloudTests
                 host.Send("wait");
                 host.Send("wait");   // the run's id comes back, then its scores go
 
-                host.Send("click UIController.ShowLeaderboards");
+                host.FromGarage("ShowLeaderboards");
                 host.Send("wait");
                 host.Send("wait");   // each board asks for its leader
                 var screen = host.Screen();
@@ -74,6 +74,7 @@ public class CloudTests
             {
                 host.Send("frames 30");
                 // Nothing stored yet: the server's error reply is logged and the balances stay.
+                host.Send("click UIController.ShowSettings");
                 host.Send("click UIController.SerializeData");
                 host.Send("wait");
                 Assert.Contains("No balance data stored.", host.Log);
@@ -84,6 +85,7 @@ public class CloudTests
                 host.BuyCar();
                 Assert.Contains("label UI Root/topHeader/cash: $5,000", host.Screen());
 
+                host.Send("click UIController.ShowSettings");
                 host.Send("click UIController.SerializeData");
                 host.Send("wait");
                 var screen = host.Screen();

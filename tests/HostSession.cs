@@ -113,19 +113,28 @@ public sealed class HostSession : IDisposable
         throw new TimeoutException("screen never showed what was waited for:\n" + string.Join("\n", Screen()));
     }
 
-    // A first start: the game comes up and the home territory is picked; `frames` run after the pick.
+    // From a screen with the header: its garage button, then the garage's button to `handler` (a UIController handler).
+    public void FromGarage(string handler)
+    {
+        Send("click UIController.MainScreen");
+        Send("click UIController." + handler);
+    }
+
+    // A first start: the game comes up and the home territory is picked; `frames` run after the pick, then the welcome
+    // awards are closed.
     public void FirstStart(string territory = "North", int frames = 5)
     {
         Send("frames 30");
         Send("click UIController.Pick" + territory);
         if (frames > 0) Send("frames " + frames);
+        CloseAwards();
     }
 
     // Buys for cash the car the dealership shows first in a class list (`classButton`, the UIController handler; null: the
     // list the dealership opens on), `shown` frames after the list opens; `after` frames run after the buy.
-    public void BuyCar(string classButton = "ShowModernStreet", int shown = 10, int after = 60)
+    public void BuyCar(string classButton = null, int shown = 10, int after = 60)
     {
-        Send("click UIController.ShowDealership");
+        FromGarage("ShowDealership");
         if (classButton != null)
         {
             Send("frames 10");
@@ -134,19 +143,21 @@ public sealed class HostSession : IDisposable
         Send("frames " + shown);
         Send("click UIController.BuyVehicleWithCash");
         Send("frames " + after);
+        CloseAwards();
     }
 
     // A first start in the north, then a first car bought for cash out of the $25,000 granted (see BuyCar).
-    public void BuyFirstCar(string classButton = "ShowModernStreet")
+    public void BuyFirstCar()
     {
         FirstStart();
-        BuyCar(classButton);
+        BuyCar();
     }
 
     // From the garage to the career races of the first race group, `frames` after the group opens.
     public void ShowCareerRaces(int frames)
     {
-        foreach (var c in new[] { "click UIController.TestRunNow", "frames 10", "click RaceScreen.ShowScreen raceGroups", "frames 10", "click RaceGroupDisplay.GoRacing" })
+        FromGarage("TestRunNow");
+        foreach (var c in new[] { "frames 10", "click RaceScreen.ShowScreen raceGroups", "frames 10", "click RaceGroupDisplay.GoRacing" })
             Send(c);
         Send("frames " + frames);
     }
@@ -154,28 +165,36 @@ public sealed class HostSession : IDisposable
     // From the garage to the upgrade shop, its parts of one type (`filter`, e.g. "ForcedInduction") listed.
     public void ShowUpgrades(string filter)
     {
-        foreach (var c in new[] { "click UIController.ShowUpgrade", "frames 10", "click UpgradeListHandler.Apply" + filter + "Filter", "frames 10" })
+        FromGarage("ShowUpgrade");
+        foreach (var c in new[] { "frames 10", "click UpgradeListHandler.Apply" + filter + "Filter", "frames 10" })
             Send(c);
     }
 
     // From the garage to a test-and-tune run: the race screen, then Test and tune.
     public void StartTestAndTune()
     {
-        foreach (var c in new[] { "click UIController.TestRunNow", "frames 10", "click RaceScreen.TestAndTune", "frames 10" })
+        FromGarage("TestRunNow");
+        foreach (var c in new[] { "frames 10", "click RaceScreen.TestAndTune", "frames 10" })
             Send(c);
     }
 
     // From the garage to the race of the event map's first tag (for a fresh player's car, the licence test).
     public void RaceFirstEvent()
     {
-        foreach (var c in new[] { "click UIController.LoadEventMap", "frames 10", "click raceTagPrefab(Clone)", "frames 10", "click RaceInfoScreen.RaceNow", "frames 10" })
+        FromGarage("LoadEventMap");
+        Send("frames 10");
+        CloseAwards();   // the map's hint, the first time
+        foreach (var c in new[] { "click raceTagPrefab(Clone)", "frames 10", "click RaceInfoScreen.RaceNow", "frames 10" })
             Send(c);
     }
 
     // From the garage to the multiplayer lobby on the event map.
     public void ShowMultiplayer()
     {
-        foreach (var c in new[] { "click UIController.LoadEventMap", "frames 10", "click EventMap.ShowMultiplayer", "frames 60" })
+        FromGarage("LoadEventMap");
+        Send("frames 10");
+        CloseAwards();
+        foreach (var c in new[] { "click EventMap.ShowMultiplayer", "frames 60" })
             Send(c);
     }
 
@@ -201,6 +220,7 @@ public sealed class HostSession : IDisposable
         stage("burnout");
         Until(s => MyTree(s).Contains("prestage"), 40, prestagePoll, seen);
         stage("prestaged");
+        if (Screen().Contains("panel messageScreen")) Send("click UIController.HideMessage");   // the licence test's word on the burnout
         Send("press Shift");
         Until(s => Label(s, "Play/shiftLabel") == "Shift", 10, seen: seen);
         Send("release");

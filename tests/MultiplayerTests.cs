@@ -4,7 +4,8 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // J15 and J16: hosting a race and the PIN pad; the friends panel, its chat and a friend challenge.
-// The network service is in-process, so this player is alone on it: no one joins, and friends are never online.
+// The network service is in-process, so this player is alone on it: no one joins, and the only friend who can be online
+// is the player's own account.
 public class MultiplayerTests
 {
     [Fact]
@@ -54,11 +55,12 @@ public class MultiplayerTests
         try
         {
             using (var first = new HostSession(dir)) first.BuyFirstCar();
-            // The player has logged in before and has a friend from an earlier race.
+            // The player has logged in before. Alone on the chat service, the one friend who can be online is the
+            // player's own account (Jessie), which the service reports online.
             HostSession.EditPrefs(dir, prefs =>
             {
                 prefs["PlayerId"] = 4711;
-                prefs["Friends"] = "815#Jessie";
+                prefs["Friends"] = "4711#Jessie";
             });
 
             using (var host = new HostSession(dir))
@@ -74,7 +76,6 @@ public class MultiplayerTests
                 host.Send("click FriendsListScreen.ShowChat");
                 Assert.Contains(friend, host.Screen());
 
-                // Friends are never online here, so the row's chat and race buttons stay hidden: their handlers are called.
                 host.Send("click FriendLine.ChatNow");
                 host.Send("type chatContent hello Jessie");
                 host.Send("click FriendsListScreen.SendChat");
@@ -86,6 +87,7 @@ public class MultiplayerTests
                 Assert.Contains("label UI Root/messageScreen/messageLabel: Please do not use badwords in chat!", screen);
                 Assert.Contains("label FriendsList/Friends/chatPanel/chatContent: you bastard", screen);
                 Assert.Equal(new[] { bubble + "hello Jessie" }, screen.Where(l => l.StartsWith(bubble)));
+                host.Send("click UIController.HideMessage");
 
                 host.Send("click FriendsListScreen.ShowFriends");
                 host.Send("click FriendLine.ChatNow");

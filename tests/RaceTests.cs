@@ -44,6 +44,7 @@ public class RaceTests
             host.ShowUpgrades("ForcedInduction");
             host.Send("click DisplayModification.Buy");
             host.Send("frames 10");
+            host.Send("click UIController.HideMessage");
             host.StartTestAndTune();
             float blown = Seconds(Label(Drive(host, out board), "RaceOver/Timeslip/quarterET0"));
             Assert.True(blown < stock, "with the blower " + blown + " s, stock " + stock + " s");

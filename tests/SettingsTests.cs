@@ -36,7 +36,7 @@ public class SettingsTests
             {
                 host.Send("frames 30");
                 Assert.Contains("audio music off, sound off", host.Screen());   // LoadSettings applies them at start
-                host.BuyCar(classButton: null);   // the list the dealership opens on
+                host.BuyCar();
                 host.Send("click UIController.LoadEventMap");
                 host.Send("frames 30");
                 Assert.Contains("screen EventMap", host.Screen());
@@ -44,6 +44,7 @@ public class SettingsTests
                 Assert.NotEqual("", (string)saved["OwnedVehicles"]);
                 Assert.NotNull(saved["Events_Street"]);
 
+                host.CloseAwards();   // the map's hint
                 host.Send("click EventMap.ResetProgress");
                 host.Send("seconds 1.5");   // ReloadGame after a second, then Loading loads the main scene
                 var screen = host.Screen();
@@ -53,6 +54,7 @@ public class SettingsTests
                 Assert.Contains("label UI Root/topHeader/cash: $0", screen);   // FirstLoad 0: no new grant
                 host.Send("click UIController.PickNorth");
                 host.Send("frames 5");
+                host.CloseAwards();
                 host.Send("click UIController.LoadEventMap");
                 host.Send("frames 5");
                 Assert.Contains("label UI Root/messageScreen/messageLabel: You need to buy a car first. \\n\\nVisit the dealership!", host.Screen());
@@ -71,7 +73,7 @@ public class SettingsTests
     {
         using (var host = new HostSession())
         {
-            host.BuyFirstCar(classButton: null);
+            host.BuyFirstCar();
             host.StartTestAndTune();
             Assert.Contains("screen Play", host.Screen());
             host.Send("click UIController.ChangeView");

@@ -75,15 +75,20 @@ public class StoreAndCodesTests
                 host.Send("click yesButton");   // Renew: the store answers unpaid
                 host.Send("frames 2");
                 Assert.Contains("label UI Root/messageScreen/messageLabel: Purchase failed. Maybe try again later?", host.Screen());
+                host.Send("click UIController.HideMessage");
+                // A store callback is not a button: the player cannot call it.
+                Assert.Throws<InvalidOperationException>(() => host.Send("click UIController.BuyPrestigeVehicleComplete Shark"));
 
                 host.Send("click UIController.BuyGold");
                 host.Send("frames 2");
                 host.Send("click UnibillProxy.PurchaseItem com.rendavo.proseries.100gold");
+                host.Send("frames 2");
+                Assert.Contains("label UI Root/messageScreen/messageLabel: Purchase failed. Maybe try again later?", host.Screen());
+                host.Send("click UIController.HideMessage");
                 host.Send("click UIController.RestorePurchases");
                 host.Send("frames 2");
                 var screen = host.Screen();
                 Assert.Contains("screen BuyCoins", screen);
-                Assert.Contains("label UI Root/messageScreen/messageLabel: Purchase failed. Maybe try again later?", screen);
                 Assert.Contains(Gold + "0", screen);
                 Assert.Contains(Cash + "$25,000", screen);
             }
@@ -105,7 +110,7 @@ public class StoreAndCodesTests
             // Three taps on the friends panel's Settings tab open the code screen; the remote check refuses.
             using (var host = new HostSession(dir))
             {
-                host.Send("frames 30");
+                host.FirstStart();
                 host.Send("click UIController.ShowFriendsList");
                 for (int i = 0; i < 3; i++) host.Send("click FriendsListScreen.ShowSettings");
                 foreach (var c in new[] { "Entry 1", "Entry 2", "Entry 3", "Backspace", "Entry 9" }) host.Send("click EnterPINScreen." + c);
@@ -126,6 +131,8 @@ public class StoreAndCodesTests
                     host.Send("frames 30");
                     Assert.Contains("panel enterCode", host.Screen());
                     Assert.Throws<InvalidOperationException>(() => host.Send("click enterCode/cancelButton"));
+                    Assert.Throws<InvalidOperationException>(() => host.Send("click EnterPINScreen.Cancel"));
+                    Assert.Throws<InvalidOperationException>(() => host.Send("click UIController.ShowDealership"));   // under the lock
                     if (start == 1) break;
                     host.Send("click EnterPINScreen.Entry 7");
                     host.Send("click EnterPINScreen.Done");

@@ -31,11 +31,13 @@ public class TuneDynoTests
 
                 foreach (var c in new[] { "click launchRPM/Increase", "click launchRPM/Increase", "click revLimiter/Decrease" }) host.Send(c);
                 for (int i = 0; i < 5; i++) host.Send("click TuneScreen.NextPage");
+                Assert.Throws<InvalidOperationException>(() => host.Send("click TuneScreen.NextPage"));   // the last page has no next
                 host.Send("type tuneName Strip");
                 host.Send("click TuneManagement.SaveTune");
                 screen = host.Screen();
                 Assert.Contains("label UI Root/messageScreen/messageLabel: Tune saved.", screen);
                 Assert.Contains("label UI Root/Tune/Saved Tunes/tuneLineGrid/tuneLinePrefab(Clone)/tuneNameLabel: Strip", screen);
+                host.Send("click UIController.HideMessage");
                 host.Send("click TuneScreen.Close");
 
                 // No runs and no gold: the dyno offers runs, and buying sends the player to the gold store.
@@ -46,6 +48,7 @@ public class TuneDynoTests
                 screen = host.Screen();
                 Assert.Contains("screen BuyCoins", screen);
                 Assert.Contains("label UI Root/messageScreen/messageLabel: You don't have enough gold. You can purchase some here.", screen);
+                host.Send("click UIController.HideMessage");
 
                 // The licence test opens the events; the day's first race of an event earns the daily dyno run.
                 host.RaceFirstEvent();
@@ -53,7 +56,7 @@ public class TuneDynoTests
                 var awards = host.CloseAwards();
                 Assert.Contains("You just earned your \\n Street license!", awards);
                 Assert.DoesNotContain("You've earned your daily dyno run!", awards);   // not for the licence test
-                host.Send("click UIController.LoadEventMap");
+                host.FromGarage("LoadEventMap");
                 host.Send("frames 10");
                 string tag = host.Screen().Single(l => l.EndsWith("/raceTagPrefab(Clone)/title: Quick Race")).Split('/')[2];
                 foreach (var c in new[] { "click " + tag + "/raceTagPrefab(Clone)", "frames 10", "click RaceInfoScreen.RaceNow", "frames 10" }) host.Send(c);

@@ -27,6 +27,7 @@ public class UpgradeTests
                 Assert.Contains("label UI Root/topHeader/cash: $1,500", screen);
                 Assert.Contains("label UI Root/Upgrade/list/parentPanel/panelPrefab(Clone)/buttonLabel: Installed", screen);
 
+                host.Send("click UIController.HideMessage");
                 host.Send("click ItemList.SlideLeft");        // Stage 2 Blower, $5,000
                 host.Send("frames 60");
                 host.Send("click DisplayModification.Buy");

@@ -1,8 +1,9 @@
 // Stand-in for Photon Chat (ExitGames.Client.Photon.Chat): an in-process chat service that this process is
 // alone on. Answers reach the listener only inside Service(), as with the real client; a private message
-// comes back to its sender, as the real service does; friends are never online.
+// comes back to its sender, as the real service does; a friend is online only if connected to this service.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace ExitGames.Client.Photon.Chat
 {
@@ -31,12 +32,15 @@ namespace ExitGames.Client.Photon.Chat
         void OnPrivateMessage(string sender, object message, string channelName);
         void OnSubscribed(string[] channels, bool[] results);
         void OnUnsubscribed(string[] channels);
+        void OnStatusUpdate(string user, int status, bool gotMessage, object message);
     }
 
     public class ChatClient
     {
+        static readonly List<ChatClient> Connected = new List<ChatClient>();
         readonly IChatClientListener listener;
         List<Action> queue = new List<Action>();
+        int status;
 
         public ChatClient(IChatClientListener listener, ConnectionProtocol protocol = ConnectionProtocol.Udp) { this.listener = listener; }
 
@@ -58,6 +62,7 @@ namespace ExitGames.Client.Photon.Chat
                     Step(ChatState.Authenticated);
                     Step(ChatState.ConnectingToFrontEnd);
                     Step(ChatState.ConnectedToFrontEnd);
+                    Connected.Add(this);
                     listener.OnConnected();
                 });
             });
@@ -68,6 +73,7 @@ namespace ExitGames.Client.Photon.Chat
         {
             if (State == ChatState.Uninitialized || State == ChatState.Disconnected || State == ChatState.Disconnecting) return;
             State = ChatState.Disconnecting;
+            Connected.Remove(this);
             queue.Clear();
             queue.Add(() =>
             {
@@ -102,13 +108,17 @@ namespace ExitGames.Client.Photon.Chat
 
         public bool SetOnlineStatus(int status)
         {
+            if (CanChat) this.status = status;
             return CanChat;
         }
 
-        // No friend is ever online here, so no status update follows.
+        // The status of each friend who is connected follows (here only this player can be).
         public bool AddFriends(string[] friends)
         {
-            return CanChat && friends != null;
+            if (!CanChat || friends == null) return false;
+            foreach (var c in Connected.Where(c => Array.IndexOf(friends, c.UserId) >= 0))
+                queue.Add(() => listener.OnStatusUpdate(c.UserId, c.status, false, null));
+            return true;
         }
 
         public bool SendPrivateMessage(string target, object message)
