@@ -47,6 +47,7 @@ public static class Commands
             case "release": EngineHost.Release(); return "";
             case "screen": return Screen();
             case "type": Type(arg); return "";
+            case "pick": Pick(arg); return "";
             default: throw new ArgumentException("unknown command " + cmd);
         }
     }
@@ -61,11 +62,24 @@ public static class Commands
         Frames(2);   // coroutines waiting on a finished request resume on the next frame
     }
 
-    // The named object, where a tap reaches it (see Buttons).
+    // `TARGET#N`: the Nth (from 1) of several objects or instances, in the order `screen` lists them; n is 0 without it.
+    static string Nth(string target, out int n)
+    {
+        int hash = target.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(target.Substring(hash + 1), out n) && n > 0) return target.Substring(0, hash);
+        n = 0;
+        return target;
+    }
+
+    // The named active object (a path `a/b`; `NAME#N` the Nth so named, else the first), where a tap reaches it (see Buttons).
     static GameObject Find(string name)
     {
-        var g = GameObject.Find(name);
-        if (g == null) throw new ArgumentException("no active object " + name);
+        name = Nth(name, out int n);
+        var parts = name.Split(new[] { '/' }, 2);
+        var found = EngineHost.AllSceneObjects().Where(o => o.name == parts[0])
+            .Select(o => parts.Length == 1 ? o : o.transform.Find(parts[1])?.gameObject).Where(o => o != null && o.activeInHierarchy).ToList();
+        if (found.Count < Math.Max(n, 1)) throw new ArgumentException("no active object " + name + (n > 0 ? " #" + n : ""));
+        var g = found[Math.Max(n, 1) - 1];
         if (!Buttons.Reachable(g)) throw new ArgumentException(name + " is under the open popup " + Buttons.TopPopup().name);
         return g;
     }
@@ -74,7 +88,7 @@ public static class Commands
     static void Click(string arg)
     {
         int sp = arg.IndexOf(' ');
-        string target = sp < 0 ? arg : arg.Substring(0, sp), value = sp < 0 ? null : arg.Substring(sp + 1).Trim();
+        string target = Nth(sp < 0 ? arg : arg.Substring(0, sp), out int n), value = sp < 0 ? null : arg.Substring(sp + 1).Trim();
         int dot = target.LastIndexOf('.');
         Type type = dot > 0 ? typeof(UIController).Assembly.GetType(target.Substring(0, dot)) : null;
         if (type == null)
@@ -87,10 +101,10 @@ public static class Commands
         }
         string name = target.Substring(dot + 1), handler = type.Name + "." + name;
         if (!Buttons.Calls(handler)) throw new ArgumentException("no button calls " + handler);
-        // Of several (a list's panels), the tap lands on the one in view: nearest the centre.
-        var instance = Object.FindObjectsOfType(type).OfType<Behaviour>().Where(b => b.isActiveAndEnabled && Buttons.Shown(b, handler))
-            .OrderBy(b => b.transform.position.sqrMagnitude).FirstOrDefault();
-        if (instance == null) throw new ArgumentException("no button for " + handler + " on the screen");
+        // Of several (a list's panels), the tap lands on the Nth, else on the one in view: nearest the centre.
+        var shown = Object.FindObjectsOfType(type).OfType<Behaviour>().Where(b => b.isActiveAndEnabled && Buttons.Shown(b, handler)).ToList();
+        var instance = n > 0 ? shown.Skip(n - 1).FirstOrDefault() : shown.OrderBy(b => b.transform.position.sqrMagnitude).FirstOrDefault();
+        if (instance == null) throw new ArgumentException("no button for " + handler + " on the screen" + (n > 0 ? " #" + n : ""));
         int given = value == null ? 0 : 1;
         var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
             .Where(m => m.Name == name && m.GetParameters().Length >= given && m.GetParameters().Skip(given).All(p => p.IsOptional))
@@ -108,6 +122,16 @@ public static class Commands
         var label = Find(sp < 0 ? arg : arg.Substring(0, sp)).GetComponent<UILabel>();
         if (label == null) throw new ArgumentException("no label " + arg);
         label.text = sp < 0 ? "" : arg.Substring(sp + 1);
+    }
+
+    // `pick NAME R G B`: a touch on the colour picker NAME at the colour R G B (0 to 1 each).
+    static void Pick(string arg)
+    {
+        var p = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        var picker = Find(p[0]).GetComponent<ColorPickerUnityUI>();
+        if (picker == null) throw new ArgumentException("no colour picker " + p[0]);
+        var c = p.Skip(1).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+        picker.value = new Color(c[0], c[1], c[2], 1f);
     }
 
     static object Convert(string s, Type t)
@@ -129,6 +153,11 @@ public static class Commands
             // What the player hears: the menu music, and sound (off while the sound setting or a pause mutes it).
             sb.Append("audio music ").Append(ui.backgroundMusic != null && ui.backgroundMusic.isPlaying ? "on" : "off")
                 .Append(", sound ").AppendLine(AudioListener.pause ? "off" : "on");
+            // The paint of the car on show: the body shop's, else the garage's current car.
+            var shop = BodyShop.Instance != null ? BodyShop.Instance.currentBodyShopVehicle : null;
+            var car = shop != null && shop.activeInHierarchy ? shop : ui.GetGarageVehicle();
+            var paint = car != null && car.activeInHierarchy ? car.GetComponent<ApplyVehicleStyle>().Color : (Color?)null;
+            if (paint is Color c) sb.AppendLine(FormattableString.Invariant($"car paint {c.r:0.00} {c.g:0.00} {c.b:0.00}"));
         }
         var tree = UnityEngine.Object.FindObjectsOfType<UITree>().FirstOrDefault(t => t.isActiveAndEnabled);
         if (tree != null)

@@ -93,6 +93,9 @@ public static class Fill
         Put("quitWarning", "quitWarningCost");
         Put("buyGaragePopup", "garageCostLabel");
         Put("Main", "nextGarageLabels0", "previousGarageLabels0");
+        // The dealership's stat bars and stats beside the car, its prices below it: the holders that a prestige car hides.
+        foreach (var f in new[] { "powerBar", "weightBar", "strengthBar", "gripBar", "weight", "grip", "power", "strength" }) Under["CarListScreen." + f] = "rightHolderNormal";
+        foreach (var f in new[] { "costCash", "costGold" }) Under["CarListScreen." + f] = "bottomHolderNormal";
         // The leaderboard screen's lists sit inside the pages it shows and hides.
         Under["LeaderboardScreen.leaderboardsGrid"] = "leaderboardsMain";
         Under["LeaderboardScreen.scoresGrid"] = "scoresMain";

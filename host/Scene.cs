@@ -91,13 +91,17 @@ public static class Scene
         // the championship groups. The career race list beside them is active in the scene, so its Start
         // registers it the first time the screen shows; GoRacing fills it and hides the pages.
         var race = S(ui, "Race");
-        Obj("careerRaces", race, true, typeof(CareerRaceListHandler), typeof(ItemList));
-        race.GetComponent<RaceScreen>().pages = new[] { Obj("Tune", race, true), Obj("raceGroups", race, true, typeof(RaceGroupListHandler), typeof(ItemList)) };
-        // The upgrade list sits inside Upgrade beside the type menu (BackToMain hides only the list);
-        // the scene makes it a recycling carousel with its spacing.
+        var careerRaces = Obj("careerRaces", race, true, typeof(CareerRaceListHandler), typeof(ItemList));
+        var raceGroups = Obj("raceGroups", race, true, typeof(RaceGroupListHandler), typeof(ItemList));
+        race.GetComponent<RaceScreen>().pages = new[] { Obj("Tune", race, true), raceGroups };
+        // The upgrade list sits inside Upgrade beside the type menu (BackToMain hides only the list). The scene
+        // makes it and the race lists recycling carousels with their spacing.
         var upgrades = Obj("list", S(ui, "Upgrade"), false, typeof(ItemList)).GetComponent<ItemList>();
-        upgrades.recycle = true;
-        upgrades.spacing = 300;
+        foreach (var list in new[] { upgrades, careerRaces.GetComponent<ItemList>(), raceGroups.GetComponent<ItemList>() })
+        {
+            list.recycle = true;
+            list.spacing = 300;
+        }
         // The results screen's pages: the timeslip, the winnings and the car's wear and repair.
         var over = S(ui, "RaceOver");
         foreach (var page in new[] { "Timeslip", "Winnings", "Vehicle" }) Obj(page, over, false);

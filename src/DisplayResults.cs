@@ -455,6 +455,7 @@ public class DisplayResults : MonoBehaviour {
 
 	public void Populate (Timeslip[] timeslips) {
 		payout.text = "---";
+		totalWinnings.text = "---";
 		xpEarned.text = "---";
 		spinTokensEarned.text = "---";
 		GameState.RaceCount++;

@@ -89,6 +89,7 @@ public class EventMap : MonoBehaviour {
 	public void ReloadGame() {
 		DataStore.SetInt("BUL", 1);
 		DataStore.SetInt("FirstLoad", 0);
+		GameState.AddCash(25000);
 		Application.LoadLevel("Loading");
 	}
 	

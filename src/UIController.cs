@@ -2624,6 +2624,7 @@ public class UIController : MonoBehaviour
 
     public void ShowWaitBox(EventDelegate cancelDelegate, bool generic = false)
     {
+        EventDelegate.Clear(cancelButton.onClick);
         EventDelegate.Add(cancelButton.onClick, cancelDelegate);
         waitBoxShownTime = Time.time;
         cancelButton.gameObject.SetActive(false);

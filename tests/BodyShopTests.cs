@@ -16,7 +16,7 @@ public class BodyShopTests
     }
 
     [Fact]
-    public void WithoutGoldNothingPaidInstallsAndTheFreePaintStaysAfterAReload()
+    public void WithoutGoldNothingPaidInstallsAndThePaintStaysAfterAReloadAndACustomColourGoesOnTheCar()
     {
         string dir = HostSession.NewDirectory();
         try
@@ -49,20 +49,28 @@ public class BodyShopTests
             // store, which answers unpaid, so a player here cannot pay the invoice).
             Assert.Equal("1|0.92156863|0.015686275", (string)Prefs(dir)[key + "Color"]);
 
-            // After a reload the shop's car carries its paint: a free change installs with nothing charged and keeps it.
+            // After a reload the garage's car shows the yellow. A custom colour picked on the picker shows on the shop's car,
+            // and the install, though the custom paint's gold is refused, saves it on the car in the garage.
             using (var host = new HostSession(dir))
             {
-                foreach (var c in new[] { "frames 30", "click UIController.ShowCustomize", "frames 30", "click BodyShop.ShowWheels",
-                    "click BodyShop.FrontWheelColors", "click wheelColorTiles/None", "click BodyShop.Back", "frames 2" })
-                    host.Send(c);
-                Assert.DoesNotContain(host.Screen(), l => l.StartsWith(Invoice));
-                host.Send("click BodyShop.ApplyStyleMods");
                 host.Send("frames 30");
-                Assert.Contains("label UI Root/topHeader/gold: Gold: 0", host.Screen());
+                Assert.Contains("car paint 1.00 0.92 0.02", host.Screen());
+                foreach (var c in new[] { "click UIController.ShowCustomize", "frames 30", "click BodyShop.ShowPaint", "click Custom",
+                    "pick colorPicker 0.2 0.4 0.6", "frames 2" })
+                    host.Send(c);
+                Assert.Contains("car paint 0.20 0.40 0.60", host.Screen());
+                host.Send("click BodyShop.Back");
+                Assert.Contains(Invoice + @"Custom Paint: 100\n--------------\nTotal: 100", host.Screen());
+                foreach (var c in new[] { "click BodyShop.ApplyStyleMods", "frames 30", "click UIController.HideMessage", "click UIController.MainScreen", "frames 30" })
+                    host.Send(c);
+                var screen = host.Screen();
+                Assert.Contains("screen Main", screen);
+                Assert.Contains("car paint 0.20 0.40 0.60", screen);
+                Assert.Contains("label UI Root/topHeader/gold: Gold: 0", screen);
             }
             var prefs = Prefs(dir);
             Assert.Equal("", (string)prefs[key + "Modifications"]);
-            Assert.Equal("1|0.92156863|0.015686275", (string)prefs[key + "Color"]);
+            Assert.Equal("0.2|0.4|0.6", (string)prefs[key + "Color"]);
         }
         finally { Directory.Delete(dir, true); }
     }

@@ -16,9 +16,9 @@ public class CarPurchaseTests
             host.Send("frames 30");
             var screen = host.Screen();
             Assert.Contains("screen CarList", screen);
-            Assert.Contains("label UI Root/CarList/costCash: $20,000.00", screen);
-            Assert.Contains("label UI Root/CarList/costGold: 200", screen);
-            Assert.Contains("bar UI Root/CarList/powerBar: 95/100", screen);
+            Assert.Contains("label UI Root/CarList/bottomHolderNormal/costCash: $20,000.00", screen);
+            Assert.Contains("label UI Root/CarList/bottomHolderNormal/costGold: 200", screen);
+            Assert.Contains("bar UI Root/CarList/rightHolderNormal/powerBar: 95/100", screen);
 
             // A fresh player has no gold: nothing is bought, the store says so.
             host.Send("click UIController.BuyVehicleWithGold");
@@ -67,9 +67,10 @@ public class CarPurchaseTests
     }
 
     // A save with two full garages (twelve cars): the garages page by six, and a further car asks for a new garage,
-    // which a player without gold cannot buy.
+    // which a player without gold cannot buy. Two cars sold pay for one model bought in this session and again in the next:
+    // two cars, each saved under its own key.
     [Fact]
-    public void GaragesPageBySixAndAFullGarageOffersANewOne()
+    public void GaragesPageBySixAndAFullGarageOffersANewOneAndOneModelBoughtTwiceIsTwoCars()
     {
         string dir = HostSession.NewDirectory();
         try
@@ -104,7 +105,22 @@ public class CarPurchaseTests
                 Assert.Contains("label UI Root/messageScreen/messageLabel: Looks like you don't have enough gold to buy a new garage. Purchase some here!", screen);
                 Assert.Equal(2, (int)host.Prefs()["GarageCount"]);
                 Assert.Equal(12, ((string)host.Prefs()["OwnedVehicles"]).Split('|').Length);
+
+                host.Send("click UIController.HideMessage");
+                for (int i = 0; i < 2; i++)
+                    foreach (var c in new[] { "click UIController.MainScreen", "click UIController.ShowManageGarage", "click ManageGarageScreen.SellCar", "click yesButton", "frames 5", "click UIController.HideMessage" })
+                        host.Send(c);
+                host.BuyCar("ShowRetroStreet", shown: 30);
             }
+            using (var host = new HostSession(dir))
+            {
+                host.Send("frames 30");
+                host.BuyCar("ShowRetroStreet", shown: 30);
+            }
+            var prefs = HostSession.Prefs(dir);
+            var bought = ((string)prefs["OwnedVehicles"]).Split('|').Where(k => k.StartsWith("Backwoods-")).ToList();
+            Assert.Equal(2, bought.Distinct().Count());
+            Assert.All(bought, k => Assert.NotNull(prefs[k + "Tune"]));
         }
         finally { Directory.Delete(dir, true); }
     }

@@ -22,6 +22,17 @@ public class CareerTests
         return host.Until(s => !s.Contains("screen Play"), 60, 10);
     }
 
+    static long Money(string label) => long.Parse(label.Replace("$", "").Replace(",", ""), CultureInfo.InvariantCulture);
+
+    // The career races listed, by name: their payouts.
+    static Dictionary<string, string> Payouts(List<string> screen)
+    {
+        const string row = "label UI Root/Race/careerRaces/parentPanel/panelPrefab(Clone)/";
+        var names = screen.Where(l => l.StartsWith(row + "name: ")).Select(l => l.Substring(l.IndexOf(": ") + 2));
+        var payouts = screen.Where(l => l.StartsWith(row + "payout: ")).Select(l => l.Substring(l.IndexOf(": ") + 2));
+        return names.Zip(payouts, (n, p) => (n, p)).ToDictionary(r => r.n, r => r.p);
+    }
+
     static List<string> Tags(List<string> screen)
     {
         return screen.Where(l => l.StartsWith("label UI Root/EventMap/") && l.Contains("/raceTagPrefab(Clone)/title: "))
@@ -55,7 +66,7 @@ public class CareerTests
                 host.Send("click RaceInfoScreen.RaceNow");
                 host.Send("frames 10");
                 Assert.Contains("screen Play", host.Screen());
-                screen = Drive(host);
+                screen = host.UntilWon(() => Drive(host), host.RaceFirstEvent);
                 Assert.Contains("screen RaceOver", screen);
                 Assert.Equal("You won!", Label(screen, "RaceOver/wonLost"));
                 Assert.True(float.Parse(Label(screen, "RaceOver/Timeslip/quarterET0"), CultureInfo.InvariantCulture) <= 12.5f);
@@ -67,21 +78,29 @@ public class CareerTests
                 host.Send("frames 10");
                 Assert.Equal(new[] { "Championship", "Points Event", "Quick Race" }, Tags(host.Screen()));
 
-                // The first career race of the City Championship, won, unlocks the next: the beaten one now pays half.
+                // The first career race of the City Championship, won, unlocks the next, which the list then shows: the
+                // beaten one now pays half, and Race Now races the next for its payout.
                 host.ShowCareerRaces(20);
-                screen = host.Screen();
-                Assert.Equal("City Championship #1", Label(screen, "Race/careerRaces/parentPanel/panelPrefab(Clone)/name", first: true));
-                Assert.Equal("$250", Label(screen, "Race/careerRaces/parentPanel/panelPrefab(Clone)/payout", first: true));
+                Assert.Equal("$250", Payouts(host.Screen())["City Championship #1"]);
                 host.Send("click DisplayRace.OnRaceNow");
                 host.Send("frames 10");
-                Assert.Equal("You won!", Label(Drive(host), "RaceOver/wonLost"));
+                Assert.Equal("You won!", Label(host.UntilWon(() => Drive(host), host.Retry), "RaceOver/wonLost"));
                 host.CloseAwards();
-                host.ShowCareerRaces(20);
-                Assert.Equal("$125", Label(host.Screen(), "Race/careerRaces/parentPanel/panelPrefab(Clone)/payout", first: true));
+                host.ShowCareerRaces(60);
+                var payouts = Payouts(host.Screen());
+                Assert.Equal("$125", payouts["City Championship #1"]);
+                long cash = Money(Label(host.Screen(), "topHeader/cash"));
+                host.Send("click DisplayRace.OnRaceNow");
+                host.Send("frames 10");
+                Assert.Equal("You won!", Label(host.UntilWon(() => Drive(host), host.Retry), "RaceOver/wonLost"));
+                host.Send("click DisplayResults.NextScreen");
+                screen = host.Screen();
+                Assert.Equal(payouts["City Championship #2"], Label(screen, "RaceOver/Winnings/totalWinnings"));
+                Assert.Equal(cash + Money(payouts["City Championship #2"]), Money(Label(screen, "topHeader/cash")));
             }
             var prefs = Prefs(dir);
             Assert.Contains(1, JObject.Parse((string)prefs["PlayerProgress"])["Licenses"].Select(l => (int)l));   // PlayerLicense.AMATUER_STREET
-            Assert.Equal(2, (int)prefs["CareerProgress"]);
+            Assert.Equal(3, (int)prefs["CareerProgress"]);
             var events = JArray.Parse((string)prefs["Events_Street"]);
             Assert.Contains(events, e => (int)e["EventType"] == 2);   // RaceEventType.CHAMPIONSHIP_EVENT, saved
             Assert.DoesNotContain(events, e => (int)e["EventType"] == 4);   // no licence test left

@@ -188,6 +188,27 @@ public sealed class HostSession : IDisposable
             Send(c);
     }
 
+    // Races with `race` (which returns the results screen) until the race is won, at most `tries` times, as a player retries
+    // a race that the draw of the opponent's car lost: `again` brings the same race back. Returns the last results screen.
+    public List<string> UntilWon(Func<List<string>> race, Action again, int tries = 8)
+    {
+        var screen = race();
+        for (int i = 1; i < tries && Label(screen, "RaceOver/wonLost") != "You won!"; i++)
+        {
+            CloseAwards();
+            again();
+            screen = race();
+        }
+        return screen;
+    }
+
+    // The results screen's retry: the same race again.
+    public void Retry()
+    {
+        Send("click DisplayResults.RetryRace");
+        Send("frames 10");
+    }
+
     // From the garage to the multiplayer lobby on the event map.
     public void ShowMultiplayer()
     {

@@ -104,6 +104,18 @@ public class MultiplayerTests
                 // The game logs the challenge's details as it sends it.
                 var sent = Regex.Matches(host.Log, @"RACE DETAILS: (.*)").Select(m => m.Groups[1].Value.Trim()).ToList();
                 Assert.Matches(@"^\$100\|[^|]+\|Street Tires\|FULL\|1/4\|City\|HEADS_UP$", Assert.Single(sent));
+
+                // The wait box's cancel (shown after 20 s) cancels the challenge; a second challenge, cancelled, cancels it alone.
+                for (int challenge = 0; challenge < 2; challenge++)
+                {
+                    if (challenge > 0)
+                        foreach (var c in new[] { "click FriendLine.RaceNow", "frames 10", "click HostScreen.HostNowPending", "frames 10" }) host.Send(c);
+                    host.Send("seconds 21");
+                    host.Send("click waitBox/cancelButton");
+                    host.Send("frames 2");
+                }
+                Assert.DoesNotContain("panel waitBox", host.Screen());
+                Assert.Equal(2, Regex.Matches(host.Log, "chat service: private message to 4711: [^:]+:PRIVATE_RACE_CANCELLED:").Count);
             }
         }
         finally { Directory.Delete(dir, true); }

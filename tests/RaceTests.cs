@@ -19,6 +19,8 @@ public class RaceTests
         return host.Until(s => s.Contains("screen RaceOver"), 10, 10);
     }
 
+    static JObject Wear(JObject prefs) => JObject.Parse((string)prefs[(string)prefs["CurrentVehicleKey"] + "PartsWear"]);
+
     static float Seconds(string label) { return float.Parse(label, CultureInfo.InvariantCulture); }
 
     [Fact]
@@ -52,9 +54,10 @@ public class RaceTests
     }
 
     [Fact]
-    public void ALaunchBeforeTheGreenAgainstTheAIIsARedLightAndLoses()
+    public void ALaunchBeforeTheGreenAgainstTheAIIsARedLightAndLosesWithNothingWon()
     {
         string dir = HostSession.NewDirectory();
+        JObject worn;
         try
         {
             using (var host = new HostSession(dir))
@@ -64,6 +67,14 @@ public class RaceTests
                 Assert.Contains("label UI Root/Race/careerRaces/parentPanel/panelPrefab(Clone)/name: City Championship #1", host.Screen());
                 host.Send("click DisplayRace.OnRaceNow");
                 host.Send("frames 10");
+                // City Championship #1 won (its $250 shown in the winnings), then #2 jumped.
+                host.UntilWon(() => Drive(host, out _), host.Retry);
+                host.Send("click DisplayResults.NextScreen");
+                Assert.Equal("$250", Label(host.Screen(), "RaceOver/Winnings/totalWinnings"));
+                host.ShowCareerRaces(60);
+                host.Send("click DisplayRace.OnRaceNow");
+                host.Send("frames 10");
+                worn = Wear(host.Prefs());
 
                 var slip = Drive(host, out string board, "amber2");
                 Assert.StartsWith("-", Label(slip, "RaceOver/Timeslip/rt0"));
@@ -71,9 +82,10 @@ public class RaceTests
                 Assert.True(Seconds(Label(slip, "RaceOver/Timeslip/quarterET1")) > 0);
                 Assert.Equal("Redlight", Label(slip, "RaceOver/Timeslip/margin"));
                 Assert.Equal("You lost!", Label(slip, "RaceOver/wonLost"));
-                Assert.Equal("$5,000", Label(slip, "topHeader/cash"));   // a lost career race pays nothing
+                Assert.Equal("$5,250", Label(slip, "topHeader/cash"));   // a lost career race pays nothing
 
                 host.Send("click DisplayResults.NextScreen");
+                Assert.Equal("---", Label(host.Screen(), "RaceOver/Winnings/totalWinnings"));
                 host.Send("click DisplayResults.NextScreen");
                 var car = host.Screen();
                 Assert.Equal("Vehicle", Label(car, "RaceOver/currentScreen"));
@@ -87,10 +99,9 @@ public class RaceTests
                 Assert.Contains(again, l => l.StartsWith("tree ") && l.EndsWith("(you): dark"));
             }
             // The finished race wore each part by a run, saved with the car.
-            var prefs = Prefs(dir);
-            var wear = JObject.Parse((string)prefs[(string)prefs["CurrentVehicleKey"] + "PartsWear"]);
-            Assert.Equal(1, (int)wear["Engine"]["Runs"]);
-            Assert.Equal(1, (int)wear["Tires"]["Runs"]);
+            var wear = Wear(Prefs(dir));
+            Assert.Equal((int)worn["Engine"]["Runs"] + 1, (int)wear["Engine"]["Runs"]);
+            Assert.Equal((int)worn["Tires"]["Runs"] + 1, (int)wear["Tires"]["Runs"]);
         }
         finally { Directory.Delete(dir, true); }
     }

@@ -12,7 +12,7 @@ public class SettingsTests
     [Fact]
     public void SettingsAreSavedAndAppliedAtTheNextStartAndAResetClearsThemWithTheCarsAndProgress()
     {
-        string dir = HostSession.NewDirectory();
+        string dir = HostSession.NewDirectory(), oldCar;
         try
         {
             using (var host = new HostSession(dir))
@@ -41,7 +41,8 @@ public class SettingsTests
                 host.Send("frames 30");
                 Assert.Contains("screen EventMap", host.Screen());
                 saved = Prefs(dir);
-                Assert.NotEqual("", (string)saved["OwnedVehicles"]);
+                oldCar = (string)saved["OwnedVehicles"];
+                Assert.NotEqual("", oldCar);
                 Assert.NotNull(saved["Events_Street"]);
 
                 host.CloseAwards();   // the map's hint
@@ -51,18 +52,24 @@ public class SettingsTests
                 Assert.Contains("screen Main", screen);
                 Assert.Contains("panel territoryPicker", screen);
                 Assert.Contains("audio music on, sound on", screen);
-                Assert.Contains("label UI Root/topHeader/cash: $0", screen);   // FirstLoad 0: no new grant
+                // As a first start: the $25,000 grant, no gold, no spin token yet.
+                foreach (var balance in new[] { "cash: $25,000", "gold: Gold: 0", "spinBalance: 0" })
+                    Assert.Contains("label UI Root/topHeader/" + balance, screen);
                 host.Send("click UIController.PickNorth");
                 host.Send("frames 5");
                 host.CloseAwards();
                 host.Send("click UIController.LoadEventMap");
                 host.Send("frames 5");
                 Assert.Contains("label UI Root/messageScreen/messageLabel: You need to buy a car first. \\n\\nVisit the dealership!", host.Screen());
+                host.Send("click UIController.HideMessage");
+                host.BuyCar();
+                Assert.Contains("label UI Root/topHeader/cash: $5,000", host.Screen());
             }
             saved = Prefs(dir);
-            foreach (var key in new[] { "OwnedVehicles", "CurrentVehicleKey", "Events_Street", "PlayerProgress", "EnableMusic", "EnableSound" })
+            foreach (var key in new[] { "Events_Street", "PlayerProgress", "EnableMusic", "EnableSound" })
                 Assert.Null(saved[key]);
-            Assert.DoesNotContain(saved.Properties(), p => p.Name.Contains("-"));   // no key of the old car
+            Assert.Equal((string)saved["CurrentVehicleKey"], (string)saved["OwnedVehicles"]);   // the car bought after the reset alone
+            Assert.DoesNotContain(saved.Properties(), p => p.Name.StartsWith(oldCar));
             Assert.Equal(1, (int)saved["BUL"]);
         }
         finally { Directory.Delete(dir, true); }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -17,12 +18,22 @@ public class TuneDynoTests
     public void SavedTuneReadsBackOnTheCarAndTheDynoShowsItsMaximumHorsepower()
     {
         string dir = HostSession.NewDirectory();
+        string limiter;
         try
         {
             using (var host = new HostSession(dir))
             {
                 host.BuyFirstCar();
-                foreach (var c in new[] { "click UIController.ShowTune", "frames 10", "click TuneScreen.NextPage", "click TuneScreen.BuyLaunch" })
+                // The licence test (raced until won) opens the events; the day's first race of an event then earns the daily
+                // dyno run.
+                host.RaceFirstEvent();
+                host.UntilWon(() => Drive(host, 7500), host.RaceFirstEvent);
+                var awards = host.CloseAwards();
+                Assert.Contains("You just earned your \\n Street license!", awards);
+                Assert.DoesNotContain("You've earned your daily dyno run!", awards);   // not for the licence test
+
+                host.FromGarage("ShowTune");
+                foreach (var c in new[] { "frames 10", "click TuneScreen.NextPage", "click TuneScreen.BuyLaunch" })
                     host.Send(c);
                 var screen = host.Screen();
                 Assert.Contains("label UI Root/Tune/currentLabel: Launch", screen);
@@ -30,6 +41,8 @@ public class TuneDynoTests
                 Assert.Contains("label UI Root/Tune/Launch/computer/launchRPM/valueLabel: 3500", screen);
 
                 foreach (var c in new[] { "click launchRPM/Increase", "click launchRPM/Increase", "click revLimiter/Decrease" }) host.Send(c);
+                const string Limiter = "label UI Root/Tune/Launch/computer/revLimiter/valueLabel: ";
+                limiter = host.Screen().Single(l => l.StartsWith(Limiter)).Substring(Limiter.Length);
                 for (int i = 0; i < 5; i++) host.Send("click TuneScreen.NextPage");
                 Assert.Throws<InvalidOperationException>(() => host.Send("click TuneScreen.NextPage"));   // the last page has no next
                 host.Send("type tuneName Strip");
@@ -50,17 +63,11 @@ public class TuneDynoTests
                 Assert.Contains("label UI Root/messageScreen/messageLabel: You don't have enough gold. You can purchase some here.", screen);
                 host.Send("click UIController.HideMessage");
 
-                // The licence test opens the events; the day's first race of an event earns the daily dyno run.
-                host.RaceFirstEvent();
-                Drive(host);
-                var awards = host.CloseAwards();
-                Assert.Contains("You just earned your \\n Street license!", awards);
-                Assert.DoesNotContain("You've earned your daily dyno run!", awards);   // not for the licence test
                 host.FromGarage("LoadEventMap");
                 host.Send("frames 10");
                 string tag = host.Screen().Single(l => l.EndsWith("/raceTagPrefab(Clone)/title: Quick Race")).Split('/')[2];
                 foreach (var c in new[] { "click " + tag + "/raceTagPrefab(Clone)", "frames 10", "click RaceInfoScreen.RaceNow", "frames 10" }) host.Send(c);
-                Drive(host);
+                Drive(host, 7300);
                 Assert.Contains("You've earned your daily dyno run!", host.CloseAwards());
             }
 
@@ -70,7 +77,7 @@ public class TuneDynoTests
                 foreach (var c in new[] { "frames 30", "click UIController.ShowTune", "frames 10", "click TuneScreen.NextPage" }) host.Send(c);
                 var screen = host.Screen();
                 Assert.Contains("label UI Root/Tune/Launch/computer/launchRPM/valueLabel: 3700", screen);
-                Assert.Contains("label UI Root/Tune/Launch/computer/revLimiter/valueLabel: 7400", screen);
+                Assert.Contains("label UI Root/Tune/Launch/computer/revLimiter/valueLabel: " + limiter, screen);
                 host.Send("click TuneScreen.Close");
 
                 foreach (var c in new[] { "click UIController.DynoNow", "frames 10", "click DynoRoomScreen.RunNow", "seconds 15" }) host.Send(c);
@@ -87,7 +94,7 @@ public class TuneDynoTests
                 Vehicle car = GameState.CurrentVehicle;
                 car.LoadUserData(GameState.CurrentVehicleKey);
                 Assert.Equal(3700, car.tune.launchRPM);
-                Assert.Equal(7400f, car.tune.maxRPM, 0.01f);
+                Assert.Equal(float.Parse(limiter, CultureInfo.InvariantCulture), car.tune.maxRPM, 0.5f);   // shown whole
                 Assert.Equal("Strip", car.CurrentTune);
                 Assert.Equal(3700, car.GetTunes().Single(t => t.tuneName == "Strip").launchRPM);
 
@@ -98,11 +105,11 @@ public class TuneDynoTests
         finally { Directory.Delete(dir, true); }
     }
 
-    // The race as CareerTests drives it: a shift near the limiter (7400) in each gear.
-    static void Drive(HostSession host)
+    // The race as a player drives it, a shift at `rpm` in each gear (the stock limiter is 7500); returns the results screen.
+    static List<string> Drive(HostSession host, float rpm)
     {
-        host.DriveRace(7300);
-        host.Until(s => s.Contains("screen RaceOver"), 60, 10);
+        host.DriveRace(rpm);
+        return host.Until(s => s.Contains("screen RaceOver"), 60, 10);
     }
 
     static void InGame(string prefs, Action act)

@@ -124,6 +124,7 @@ namespace ExitGames.Client.Photon.Chat
         public bool SendPrivateMessage(string target, object message)
         {
             if (!CanChat || string.IsNullOrEmpty(target)) return false;
+            UnityEngine.Debug.Log("chat service: private message to " + target + ": " + message);   // the service's log
             string sender = UserId, channel = UserId + ":" + target;
             queue.Add(() => listener.OnPrivateMessage(sender, message, channel));
             return true;

@@ -14,7 +14,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random rng = new System.Random(0);   // fixed seed: runs are repeatable
+        static readonly System.Random rng = new System.Random();   // seeded afresh at each start, as the engine does
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         // inclusive of max: draw over 2^24+1 steps so both ends can come up
         public static float Range(float min, float max) { return min + rng.Next(0x1000001) / (float)0x1000000 * (max - min); }
