@@ -36,6 +36,7 @@ public static class Buttons
         Put("buyGaragePopup", UI, "PurchaseNewGarage", "HideBuyGarage");
         Put("BuyCoins/restoreButton", UI, "RestorePurchases");
         Put("Settings", UI, "SerializeData", "SubmitBalanceData");
+        Put("", "AccountScreen", "LogIn", "CreateAccount");
         Put("Play", UI, "ChangeView", "PauseGame");
         Put("pauseScreen", UI, "PauseGame", "ExitGame");
         Put("exclamation|DynoRoom/damageScreen", UI, "RepairNow");

@@ -154,11 +154,13 @@ public static class Scene
         ui.utilityGauge.maxValue = 50;
     }
 
-    // The Settings screen's toggles (music, sound, graphics quality): a tap saves the option's other value,
-    // as the scene's saved-option toggles do, shows it on the checkmark and has UIController.LoadSettings apply it.
+    // The Settings screen's account part (its fields and log in / create account) and toggles (music, sound, graphics
+    // quality): a tap saves the option's other value, as the scene's saved-option toggles do, shows it on the checkmark
+    // and has UIController.LoadSettings apply it.
     static void BuildSettings(UIController ui)
     {
         var settings = S(ui, "Settings");
+        Obj("account", settings, true, typeof(AccountScreen));
         foreach (var (n, key, on, off) in new[] { ("musicToggle", "EnableMusic", 1, 0), ("soundToggle", "EnableSound", 1, 0), ("qualityToggle", "GraphicsQuality", 2, 1) })
         {
             var button = Obj(n, settings, true, typeof(UIButton)).GetComponent<UIButton>();

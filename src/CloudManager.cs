@@ -10,7 +10,7 @@ public class CloudManager : MonoBehaviour {
 	public GameObject waitingIcon;
 
 	private void Start() {
-		Instance = new CloudManager();
+		Instance = this;
 	}
 
 	public void CheckLogin(string email, string racerName, string passwordHash, CloudRequest.Complete callBack) {

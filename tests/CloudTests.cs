@@ -6,7 +6,7 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 using static HostSession;
 
-// J14: leaderboards and cloud data, as a player who has logged in before (PlayerId and Password in the prefs file).
+// J14: leaderboards and cloud data, for a player logged in on the Settings screen.
 public class CloudTests
 {
     [Fact]
@@ -22,11 +22,10 @@ public class CloudTests
               ""Runs"": [ { ""RunId"": 1, ""PlayerId"": 2 }, { ""RunId"": 2, ""PlayerId"": 3 } ],
               ""Scores"": [ { ""ScoreId"": 1, ""LeaderboardId"": 1, ""PlayerId"": 2, ""RunId"": 1, ""Value"": 9.5 },
                             { ""ScoreId"": 2, ""LeaderboardId"": 1, ""PlayerId"": 3, ""RunId"": 2, ""Value"": 14.25 } ] }");
-            using (var first = new HostSession(dir)) first.BuyFirstCar();
-            LogIn(dir, 1, "pw-ace");
             using (var host = new HostSession(dir))
             {
-                host.Send("frames 30");
+                host.BuyFirstCar();
+                host.Account("LogIn", "Ace", "pw-ace");
                 float et = float.Parse(Label(Race(host), "RaceOver/Timeslip/quarterET0"), CultureInfo.InvariantCulture);
                 host.Send("wait");
                 host.Send("wait");   // the run's id comes back, then its scores go
@@ -60,51 +59,54 @@ public class CloudTests
         finally { Directory.Delete(dir, true); }
     }
 
+    // An account created in one save, its balances stored in the cloud; a wrong password refused on a new save, then the
+    // login there restores them.
     [Fact]
-    public void BalancesStoredInTheCloudAreRestored()
+    public void AnAccountCreatedInOneSaveLogsInOnAnotherAndRestoresItsBalances()
     {
-        string dir = HostSession.NewDirectory();
+        string dir = HostSession.NewDirectory(), other = HostSession.NewDirectory();
         try
         {
-            File.WriteAllText(Path.Combine(dir, "cloud.json"),
-                "{\"Players\":[{\"PlayerId\":1,\"DisplayName\":\"Ace\",\"PasswordHash\":\"" + Utility.MD5("pw-ace") + "\"}]}");
-            using (var first = new HostSession(dir)) first.FirstStart();
-            LogIn(dir, 1, "pw-ace");
             using (var host = new HostSession(dir))
             {
-                host.Send("frames 30");
+                host.FirstStart();
+                host.Account("CreateAccount", "Ace", "pw-ace", "Aces");
+                Assert.Equal("Ace", (string)host.Prefs()["RacerName"]);
                 // Nothing stored yet: the server's error reply is logged and the balances stay.
-                host.Send("click UIController.ShowSettings");
                 host.Send("click UIController.SerializeData");
                 host.Send("wait");
                 Assert.Contains("No balance data stored.", host.Log);
                 Assert.Contains("label UI Root/topHeader/cash: $25,000", host.Screen());
-
                 host.Send("click UIController.SubmitBalanceData");
                 host.Send("wait");
+            }
+            File.Copy(Path.Combine(dir, "cloud.json"), Path.Combine(other, "cloud.json"));
+
+            using (var host = new HostSession(other))
+            {
+                host.FirstStart();
                 host.BuyCar();
                 Assert.Contains("label UI Root/topHeader/cash: $5,000", host.Screen());
+                host.Account("LogIn", "Ace", "wrong");
+                Assert.Contains("label UI Root/messageScreen/messageLabel: Invalid password.", host.Screen());
+                Assert.Null(host.Prefs()["PlayerId"]);
+                host.Send("click UIController.HideMessage");
+                host.Account("LogIn", "Ace", "pw-ace");
+                Assert.Equal("Aces", (string)host.Prefs()["TeamName"]);
 
-                host.Send("click UIController.ShowSettings");
                 host.Send("click UIController.SerializeData");
                 host.Send("wait");
                 var screen = host.Screen();
                 Assert.Contains("label UI Root/topHeader/cash: $25,000", screen);
                 Assert.Contains("label UI Root/topHeader/spinBalance: 1", screen);
             }
-            Assert.Equal("25000", (string)Prefs(dir)["CashString"]);
+            Assert.Equal("25000", (string)Prefs(other)["CashString"]);
         }
-        finally { Directory.Delete(dir, true); }
-    }
-
-    // The player has logged in before: PlayerId and Password in the prefs file.
-    static void LogIn(string dir, int playerId, string password)
-    {
-        EditPrefs(dir, prefs =>
+        finally
         {
-            prefs["PlayerId"] = playerId;
-            prefs["Password"] = password;
-        });
+            Directory.Delete(dir, true);
+            Directory.Delete(other, true);
+        }
     }
 
     // A test-and-tune run: a shift at 7500 rpm in each gear; returns the RaceOver screen.

@@ -120,6 +120,15 @@ public sealed class HostSession : IDisposable
         Send("click UIController." + handler);
     }
 
+    // The Settings screen's account part (from a screen with the header): the racer's name, password and team typed in, then
+    // `handler` (LogIn or CreateAccount), run until the cloud has answered.
+    public void Account(string handler, string racer, string password, string team = "")
+    {
+        foreach (var c in new[] { "click UIController.ShowSettings", "type racerName " + racer, "type password " + password, "type teamName " + team,
+            "click AccountScreen." + handler, "wait", "wait" })
+            Send(c);
+    }
+
     // A first start: the game comes up and the home territory is picked; `frames` run after the pick, then the welcome
     // awards are closed.
     public void FirstStart(string territory = "North", int frames = 5)

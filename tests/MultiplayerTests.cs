@@ -54,14 +54,15 @@ public class MultiplayerTests
         string dir = HostSession.NewDirectory();
         try
         {
-            using (var first = new HostSession(dir)) first.BuyFirstCar();
-            // The player has logged in before. Alone on the chat service, the one friend who can be online is the
-            // player's own account (Jessie), which the service reports online.
-            HostSession.EditPrefs(dir, prefs =>
+            // Logged in with a new account (Jessie). Alone on the chat service, the one friend who can be online is the
+            // player's own account, which the service reports online: the save holds it as a friend.
+            using (var first = new HostSession(dir))
             {
-                prefs["PlayerId"] = 4711;
-                prefs["Friends"] = "4711#Jessie";
-            });
+                first.BuyFirstCar();
+                first.Account("CreateAccount", "Jessie", "pw-jessie");
+            }
+            string me = (string)HostSession.Prefs(dir)["PlayerId"];
+            HostSession.EditPrefs(dir, prefs => prefs["Friends"] = me + "#Jessie");
 
             using (var host = new HostSession(dir))
             {
@@ -115,7 +116,7 @@ public class MultiplayerTests
                     host.Send("frames 2");
                 }
                 Assert.DoesNotContain("panel waitBox", host.Screen());
-                Assert.Equal(2, Regex.Matches(host.Log, "chat service: private message to 4711: [^:]+:PRIVATE_RACE_CANCELLED:").Count);
+                Assert.Equal(2, Regex.Matches(host.Log, "chat service: private message to " + me + ": [^:]+:PRIVATE_RACE_CANCELLED:").Count);
             }
         }
         finally { Directory.Delete(dir, true); }
