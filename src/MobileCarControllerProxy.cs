@@ -646,7 +646,9 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 
 				staged = true;
 				justFullyStaged = true;
-				if(!isAI && GameState.currentRace.isTutorial) Tutorial.Instance.Staged();
+				if(!isAI && GameState.currentRace.isTutorial) {
+					Tutorial.Instance.Staged();
+				}
 
 				if(!isAI && GameState.currentEvent != null && GameState.currentEvent.EventType == RaceEventType.TEST) {
 					if(GameState.currentEvent.VehicleClass == VehicleClass.Street && GameState.CurrentVehicle.category != VehicleCategory.Outlaw) {
@@ -665,7 +667,9 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 			} else {
 				preStagedTime = Time.time;
 				preStaged = true;
-				if(!isAI && GameState.currentRace.isTutorial) Tutorial.Instance.PreStaged();
+				if(!isAI && GameState.currentRace.isTutorial) {
+					Tutorial.Instance.PreStaged();
+				}
 
 				if(!isAI && GameState.currentEvent != null && GameState.currentEvent.EventType == RaceEventType.TEST) {
 					if(GameState.currentEvent.VehicleClass == VehicleClass.ProMod || GameState.CurrentVehicle.category == VehicleCategory.Outlaw) {
@@ -2192,7 +2196,9 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 
 		if(!isAI) {
 			UIController.Instance.shiftLabel.text = "Stage";
-			if(GameState.currentRace.isTutorial) Tutorial.Instance.BurnoutComplete();
+			if(GameState.currentRace.isTutorial) {
+				Tutorial.Instance.BurnoutComplete();
+			}
 
 			if(GameState.currentEvent != null && GameState.currentEvent.EventType == RaceEventType.TEST) {
 				if(GameState.currentEvent.VehicleClass == VehicleClass.Street && GameState.CurrentVehicle.category != VehicleCategory.Outlaw) {

@@ -127,12 +127,5 @@ public static class VehicleConfigurator
 		}
 		shake.myTransform = body;
 		shake.vehicleDrivetrain = drivetrain;
-
-		// Nitro engines rock the body harder.
-		if (vehicleData.Data != null && vehicleData.Data.IsNitro())
-		{
-			shake.minShakeMagnitude = 3f;
-			shake.maxShakeMagnitude = 3f;
-		}
 	}
 }

@@ -73,55 +73,51 @@ public class CarPurchaseTests
     public void GaragesPageBySixAndAFullGarageOffersANewOneAndOneModelBoughtTwiceIsTwoCars()
     {
         string dir = HostSession.NewDirectory();
-        try
+        File.WriteAllText(Path.Combine(dir, "player.prefs"), new JObject
         {
-            File.WriteAllText(Path.Combine(dir, "player.prefs"), new JObject
-            {
-                ["FirstLoad"] = 0, ["TerritorySet"] = 1, ["HomeTerritory"] = 1, ["GarageCount"] = 2, ["CurrentVehicleKey"] = "Bite-1",
-                ["OwnedVehicles"] = string.Join("|", Enumerable.Range(1, 12).Select(i => "Bite-" + i)),
-            }.ToString());
-            using (var host = new HostSession(dir))
-            {
-                host.Send("frames 30");
-                Assert.Contains("label UI Root/Main/nextGarageLabels0: GARAGE 2", host.Screen());
-                host.Send("click UIController.NextGarage");
-                host.Send("frames 5");
-                Assert.Contains("label UI Root/Main/previousGarageLabels0: MAIN GARAGE", host.Screen());
-                Assert.Equal("Bite-7", (string)host.Prefs()["CurrentVehicleKey"]);
-                host.Send("click UIController.NextGarage");   // no third garage
-                host.Send("click UIController.PreviousGarage");
-                host.Send("frames 5");
-                Assert.Contains("label UI Root/Main/nextGarageLabels0: GARAGE 2", host.Screen());
-                Assert.Equal("Bite-6", (string)host.Prefs()["CurrentVehicleKey"]);
+            ["FirstLoad"] = 0, ["TerritorySet"] = 1, ["HomeTerritory"] = 1, ["GarageCount"] = 2, ["CurrentVehicleKey"] = "Bite-1",
+            ["OwnedVehicles"] = string.Join("|", Enumerable.Range(1, 12).Select(i => "Bite-" + i)),
+        }.ToString());
+        using (var host = new HostSession(dir))
+        {
+            host.Send("frames 30");
+            Assert.Contains("label UI Root/Main/nextGarageLabels0: GARAGE 2", host.Screen());
+            host.Send("click UIController.NextGarage");
+            host.Send("frames 5");
+            Assert.Contains("label UI Root/Main/previousGarageLabels0: MAIN GARAGE", host.Screen());
+            Assert.Equal("Bite-7", (string)host.Prefs()["CurrentVehicleKey"]);
+            host.Send("click UIController.NextGarage");   // no third garage
+            host.Send("click UIController.PreviousGarage");
+            host.Send("frames 5");
+            Assert.Contains("label UI Root/Main/nextGarageLabels0: GARAGE 2", host.Screen());
+            Assert.Equal("Bite-6", (string)host.Prefs()["CurrentVehicleKey"]);
 
-                host.BuyCar("ShowRetroStreet", shown: 30, after: 5);
-                var screen = host.Screen();
-                Assert.Contains("panel buyGaragePopup", screen);
-                Assert.Contains("label UI Root/buyGaragePopup/garageCostLabel: 200", screen);
-                host.Send("click UIController.PurchaseNewGarage");
-                host.Send("frames 5");
-                screen = host.Screen();
-                Assert.Contains("screen BuyCoins", screen);
-                Assert.Contains("label UI Root/messageScreen/messageLabel: Looks like you don't have enough gold to buy a new garage. Purchase some here!", screen);
-                Assert.Equal(2, (int)host.Prefs()["GarageCount"]);
-                Assert.Equal(12, ((string)host.Prefs()["OwnedVehicles"]).Split('|').Length);
+            host.BuyCar("ShowRetroStreet", shown: 30, after: 5);
+            var screen = host.Screen();
+            Assert.Contains("panel buyGaragePopup", screen);
+            Assert.Contains("label UI Root/buyGaragePopup/garageCostLabel: 200", screen);
+            host.Send("click UIController.PurchaseNewGarage");
+            host.Send("frames 5");
+            screen = host.Screen();
+            Assert.Contains("screen BuyCoins", screen);
+            Assert.Contains("label UI Root/messageScreen/messageLabel: Looks like you don't have enough gold to buy a new garage. Purchase some here!", screen);
+            Assert.Equal(2, (int)host.Prefs()["GarageCount"]);
+            Assert.Equal(12, ((string)host.Prefs()["OwnedVehicles"]).Split('|').Length);
 
-                host.Send("click UIController.HideMessage");
-                for (int i = 0; i < 2; i++)
-                    foreach (var c in new[] { "click UIController.MainScreen", "click UIController.ShowManageGarage", "click ManageGarageScreen.SellCar", "click yesButton", "frames 5", "click UIController.HideMessage" })
-                        host.Send(c);
-                host.BuyCar("ShowRetroStreet", shown: 30);
-            }
-            using (var host = new HostSession(dir))
-            {
-                host.Send("frames 30");
-                host.BuyCar("ShowRetroStreet", shown: 30);
-            }
-            var prefs = HostSession.Prefs(dir);
-            var bought = ((string)prefs["OwnedVehicles"]).Split('|').Where(k => k.StartsWith("Backwoods-")).ToList();
-            Assert.Equal(2, bought.Distinct().Count());
-            Assert.All(bought, k => Assert.NotNull(prefs[k + "Tune"]));
+            host.Send("click UIController.HideMessage");
+            for (int i = 0; i < 2; i++)
+                foreach (var c in new[] { "click UIController.MainScreen", "click UIController.ShowManageGarage", "click ManageGarageScreen.SellCar", "click yesButton", "frames 5", "click UIController.HideMessage" })
+                    host.Send(c);
+            host.BuyCar("ShowRetroStreet", shown: 30);
         }
-        finally { Directory.Delete(dir, true); }
+        using (var host = new HostSession(dir))
+        {
+            host.Send("frames 30");
+            host.BuyCar("ShowRetroStreet", shown: 30);
+        }
+        var prefs = HostSession.Prefs(dir);
+        var bought = ((string)prefs["OwnedVehicles"]).Split('|').Where(k => k.StartsWith("Backwoods-")).ToList();
+        Assert.Equal(2, bought.Distinct().Count());
+        Assert.All(bought, k => Assert.NotNull(prefs[k + "Tune"]));
     }
 }

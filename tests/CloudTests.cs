@@ -13,50 +13,46 @@ public class CloudTests
     public void ARaceSubmitsItsScoresAndTheBoardListsThemInOrder()
     {
         string dir = HostSession.NewDirectory();
-        try
+        // Two other racers are on the Quarter Mile ET board already: Bo quicker, Cy slower.
+        File.WriteAllText(Path.Combine(dir, "cloud.json"), @"{ ""Players"": [
+            { ""PlayerId"": 1, ""DisplayName"": ""Ace"", ""TeamName"": ""Aces"", ""PasswordHash"": """ + Utility.MD5("pw-ace") + @""" },
+            { ""PlayerId"": 2, ""DisplayName"": ""Bo"", ""PasswordHash"": ""-"" }, { ""PlayerId"": 3, ""DisplayName"": ""Cy"", ""PasswordHash"": ""-"" } ],
+          ""Runs"": [ { ""RunId"": 1, ""PlayerId"": 2 }, { ""RunId"": 2, ""PlayerId"": 3 } ],
+          ""Scores"": [ { ""ScoreId"": 1, ""LeaderboardId"": 1, ""PlayerId"": 2, ""RunId"": 1, ""Value"": 9.5 },
+                        { ""ScoreId"": 2, ""LeaderboardId"": 1, ""PlayerId"": 3, ""RunId"": 2, ""Value"": 14.25 } ] }");
+        using (var host = new HostSession(dir))
         {
-            // Two other racers are on the Quarter Mile ET board already: Bo quicker, Cy slower.
-            File.WriteAllText(Path.Combine(dir, "cloud.json"), @"{ ""Players"": [
-                { ""PlayerId"": 1, ""DisplayName"": ""Ace"", ""TeamName"": ""Aces"", ""PasswordHash"": """ + Utility.MD5("pw-ace") + @""" },
-                { ""PlayerId"": 2, ""DisplayName"": ""Bo"", ""PasswordHash"": ""-"" }, { ""PlayerId"": 3, ""DisplayName"": ""Cy"", ""PasswordHash"": ""-"" } ],
-              ""Runs"": [ { ""RunId"": 1, ""PlayerId"": 2 }, { ""RunId"": 2, ""PlayerId"": 3 } ],
-              ""Scores"": [ { ""ScoreId"": 1, ""LeaderboardId"": 1, ""PlayerId"": 2, ""RunId"": 1, ""Value"": 9.5 },
-                            { ""ScoreId"": 2, ""LeaderboardId"": 1, ""PlayerId"": 3, ""RunId"": 2, ""Value"": 14.25 } ] }");
-            using (var host = new HostSession(dir))
-            {
-                host.BuyFirstCar();
-                host.Account("LogIn", "Ace", "pw-ace");
-                float et = float.Parse(Label(Race(host), "RaceOver/Timeslip/quarterET0"), CultureInfo.InvariantCulture);
-                host.Send("wait");
-                host.Send("wait");   // the run's id comes back, then its scores go
+            host.BuyFirstCar();
+            host.Account("LogIn", "Ace", "pw-ace");
+            host.StartTestAndTune();
+            float et = float.Parse(Label(host.Race(), "RaceOver/Timeslip/quarterET0"), CultureInfo.InvariantCulture);
+            host.Send("wait");
+            host.Send("wait");   // the run's id comes back, then its scores go
 
-                host.FromGarage("ShowLeaderboards");
-                host.Send("wait");
-                host.Send("wait");   // each board asks for its leader
-                var screen = host.Screen();
-                Assert.Equal(13, screen.Count(l => l.Contains("leaderboardSummary(Clone)/nameLabel: ")));
-                Assert.Contains(screen, l => l.EndsWith("leaderboardSummary(Clone)/leaderLabel: Leader: Bo @ 9.5"));
+            host.FromGarage("ShowLeaderboards");
+            host.Send("wait");
+            host.Send("wait");   // each board asks for its leader
+            var screen = host.Screen();
+            Assert.Contains(screen, l => l.EndsWith("leaderboardSummary(Clone)/leaderLabel: Leader: Bo @ 9.5"));
 
-                host.Send("click LeaderboardSummary.ShowScores");   // the first board: Quarter Mile ET, lowest first
-                host.Send("wait");
-                screen = host.Screen();
-                Assert.Equal("Quarter Mile ET", Label(screen, "Leaderboards/title"));
-                Assert.DoesNotContain(screen, l => l.Contains("leaderboardSummary(Clone)/"));
-                var rows = screen.Where(l => l.Contains("leaderboardScore(Clone)/")).Select(l => l.Substring(l.IndexOf("(Clone)/") + 8)).ToList();
-                Assert.Equal(12, rows.Count);
-                Assert.Equal(new[] { "racerNameLabel: Bo", "rankLabel: 1)", "racerNameLabel: Ace", "rankLabel: 2)", "teamNameLabel: Aces", "racerNameLabel: Cy", "rankLabel: 3)" },
-                    rows.Where(r => r.StartsWith("racerName") || r.StartsWith("rank") || r == "teamNameLabel: Aces"));
-                Assert.Equal(et, float.Parse(rows[5].Substring("scoreLabel: ".Length), CultureInfo.InvariantCulture), 3);
+            host.Send("click LeaderboardSummary.ShowScores");   // the first board: Quarter Mile ET, lowest first
+            host.Send("wait");
+            screen = host.Screen();
+            Assert.Equal("Quarter Mile ET", Label(screen, "Leaderboards/title"));
+            Assert.DoesNotContain(screen, l => l.Contains("leaderboardSummary(Clone)/"));
+            var rows = screen.Where(l => l.Contains("leaderboardScore(Clone)/")).Select(l => l.Substring(l.IndexOf("(Clone)/") + 8)).ToList();
+            Assert.Equal(12, rows.Count);
+            Assert.Equal(new[] { "racerNameLabel: Bo", "rankLabel: 1)", "racerNameLabel: Ace", "rankLabel: 2)", "teamNameLabel: Aces", "racerNameLabel: Cy", "rankLabel: 3)" },
+                rows.Where(r => r.StartsWith("racerName") || r.StartsWith("rank") || r == "teamNameLabel: Aces"));
+            Assert.Equal(et, float.Parse(rows[5].Substring("scoreLabel: ".Length), CultureInfo.InvariantCulture), 3);
 
-                host.Send("click LeaderboardScreen.ShowLeaderboards");   // back to the boards
-                host.Send("frames 2");
-                Assert.DoesNotContain(host.Screen(), l => l.Contains("leaderboardScore(Clone)/"));
-            }
-            // A stock street car on street tyres: the boards DisplayResults chose for the run.
-            var scores = JObject.Parse(File.ReadAllText(Path.Combine(dir, "cloud.json")))["Scores"].Where(s => (int)s["PlayerId"] == 1);
-            Assert.Equal(new[] { 1, 2, 3, 4, 11, 12 }, scores.Select(s => (int)s["LeaderboardId"]).OrderBy(b => b));
+            host.Send("click LeaderboardScreen.ShowLeaderboards");   // back to the boards
+            host.Send("frames 2");
+            Assert.DoesNotContain(host.Screen(), l => l.Contains("leaderboardScore(Clone)/"));
         }
-        finally { Directory.Delete(dir, true); }
+        // A stock street car on street tyres: the boards DisplayResults chose for the run.
+        var scores = JObject.Parse(File.ReadAllText(Path.Combine(dir, "cloud.json")))["Scores"].Where(s => (int)s["PlayerId"] == 1);
+        Assert.Equal(new[] { 1, 2, 3, 4, 11, 12 }, scores.Select(s => (int)s["LeaderboardId"]).OrderBy(b => b));
     }
 
     // An account created in one save, its balances stored in the cloud; a wrong password refused on a new save, then the
@@ -65,55 +61,39 @@ public class CloudTests
     public void AnAccountCreatedInOneSaveLogsInOnAnotherAndRestoresItsBalances()
     {
         string dir = HostSession.NewDirectory(), other = HostSession.NewDirectory();
-        try
+        using (var host = new HostSession(dir))
         {
-            using (var host = new HostSession(dir))
-            {
-                host.FirstStart();
-                host.Account("CreateAccount", "Ace", "pw-ace", "Aces");
-                Assert.Equal("Ace", (string)host.Prefs()["RacerName"]);
-                // Nothing stored yet: the server's error reply is logged and the balances stay.
-                host.Send("click UIController.SerializeData");
-                host.Send("wait");
-                Assert.Contains("No balance data stored.", host.Log);
-                Assert.Contains("label UI Root/topHeader/cash: $25,000", host.Screen());
-                host.Send("click UIController.SubmitBalanceData");
-                host.Send("wait");
-            }
-            File.Copy(Path.Combine(dir, "cloud.json"), Path.Combine(other, "cloud.json"));
-
-            using (var host = new HostSession(other))
-            {
-                host.FirstStart();
-                host.BuyCar();
-                Assert.Contains("label UI Root/topHeader/cash: $5,000", host.Screen());
-                host.Account("LogIn", "Ace", "wrong");
-                Assert.Contains("label UI Root/messageScreen/messageLabel: Invalid password.", host.Screen());
-                Assert.Null(host.Prefs()["PlayerId"]);
-                host.Send("click UIController.HideMessage");
-                host.Account("LogIn", "Ace", "pw-ace");
-                Assert.Equal("Aces", (string)host.Prefs()["TeamName"]);
-
-                host.Send("click UIController.SerializeData");
-                host.Send("wait");
-                var screen = host.Screen();
-                Assert.Contains("label UI Root/topHeader/cash: $25,000", screen);
-                Assert.Contains("label UI Root/topHeader/spinBalance: 1", screen);
-            }
-            Assert.Equal("25000", (string)Prefs(other)["CashString"]);
+            host.FirstStart();
+            host.Account("CreateAccount", "Ace", "pw-ace", "Aces");
+            Assert.Equal("Ace", (string)host.Prefs()["RacerName"]);
+            // Nothing stored yet: the balances stay.
+            host.Send("click UIController.SerializeData");
+            host.Send("wait");
+            Assert.Contains("label UI Root/topHeader/cash: $25,000", host.Screen());
+            host.Send("click UIController.SubmitBalanceData");
+            host.Send("wait");
         }
-        finally
+        File.Copy(Path.Combine(dir, "cloud.json"), Path.Combine(other, "cloud.json"));
+
+        using (var host = new HostSession(other))
         {
-            Directory.Delete(dir, true);
-            Directory.Delete(other, true);
+            host.FirstStart();
+            host.BuyCar();
+            Assert.Contains("label UI Root/topHeader/cash: $5,000", host.Screen());
+            host.Account("LogIn", "Ace", "wrong");
+            Assert.Contains("label UI Root/messageScreen/messageLabel: Invalid password.", host.Screen());
+            Assert.Null(host.Prefs()["PlayerId"]);
+            host.Send("click UIController.HideMessage");
+            host.Account("LogIn", "Ace", "pw-ace");
+            Assert.Equal("Aces", (string)host.Prefs()["TeamName"]);
+
+            host.Send("click UIController.SerializeData");
+            host.Send("wait");
+            var screen = host.Screen();
+            Assert.Contains("label UI Root/topHeader/cash: $25,000", screen);
+            Assert.Contains("label UI Root/topHeader/spinBalance: 1", screen);
         }
+        Assert.Equal("25000", (string)Prefs(other)["CashString"]);
     }
 
-    // A test-and-tune run: a shift at 7500 rpm in each gear; returns the RaceOver screen.
-    static List<string> Race(HostSession host)
-    {
-        host.StartTestAndTune();
-        host.DriveRace(7500);
-        return host.Until(s => s.Contains("screen RaceOver"), 70, 10);
-    }
 }

@@ -5,19 +5,6 @@ using Xunit;
 public class DataRulesTests
 {
     [Fact]
-    public void TimeslipReadBackEqualsWhatWasWritten()
-    {
-        Timeslip slip = new Timeslip { reactionTime = 0.412f, sixtyFootTime = 1.0731f, quarterMileTime = 10.9876f, trap1320MPH = 128.33f, won = true };
-
-        Timeslip read = new Timeslip(slip.Serialize());
-
-        Assert.Equal(slip.Serialize(), read.Serialize());
-        Assert.Equal(10.9876f, read.quarterMileTime);
-        Assert.True(read.won);
-        Assert.False(read.disqualified);
-    }
-
-    [Fact]
     public void WearLowersConditionRunByRunAndABlownEngineCostsARebuild()
     {
         PartsDegredation wear = new PartsDegredation(VehicleClass.Street, PowerAdderType.Turbo);

@@ -12,7 +12,6 @@ using Newtonsoft.Json.Linq;
 public sealed class HostSession : IDisposable
 {
     readonly Process process;
-    readonly bool ownsDirectory;
     readonly StringBuilder log = new StringBuilder();
 
     public string Directory { get; }
@@ -21,17 +20,16 @@ public sealed class HostSession : IDisposable
     // What the game wrote to standard error (Debug.Log) so far.
     public string Log { get { lock (log) return log.ToString(); } }
 
-    public static string NewDirectory()
-    {
-        string dir = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
-        System.IO.Directory.CreateDirectory(dir);
-        return dir;
-    }
+    // The test run's directories, removed when the run ends.
+    static readonly string Root = System.IO.Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"))).FullName;
+    static HostSession() { AppDomain.CurrentDomain.ProcessExit += (s, e) => System.IO.Directory.Delete(Root, true); }
 
-    // A start with the PlayerPrefs and cloud data in `directory` (a fresh one, removed afterwards, when null).
+    // A fresh directory for a save and its cloud data.
+    public static string NewDirectory() => System.IO.Directory.CreateDirectory(Path.Combine(Root, Guid.NewGuid().ToString("N"))).FullName;
+
+    // A start with the PlayerPrefs and cloud data in `directory` (a fresh one when null).
     public HostSession(string directory = null, params string[] options)
     {
-        ownsDirectory = directory == null;
         Directory = directory ?? NewDirectory();
         var info = new ProcessStartInfo("dotnet")
         {
@@ -261,6 +259,13 @@ public sealed class HostSession : IDisposable
         stage("launched");
     }
 
+    // A race as a player drives it (DriveRace), then frames until the race screen gives way to the results; returns that screen.
+    public List<string> Race(float shiftRpm = 7500, string releaseAt = "green", Action<string> stage = null, Action<List<string>> seen = null)
+    {
+        DriveRace(shiftRpm, releaseAt, stage, seen);
+        return Until(s => !s.Contains("screen Play"), 60, 5, seen);
+    }
+
     // A run: Launch, then a tap on Shift once the tach reaches `shiftRpm`, in each of five gears.
     public void DriveRace(float shiftRpm, string releaseAt = "green", Action<string> stage = null, Action<List<string>> seen = null)
     {
@@ -294,6 +299,5 @@ public sealed class HostSession : IDisposable
         }
         catch (Exception) { if (!process.HasExited) process.Kill(true); }
         process.Dispose();
-        if (ownsDirectory) System.IO.Directory.Delete(Directory, true);
     }
 }

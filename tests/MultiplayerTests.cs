@@ -38,6 +38,7 @@ public class MultiplayerTests
             host.Send("click UIController.PauseGame");
             host.Send("click UIController.ExitGame");
             host.Send("frames 30");
+            Assert.Contains("label UI Root/topHeader/cash: $5,000", host.Screen());   // leaving through the pause screen refunds the wager
             host.ShowMultiplayer();
             host.Send("click Lobby.JoinPrivate");
             foreach (var digit in "4321") host.Send("click EnterPINScreen.Entry " + digit);
@@ -52,73 +53,69 @@ public class MultiplayerTests
     public void ChatIsKeptPerFriendABadWordBlocksItAndAFriendChallengeSendsOneRequest()
     {
         string dir = HostSession.NewDirectory();
-        try
+        // Logged in with a new account (Jessie). Alone on the chat service, the one friend who can be online is the
+        // player's own account, which the service reports online: the save holds it as a friend.
+        using (var first = new HostSession(dir))
         {
-            // Logged in with a new account (Jessie). Alone on the chat service, the one friend who can be online is the
-            // player's own account, which the service reports online: the save holds it as a friend.
-            using (var first = new HostSession(dir))
-            {
-                first.BuyFirstCar();
-                first.Account("CreateAccount", "Jessie", "pw-jessie");
-            }
-            string me = (string)HostSession.Prefs(dir)["PlayerId"];
-            HostSession.EditPrefs(dir, prefs => prefs["Friends"] = me + "#Jessie");
-
-            using (var host = new HostSession(dir))
-            {
-                const string friend = "label FriendsList/Friends/friendSlider/grid/friendLine(Clone)/nameLabel: Jessie";
-                const string bubble = "label FriendsList/Friends/chatPanel/chatConversationPanel/chatBubble(Clone)/label: ";
-                host.Send("frames 30");
-                host.Send("click UIController.ShowFriendsList");
-                host.Send("frames 10");
-                Assert.Contains(friend, host.Screen());
-                host.Send("click FriendsListScreen.ShowLeaderboard");
-                Assert.DoesNotContain(friend, host.Screen());
-                host.Send("click FriendsListScreen.ShowChat");
-                Assert.Contains(friend, host.Screen());
-
-                host.Send("click FriendLine.ChatNow");
-                host.Send("type chatContent hello Jessie");
-                host.Send("click FriendsListScreen.SendChat");
-                host.Send("frames 10");
-                host.Send("type chatContent you bastard");
-                host.Send("click FriendsListScreen.SendChat");
-                host.Send("frames 10");
-                var screen = host.Screen();
-                Assert.Contains("label UI Root/messageScreen/messageLabel: Please do not use badwords in chat!", screen);
-                Assert.Contains("label FriendsList/Friends/chatPanel/chatContent: you bastard", screen);
-                Assert.Equal(new[] { bubble + "hello Jessie" }, screen.Where(l => l.StartsWith(bubble)));
-                host.Send("click UIController.HideMessage");
-
-                host.Send("click FriendsListScreen.ShowFriends");
-                host.Send("click FriendLine.ChatNow");
-                host.Send("frames 10");
-                Assert.Equal(new[] { bubble + "hello Jessie" }, host.Screen().Where(l => l.StartsWith(bubble)));
-
-                host.Send("click FriendsListScreen.ShowFriends");
-                host.Send("click FriendLine.RaceNow");
-                host.Send("frames 10");
-                Assert.Contains("label UI Root/Host/title: Host Heads Up Race", host.Screen());
-                host.Send("click HostScreen.HostNowPending");
-                host.Send("frames 10");
-                Assert.Contains("panel waitBox", host.Screen());
-                // The game logs the challenge's details as it sends it.
-                var sent = Regex.Matches(host.Log, @"RACE DETAILS: (.*)").Select(m => m.Groups[1].Value.Trim()).ToList();
-                Assert.Matches(@"^\$100\|[^|]+\|Street Tires\|FULL\|1/4\|City\|HEADS_UP$", Assert.Single(sent));
-
-                // The wait box's cancel (shown after 20 s) cancels the challenge; a second challenge, cancelled, cancels it alone.
-                for (int challenge = 0; challenge < 2; challenge++)
-                {
-                    if (challenge > 0)
-                        foreach (var c in new[] { "click FriendLine.RaceNow", "frames 10", "click HostScreen.HostNowPending", "frames 10" }) host.Send(c);
-                    host.Send("seconds 21");
-                    host.Send("click waitBox/cancelButton");
-                    host.Send("frames 2");
-                }
-                Assert.DoesNotContain("panel waitBox", host.Screen());
-                Assert.Equal(2, Regex.Matches(host.Log, "chat service: private message to " + me + ": [^:]+:PRIVATE_RACE_CANCELLED:").Count);
-            }
+            first.BuyFirstCar();
+            first.Account("CreateAccount", "Jessie", "pw-jessie");
         }
-        finally { Directory.Delete(dir, true); }
+        string me = (string)HostSession.Prefs(dir)["PlayerId"];
+        HostSession.EditPrefs(dir, prefs => prefs["Friends"] = me + "#Jessie");
+
+        using (var host = new HostSession(dir))
+        {
+            const string friend = "label FriendsList/Friends/friendSlider/grid/friendLine(Clone)/nameLabel: Jessie";
+            const string bubble = "label FriendsList/Friends/chatPanel/chatConversationPanel/chatBubble(Clone)/label: ";
+            host.Send("frames 30");
+            host.Send("click UIController.ShowFriendsList");
+            host.Send("frames 10");
+            Assert.Contains(friend, host.Screen());
+            host.Send("click FriendsListScreen.ShowLeaderboard");
+            Assert.DoesNotContain(friend, host.Screen());
+            host.Send("click FriendsListScreen.ShowChat");
+            Assert.Contains(friend, host.Screen());
+
+            host.Send("click FriendLine.ChatNow");
+            host.Send("type chatContent hello Jessie");
+            host.Send("click FriendsListScreen.SendChat");
+            host.Send("frames 10");
+            host.Send("type chatContent you bastard");
+            host.Send("click FriendsListScreen.SendChat");
+            host.Send("frames 10");
+            var screen = host.Screen();
+            Assert.Contains("label UI Root/messageScreen/messageLabel: Please do not use badwords in chat!", screen);
+            Assert.Contains("label FriendsList/Friends/chatPanel/chatContent: you bastard", screen);
+            Assert.Equal(new[] { bubble + "hello Jessie" }, screen.Where(l => l.StartsWith(bubble)));
+            host.Send("click UIController.HideMessage");
+
+            host.Send("click FriendsListScreen.ShowFriends");
+            host.Send("click FriendLine.ChatNow");
+            host.Send("frames 10");
+            Assert.Equal(new[] { bubble + "hello Jessie" }, host.Screen().Where(l => l.StartsWith(bubble)));
+
+            host.Send("click FriendsListScreen.ShowFriends");
+            host.Send("click FriendLine.RaceNow");
+            host.Send("frames 10");
+            Assert.Contains("label UI Root/Host/title: Host Heads Up Race", host.Screen());
+            host.Send("click HostScreen.HostNowPending");
+            host.Send("frames 10");
+            Assert.Contains("panel waitBox", host.Screen());
+            // The game logs the challenge's details as it sends it.
+            var sent = Regex.Matches(host.Log, @"RACE DETAILS: (.*)").Select(m => m.Groups[1].Value.Trim()).ToList();
+            Assert.Matches(@"^\$100\|[^|]+\|Street Tires\|FULL\|1/4\|City\|HEADS_UP$", Assert.Single(sent));
+
+            // The wait box's cancel (shown after 20 s) cancels the challenge; a second challenge, cancelled, cancels it alone.
+            for (int challenge = 0; challenge < 2; challenge++)
+            {
+                if (challenge > 0)
+                    foreach (var c in new[] { "click FriendLine.RaceNow", "frames 10", "click HostScreen.HostNowPending", "frames 10" }) host.Send(c);
+                host.Send("seconds 21");
+                host.Send("click waitBox/cancelButton");
+                host.Send("frames 2");
+            }
+            Assert.DoesNotContain("panel waitBox", host.Screen());
+            Assert.Equal(2, Regex.Matches(host.Log, "chat service: private message to " + me + ": [^:]+:PRIVATE_RACE_CANCELLED:").Count);
+        }
     }
 }

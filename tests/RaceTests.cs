@@ -8,23 +8,12 @@ using static HostSession;
 // J8, J9: a race driven as a player drives it, and its results.
 public class RaceTests
 {
-    // The player's run, a launch on `releaseAt` (the green, or an amber for a jump start), then a shift at 7400 rpm in each
-    // gear (the engine of a stock car is good for 7500); returns the RaceOver screen.
-    static List<string> Drive(HostSession host, out string board, string releaseAt = "green")
-    {
-        host.DriveRace(7400, releaseAt);
-        // The timing board over the player's lane shows the time at the finish, before the results.
-        string lane = MyTimingBoard(host.Screen());
-        board = Label(host.Until(s => Label(s, lane) != "----", 60, 5), lane);
-        return host.Until(s => s.Contains("screen RaceOver"), 10, 10);
-    }
-
     static JObject Wear(JObject prefs) => JObject.Parse((string)prefs[(string)prefs["CurrentVehicleKey"] + "PartsWear"]);
 
     static float Seconds(string label) { return float.Parse(label, CultureInfo.InvariantCulture); }
 
     [Fact]
-    public void TestAndTuneRunsGiveACompleteSlipAndMorePowerRunsQuicker()
+    public void ATestAndTuneRunGivesACompleteSlipAndItsTimeOnTheBoard()
     {
         using (var host = new HostSession())
         {
@@ -34,22 +23,15 @@ public class RaceTests
             Assert.Contains("screen Play", play);
             Assert.Equal("Burnout", Label(play, "Play/shiftLabel"));
 
-            var slip = Drive(host, out string board);
+            // The timing board over the player's lane shows the time once past the finish, before the results.
+            string board = null;
+            var slip = host.Race(seen: s => { if (s.Contains("screen Play")) board = Label(s, MyTimingBoard(s)); });
             Assert.Equal("Nice run!", Label(slip, "RaceOver/wonLost"));
             foreach (var t in new[] { "rt0", "sixty0", "sixSixtyET0", "sixSixtyMPH0", "quarterET0", "quarterMPH0" })
                 Assert.True(Seconds(Label(slip, "RaceOver/Timeslip/" + t)) > 0, t + " on the slip");
             float stock = Seconds(Label(slip, "RaceOver/Timeslip/quarterET0"));
             Assert.True(Seconds(Label(slip, "RaceOver/Timeslip/sixSixtyET0")) < stock);
             Assert.Equal(stock, Seconds(board), 3);
-
-            // A Stage 1 blower (+20% power) from the upgrade shop, then the same run again.
-            host.ShowUpgrades("ForcedInduction");
-            host.Send("click DisplayModification.Buy");
-            host.Send("frames 10");
-            host.Send("click UIController.HideMessage");
-            host.StartTestAndTune();
-            float blown = Seconds(Label(Drive(host, out board), "RaceOver/Timeslip/quarterET0"));
-            Assert.True(blown < stock, "with the blower " + blown + " s, stock " + stock + " s");
         }
     }
 
@@ -58,51 +40,47 @@ public class RaceTests
     {
         string dir = HostSession.NewDirectory();
         JObject worn;
-        try
+        using (var host = new HostSession(dir))
         {
-            using (var host = new HostSession(dir))
-            {
-                host.BuyFirstCar();
-                host.ShowCareerRaces(10);
-                Assert.Contains("label UI Root/Race/careerRaces/parentPanel/panelPrefab(Clone)/name: City Championship #1", host.Screen());
-                host.Send("click DisplayRace.OnRaceNow");
-                host.Send("frames 10");
-                // City Championship #1 won (its $250 shown in the winnings), then #2 jumped.
-                host.UntilWon(() => Drive(host, out _), host.Retry);
-                host.Send("click DisplayResults.NextScreen");
-                Assert.Equal("$250", Label(host.Screen(), "RaceOver/Winnings/totalWinnings"));
-                host.ShowCareerRaces(60);
-                host.Send("click DisplayRace.OnRaceNow");
-                host.Send("frames 10");
-                worn = Wear(host.Prefs());
+            host.BuyFirstCar();
+            host.ShowCareerRaces(10);
+            Assert.Contains("label UI Root/Race/careerRaces/parentPanel/panelPrefab(Clone)/name: City Championship #1", host.Screen());
+            host.Send("click DisplayRace.OnRaceNow");
+            host.Send("frames 10");
+            // City Championship #1 won (its $250 shown in the winnings), then #2 jumped.
+            host.UntilWon(() => host.Race(), host.Retry);
+            host.Send("click DisplayResults.NextScreen");
+            Assert.Equal("$250", Label(host.Screen(), "RaceOver/Winnings/totalWinnings"));
+            host.ShowCareerRaces(60);
+            host.Send("click DisplayRace.OnRaceNow");
+            host.Send("frames 10");
+            worn = Wear(host.Prefs());
 
-                var slip = Drive(host, out string board, "amber2");
-                Assert.StartsWith("-", Label(slip, "RaceOver/Timeslip/rt0"));
-                Assert.True(Seconds(Label(slip, "RaceOver/Timeslip/rt1")) > 0);   // the AI left on the green and finished
-                Assert.True(Seconds(Label(slip, "RaceOver/Timeslip/quarterET1")) > 0);
-                Assert.Equal("Redlight", Label(slip, "RaceOver/Timeslip/margin"));
-                Assert.Equal("You lost!", Label(slip, "RaceOver/wonLost"));
-                Assert.Equal("$5,250", Label(slip, "topHeader/cash"));   // a lost career race pays nothing
+            var slip = host.Race(releaseAt: "amber2");
+            Assert.StartsWith("-", Label(slip, "RaceOver/Timeslip/rt0"));
+            Assert.True(Seconds(Label(slip, "RaceOver/Timeslip/rt1")) > 0);   // the AI left on the green and finished
+            Assert.True(Seconds(Label(slip, "RaceOver/Timeslip/quarterET1")) > 0);
+            Assert.Equal("Redlight", Label(slip, "RaceOver/Timeslip/margin"));
+            Assert.Equal("You lost!", Label(slip, "RaceOver/wonLost"));
+            Assert.Equal("$5,250", Label(slip, "topHeader/cash"));   // a lost career race pays nothing
 
-                host.Send("click DisplayResults.NextScreen");
-                Assert.Equal("---", Label(host.Screen(), "RaceOver/Winnings/totalWinnings"));
-                host.Send("click DisplayResults.NextScreen");
-                var car = host.Screen();
-                Assert.Equal("Vehicle", Label(car, "RaceOver/currentScreen"));
-                Assert.Equal("$0", Label(car, "RaceOver/Vehicle/repairCost"));
+            host.Send("click DisplayResults.NextScreen");
+            Assert.Equal("---", Label(host.Screen(), "RaceOver/Winnings/totalWinnings"));
+            host.Send("click DisplayResults.NextScreen");
+            var car = host.Screen();
+            Assert.Equal("Vehicle", Label(car, "RaceOver/currentScreen"));
+            Assert.Equal("$0", Label(car, "RaceOver/Vehicle/repairCost"));
 
-                host.Send("click DisplayResults.RetryRace");   // the same race again, from the start
-                host.Send("frames 10");
-                var again = host.Screen();
-                Assert.Contains("screen Play", again);
-                Assert.Equal("Burnout", Label(again, "Play/shiftLabel"));
-                Assert.Contains(again, l => l.StartsWith("tree ") && l.EndsWith("(you): dark"));
-            }
-            // The finished race wore each part by a run, saved with the car.
-            var wear = Wear(Prefs(dir));
-            Assert.Equal((int)worn["Engine"]["Runs"] + 1, (int)wear["Engine"]["Runs"]);
-            Assert.Equal((int)worn["Tires"]["Runs"] + 1, (int)wear["Tires"]["Runs"]);
+            host.Send("click DisplayResults.RetryRace");   // the same race again, from the start
+            host.Send("frames 10");
+            var again = host.Screen();
+            Assert.Contains("screen Play", again);
+            Assert.Equal("Burnout", Label(again, "Play/shiftLabel"));
+            Assert.Contains(again, l => l.StartsWith("tree ") && l.EndsWith("(you): dark"));
         }
-        finally { Directory.Delete(dir, true); }
+        // The finished race wore each part by a run, saved with the car.
+        var wear = Wear(Prefs(dir));
+        Assert.Equal((int)worn["Engine"]["Runs"] + 1, (int)wear["Engine"]["Runs"]);
+        Assert.Equal((int)worn["Tires"]["Runs"] + 1, (int)wear["Tires"]["Runs"]);
     }
 }

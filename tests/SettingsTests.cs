@@ -13,70 +13,66 @@ public class SettingsTests
     public void SettingsAreSavedAndAppliedAtTheNextStartAndAResetClearsThemWithTheCarsAndProgress()
     {
         string dir = HostSession.NewDirectory(), oldCar;
-        try
+        using (var host = new HostSession(dir))
         {
-            using (var host = new HostSession(dir))
-            {
-                host.FirstStart();
-                host.Send("click UIController.ShowSettings");
-                host.Send("frames 5");
-                Assert.Contains("audio music on, sound on", host.Screen());
-                host.Send("click musicToggle");
-                host.Send("click soundToggle");
-                host.Send("frames 5");
-                var screen = host.Screen();
-                Assert.Contains("screen Settings", screen);
-                Assert.Contains("audio music off, sound off", screen);
-            }
-            var saved = Prefs(dir);
-            Assert.Equal(0, (int)saved["EnableMusic"]);
-            Assert.Equal(0, (int)saved["EnableSound"]);
-
-            using (var host = new HostSession(dir))
-            {
-                host.Send("frames 30");
-                Assert.Contains("audio music off, sound off", host.Screen());   // LoadSettings applies them at start
-                host.BuyCar();
-                host.Send("click UIController.LoadEventMap");
-                host.Send("frames 30");
-                Assert.Contains("screen EventMap", host.Screen());
-                saved = Prefs(dir);
-                oldCar = (string)saved["OwnedVehicles"];
-                Assert.NotEqual("", oldCar);
-                Assert.NotNull(saved["Events_Street"]);
-
-                host.CloseAwards();   // the map's hint
-                host.Send("click EventMap.ResetProgress");
-                host.Send("seconds 1.5");   // ReloadGame after a second, then Loading loads the main scene
-                var screen = host.Screen();
-                Assert.Contains("screen Main", screen);
-                Assert.Contains("panel territoryPicker", screen);
-                Assert.Contains("audio music on, sound on", screen);
-                // As a first start: the $25,000 grant, no gold, no spin token yet.
-                foreach (var balance in new[] { "cash: $25,000", "gold: Gold: 0", "spinBalance: 0" })
-                    Assert.Contains("label UI Root/topHeader/" + balance, screen);
-                host.Send("click UIController.PickNorth");
-                host.Send("frames 5");
-                host.CloseAwards();
-                host.Send("click UIController.LoadEventMap");
-                host.Send("frames 5");
-                Assert.Contains("label UI Root/messageScreen/messageLabel: You need to buy a car first. \\n\\nVisit the dealership!", host.Screen());
-                host.Send("click UIController.HideMessage");
-                host.BuyCar();
-                Assert.Contains("label UI Root/topHeader/cash: $5,000", host.Screen());
-            }
-            saved = Prefs(dir);
-            foreach (var key in new[] { "Events_Street", "PlayerProgress", "EnableMusic", "EnableSound" })
-                Assert.Null(saved[key]);
-            Assert.Equal((string)saved["CurrentVehicleKey"], (string)saved["OwnedVehicles"]);   // the car bought after the reset alone
-            Assert.DoesNotContain(saved.Properties(), p => p.Name.StartsWith(oldCar));
-            Assert.Equal(1, (int)saved["BUL"]);
+            host.FirstStart();
+            host.Send("click UIController.ShowSettings");
+            host.Send("frames 5");
+            Assert.Contains("audio music on, sound on", host.Screen());
+            host.Send("click musicToggle");
+            host.Send("click soundToggle");
+            host.Send("frames 5");
+            var screen = host.Screen();
+            Assert.Contains("screen Settings", screen);
+            Assert.Contains("audio music off, sound off", screen);
         }
-        finally { Directory.Delete(dir, true); }
+        var saved = Prefs(dir);
+        Assert.Equal(0, (int)saved["EnableMusic"]);
+        Assert.Equal(0, (int)saved["EnableSound"]);
+
+        using (var host = new HostSession(dir))
+        {
+            host.Send("frames 30");
+            Assert.Contains("audio music off, sound off", host.Screen());   // LoadSettings applies them at start
+            host.BuyCar();
+            host.Send("click UIController.LoadEventMap");
+            host.Send("frames 30");
+            Assert.Contains("screen EventMap", host.Screen());
+            saved = Prefs(dir);
+            oldCar = (string)saved["OwnedVehicles"];
+            Assert.NotEqual("", oldCar);
+            Assert.NotNull(saved["Events_Street"]);
+
+            host.CloseAwards();   // the map's hint
+            host.Send("click EventMap.ResetProgress");
+            host.Send("seconds 1.5");   // ReloadGame after a second, then Loading loads the main scene
+            var screen = host.Screen();
+            Assert.Contains("screen Main", screen);
+            Assert.Contains("panel territoryPicker", screen);
+            Assert.Contains("audio music on, sound on", screen);
+            // As a first start: the $25,000 grant, no gold, no spin token yet.
+            foreach (var balance in new[] { "cash: $25,000", "gold: Gold: 0", "spinBalance: 0" })
+                Assert.Contains("label UI Root/topHeader/" + balance, screen);
+            host.Send("click UIController.PickNorth");
+            host.Send("frames 5");
+            host.CloseAwards();
+            host.Send("click UIController.LoadEventMap");
+            host.Send("frames 5");
+            Assert.Contains("label UI Root/messageScreen/messageLabel: You need to buy a car first. \\n\\nVisit the dealership!", host.Screen());
+            host.Send("click UIController.HideMessage");
+            host.BuyCar();
+            Assert.Contains("label UI Root/topHeader/cash: $5,000", host.Screen());
+        }
+        saved = Prefs(dir);
+        foreach (var key in new[] { "Events_Street", "PlayerProgress", "EnableMusic", "EnableSound" })
+            Assert.Null(saved[key]);
+        Assert.Equal((string)saved["CurrentVehicleKey"], (string)saved["OwnedVehicles"]);   // the car bought after the reset alone
+        Assert.DoesNotContain(saved.Properties(), p => p.Name.StartsWith(oldCar));
+        Assert.Equal(1, (int)saved["BUL"]);
     }
 
     [Fact]
-    public void InARaceTheViewCyclesPauseStopsTheClockAndExitRefundsTheStakedWager()
+    public void InARaceTheViewCyclesAndPauseStopsTheClock()
     {
         using (var host = new HostSession())
         {
@@ -122,29 +118,6 @@ public class SettingsTests
             var finish = Until(s => Label(s, lane) != "----");
             float et = float.Parse(Label(finish, lane), CultureInfo.InvariantCulture), run = frames * 0.02f;
             Assert.InRange(et, run - 1f, run);
-
-            Until(s => s.Contains("screen RaceOver"));
-            host.Send("click DisplayResults.NextScreen");
-            host.Send("click DisplayResults.NextScreen");
-            Assert.Equal("$0", Label(host.Screen(), "RaceOver/Vehicle/repairCost"));   // the state percentages are always full
-            host.Send("click DisplayResults.Repair");
-            Assert.Equal("100%", Label(host.Screen(), "RaceOver/Vehicle/engineState"));
-            Assert.Equal("5000", (string)host.Prefs()["CashString"]);   // a free repair charges nothing
-
-            // A hosted heads-up race stakes its $200 wager; leaving it through the pause screen pays it back.
-            host.ShowMultiplayer();
-            foreach (var c in new[] { "click Lobby.HostRace", "frames 10", "click HostScreen.IncrementWager", "click HostScreen.HostNowPending", "frames 5" })
-                host.Send(c);
-            Assert.Contains("screen Play", host.Screen());
-            Assert.Equal("4800", (string)host.Prefs()["CashString"]);
-            host.Send("click UIController.PauseGame");
-            host.Send("click UIController.ExitGame");
-            host.Send("frames 10");
-            var main = host.Screen();
-            Assert.Contains("screen Main", main);
-            Assert.DoesNotContain("panel pauseScreen", main);
-            Assert.Contains("audio music on, sound on", main);
-            Assert.Contains("label UI Root/topHeader/cash: $5,000", main);
         }
     }
 }

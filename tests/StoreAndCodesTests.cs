@@ -55,94 +55,86 @@ public class StoreAndCodesTests
     public void ExpiredVipEndsMembershipAndNoStorePurchaseGrantsAnything()
     {
         string dir = HostSession.NewDirectory();
-        try
+        using (var host = new HostSession(dir)) host.FirstStart();
+        // A Gold VIP member whose pass ran out yesterday, saved as the game saves it (plain values).
+        HostSession.EditPrefs(dir, vip =>
         {
-            using (var host = new HostSession(dir)) host.FirstStart();
-            // A Gold VIP member whose pass ran out yesterday, saved as the game saves it (plain values).
-            HostSession.EditPrefs(dir, vip =>
-            {
-                vip["UsedKeys"] = (string)vip["UsedKeys"] + "IsMember}int|ML}int|VED}long|";
-                vip["IsMember"] = 1;
-                vip["ML"] = (int)MemberLevel.Gold;
-                vip["VED"] = DateTime.Now.AddDays(-1).Ticks.ToString();
-            });
+            vip["UsedKeys"] = (string)vip["UsedKeys"] + "IsMember}int|ML}int|VED}long|";
+            vip["IsMember"] = 1;
+            vip["ML"] = (int)MemberLevel.Gold;
+            vip["VED"] = DateTime.Now.AddDays(-1).Ticks.ToString();
+        });
 
-            using (var host = new HostSession(dir))
-            {
-                host.Send("frames 30");
-                Assert.Contains("label UI Root/yesNoBox/yesNoBoxLabel: Your VIP pass is expired! Renew now?", host.Screen());
+        using (var host = new HostSession(dir))
+        {
+            host.Send("frames 30");
+            Assert.Contains("label UI Root/yesNoBox/yesNoBoxLabel: Your VIP pass is expired! Renew now?", host.Screen());
 
-                host.Send("click yesButton");   // Renew: the store answers unpaid
-                host.Send("frames 2");
-                Assert.Contains("label UI Root/messageScreen/messageLabel: Purchase failed. Maybe try again later?", host.Screen());
-                host.Send("click UIController.HideMessage");
-                // A store callback is not a button: the player cannot call it.
-                Assert.Throws<InvalidOperationException>(() => host.Send("click UIController.BuyPrestigeVehicleComplete Shark"));
+            host.Send("click yesButton");   // Renew: the store answers unpaid
+            host.Send("frames 2");
+            Assert.Contains("label UI Root/messageScreen/messageLabel: Purchase failed. Maybe try again later?", host.Screen());
+            host.Send("click UIController.HideMessage");
+            // A store callback is not a button: the player cannot call it.
+            Assert.Throws<InvalidOperationException>(() => host.Send("click UIController.BuyPrestigeVehicleComplete Shark"));
 
-                host.Send("click UIController.BuyGold");
-                host.Send("frames 2");
-                host.Send("click UnibillProxy.PurchaseItem com.rendavo.proseries.100gold");
-                host.Send("frames 2");
-                Assert.Contains("label UI Root/messageScreen/messageLabel: Purchase failed. Maybe try again later?", host.Screen());
-                host.Send("click UIController.HideMessage");
-                host.Send("click UIController.RestorePurchases");
-                host.Send("frames 2");
-                var screen = host.Screen();
-                Assert.Contains("screen BuyCoins", screen);
-                Assert.Contains(Gold + "0", screen);
-                Assert.Contains(Cash + "$25,000", screen);
-            }
-            var prefs = HostSession.Prefs(dir);
-            Assert.Equal(0, (int)prefs["IsMember"]);
-            Assert.Equal((int)MemberLevel.None, (int)prefs["ML"]);
-            Assert.Equal("-1", (string)prefs["VED"]);
-            Assert.Equal(0, (int)prefs["Gold"]);
+            host.Send("click UIController.BuyGold");
+            host.Send("frames 2");
+            host.Send("click UnibillProxy.PurchaseItem com.rendavo.proseries.100gold");
+            host.Send("frames 2");
+            Assert.Contains("label UI Root/messageScreen/messageLabel: Purchase failed. Maybe try again later?", host.Screen());
+            host.Send("click UIController.HideMessage");
+            host.Send("click UIController.RestorePurchases");
+            host.Send("frames 2");
+            var screen = host.Screen();
+            Assert.Contains("screen BuyCoins", screen);
+            Assert.Contains(Gold + "0", screen);
+            Assert.Contains(Cash + "$25,000", screen);
         }
-        finally { Directory.Delete(dir, true); }
+        var prefs = HostSession.Prefs(dir);
+        Assert.Equal(0, (int)prefs["IsMember"]);
+        Assert.Equal((int)MemberLevel.None, (int)prefs["ML"]);
+        Assert.Equal("-1", (string)prefs["VED"]);
+        Assert.Equal(0, (int)prefs["Gold"]);
     }
 
     [Fact]
     public void RemoteCodeIsRefusedAndTheLockedGameStaysLocked()
     {
         string dir = HostSession.NewDirectory();
-        try
+        // Three taps on the friends panel's Settings tab open the code screen; the remote check refuses.
+        using (var host = new HostSession(dir))
         {
-            // Three taps on the friends panel's Settings tab open the code screen; the remote check refuses.
-            using (var host = new HostSession(dir))
+            host.FirstStart();
+            host.Send("click UIController.ShowFriendsList");
+            for (int i = 0; i < 3; i++) host.Send("click FriendsListScreen.ShowSettings");
+            foreach (var c in new[] { "Entry 1", "Entry 2", "Entry 3", "Backspace", "Entry 9" }) host.Send("click EnterPINScreen." + c);
+            Assert.Contains("label UI Root/enterCode/current: 129", host.Screen());
+            host.Send("click EnterPINScreen.Done");
+            host.Send("wait");
+            var screen = host.Screen();
+            Assert.Contains("panel enterCode", screen);
+            Assert.Contains(Cash + "$25,000", screen);
+            Assert.Contains(Gold + "0", screen);
+            host.Send("click enterCode/cancelButton");   // unlocked, the code screen can be left
+        }
+
+        // With the lock on, the game opens on the code screen with no way out, and a beta PIN is refused.
+        for (int start = 0; start < 2; start++)
+            using (var host = new HostSession(dir, "--require-key"))
             {
-                host.FirstStart();
-                host.Send("click UIController.ShowFriendsList");
-                for (int i = 0; i < 3; i++) host.Send("click FriendsListScreen.ShowSettings");
-                foreach (var c in new[] { "Entry 1", "Entry 2", "Entry 3", "Backspace", "Entry 9" }) host.Send("click EnterPINScreen." + c);
-                Assert.Contains("label UI Root/enterCode/current: 129", host.Screen());
+                host.Send("frames 30");
+                Assert.Contains("panel enterCode", host.Screen());
+                Assert.Throws<InvalidOperationException>(() => host.Send("click enterCode/cancelButton"));
+                Assert.Throws<InvalidOperationException>(() => host.Send("click EnterPINScreen.Cancel"));
+                Assert.Throws<InvalidOperationException>(() => host.Send("click UIController.ShowDealership"));   // under the lock
+                if (start == 1) break;
+                host.Send("click EnterPINScreen.Entry 7");
                 host.Send("click EnterPINScreen.Done");
                 host.Send("wait");
                 var screen = host.Screen();
+                Assert.Contains("label UI Root/messageScreen/messageLabel: Invalid BETA PIN.", screen);
                 Assert.Contains("panel enterCode", screen);
-                Assert.Contains(Cash + "$25,000", screen);
-                Assert.Contains(Gold + "0", screen);
-                host.Send("click enterCode/cancelButton");   // unlocked, the code screen can be left
             }
-
-            // With the lock on, the game opens on the code screen with no way out, and a beta PIN is refused.
-            for (int start = 0; start < 2; start++)
-                using (var host = new HostSession(dir, "--require-key"))
-                {
-                    host.Send("frames 30");
-                    Assert.Contains("panel enterCode", host.Screen());
-                    Assert.Throws<InvalidOperationException>(() => host.Send("click enterCode/cancelButton"));
-                    Assert.Throws<InvalidOperationException>(() => host.Send("click EnterPINScreen.Cancel"));
-                    Assert.Throws<InvalidOperationException>(() => host.Send("click UIController.ShowDealership"));   // under the lock
-                    if (start == 1) break;
-                    host.Send("click EnterPINScreen.Entry 7");
-                    host.Send("click EnterPINScreen.Done");
-                    host.Send("wait");
-                    var screen = host.Screen();
-                    Assert.Contains("label UI Root/messageScreen/messageLabel: Invalid BETA PIN.", screen);
-                    Assert.Contains("panel enterCode", screen);
-                }
-            Assert.Null(HostSession.Prefs(dir)["BUL"]);
-        }
-        finally { Directory.Delete(dir, true); }
+        Assert.Null(HostSession.Prefs(dir)["BUL"]);
     }
 }

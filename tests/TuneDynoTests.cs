@@ -19,98 +19,88 @@ public class TuneDynoTests
     {
         string dir = HostSession.NewDirectory();
         string limiter;
-        try
+        using (var host = new HostSession(dir))
         {
-            using (var host = new HostSession(dir))
-            {
-                host.BuyFirstCar();
-                // The licence test (raced until won) opens the events; the day's first race of an event then earns the daily
-                // dyno run.
-                host.RaceFirstEvent();
-                host.UntilWon(() => Drive(host, 7500), host.RaceFirstEvent);
-                var awards = host.CloseAwards();
-                Assert.Contains("You just earned your \\n Street license!", awards);
-                Assert.DoesNotContain("You've earned your daily dyno run!", awards);   // not for the licence test
+            host.BuyFirstCar();
+            // The licence test (raced until won) opens the events; the day's first race of an event then earns the daily
+            // dyno run.
+            host.RaceFirstEvent();
+            host.UntilWon(() => host.Race(), host.RaceFirstEvent);
+            var awards = host.CloseAwards();
+            Assert.Contains("You just earned your \\n Street license!", awards);
+            Assert.DoesNotContain("You've earned your daily dyno run!", awards);   // not for the licence test
 
-                host.FromGarage("ShowTune");
-                foreach (var c in new[] { "frames 10", "click TuneScreen.NextPage", "click TuneScreen.BuyLaunch" })
-                    host.Send(c);
-                var screen = host.Screen();
-                Assert.Contains("label UI Root/Tune/currentLabel: Launch", screen);
-                Assert.Contains("label UI Root/topHeader/cash: $3,000", screen);   // the Adjustable Computer lifts the launch block
-                Assert.Contains("label UI Root/Tune/Launch/computer/launchRPM/valueLabel: 3500", screen);
+            host.FromGarage("ShowTune");
+            foreach (var c in new[] { "frames 10", "click TuneScreen.NextPage", "click TuneScreen.BuyLaunch" })
+                host.Send(c);
+            var screen = host.Screen();
+            Assert.Contains("label UI Root/Tune/currentLabel: Launch", screen);
+            Assert.Contains("label UI Root/topHeader/cash: $3,000", screen);   // the Adjustable Computer lifts the launch block
+            Assert.Contains("label UI Root/Tune/Launch/computer/launchRPM/valueLabel: 3500", screen);
 
-                foreach (var c in new[] { "click launchRPM/Increase", "click launchRPM/Increase", "click revLimiter/Decrease" }) host.Send(c);
-                const string Limiter = "label UI Root/Tune/Launch/computer/revLimiter/valueLabel: ";
-                limiter = host.Screen().Single(l => l.StartsWith(Limiter)).Substring(Limiter.Length);
-                for (int i = 0; i < 5; i++) host.Send("click TuneScreen.NextPage");
-                Assert.Throws<InvalidOperationException>(() => host.Send("click TuneScreen.NextPage"));   // the last page has no next
-                host.Send("type tuneName Strip");
-                host.Send("click TuneManagement.SaveTune");
-                screen = host.Screen();
-                Assert.Contains("label UI Root/messageScreen/messageLabel: Tune saved.", screen);
-                Assert.Contains("label UI Root/Tune/Saved Tunes/tuneLineGrid/tuneLinePrefab(Clone)/tuneNameLabel: Strip", screen);
-                host.Send("click UIController.HideMessage");
-                host.Send("click TuneScreen.Close");
+            foreach (var c in new[] { "click launchRPM/Increase", "click launchRPM/Increase", "click revLimiter/Decrease" }) host.Send(c);
+            const string Limiter = "label UI Root/Tune/Launch/computer/revLimiter/valueLabel: ";
+            limiter = host.Screen().Single(l => l.StartsWith(Limiter)).Substring(Limiter.Length);
+            for (int i = 0; i < 5; i++) host.Send("click TuneScreen.NextPage");
+            Assert.Throws<InvalidOperationException>(() => host.Send("click TuneScreen.NextPage"));   // the last page has no next
+            host.Send("type tuneName Strip");
+            host.Send("click TuneManagement.SaveTune");
+            screen = host.Screen();
+            Assert.Contains("label UI Root/messageScreen/messageLabel: Tune saved.", screen);
+            Assert.Contains("label UI Root/Tune/Saved Tunes/tuneLineGrid/tuneLinePrefab(Clone)/tuneNameLabel: Strip", screen);
+            host.Send("click UIController.HideMessage");
+            host.Send("click TuneScreen.Close");
 
-                // No runs and no gold: the dyno offers runs, and buying sends the player to the gold store.
-                host.Send("click UIController.DynoNow");
-                host.Send("frames 10");
-                Assert.Contains("label UI Root/DynoRoom/buyRunsScreen/option1Cost: 100 Gold", host.Screen());
-                host.Send("click DynoRoomScreen.BuyOption1");
-                screen = host.Screen();
-                Assert.Contains("screen BuyCoins", screen);
-                Assert.Contains("label UI Root/messageScreen/messageLabel: You don't have enough gold. You can purchase some here.", screen);
-                host.Send("click UIController.HideMessage");
+            // No runs and no gold: the dyno offers runs, and buying sends the player to the gold store.
+            host.Send("click UIController.DynoNow");
+            host.Send("frames 10");
+            Assert.Contains("label UI Root/DynoRoom/buyRunsScreen/option1Cost: 100 Gold", host.Screen());
+            host.Send("click DynoRoomScreen.BuyOption1");
+            screen = host.Screen();
+            Assert.Contains("screen BuyCoins", screen);
+            Assert.Contains("label UI Root/messageScreen/messageLabel: You don't have enough gold. You can purchase some here.", screen);
+            host.Send("click UIController.HideMessage");
 
-                host.FromGarage("LoadEventMap");
-                host.Send("frames 10");
-                string tag = host.Screen().Single(l => l.EndsWith("/raceTagPrefab(Clone)/title: Quick Race")).Split('/')[2];
-                foreach (var c in new[] { "click " + tag + "/raceTagPrefab(Clone)", "frames 10", "click RaceInfoScreen.RaceNow", "frames 10" }) host.Send(c);
-                Drive(host, 7300);
-                Assert.Contains("You've earned your daily dyno run!", host.CloseAwards());
-            }
-
-            string maxHP;
-            using (var host = new HostSession(dir))
-            {
-                foreach (var c in new[] { "frames 30", "click UIController.ShowTune", "frames 10", "click TuneScreen.NextPage" }) host.Send(c);
-                var screen = host.Screen();
-                Assert.Contains("label UI Root/Tune/Launch/computer/launchRPM/valueLabel: 3700", screen);
-                Assert.Contains("label UI Root/Tune/Launch/computer/revLimiter/valueLabel: " + limiter, screen);
-                host.Send("click TuneScreen.Close");
-
-                foreach (var c in new[] { "click UIController.DynoNow", "frames 10", "click DynoRoomScreen.RunNow", "seconds 15" }) host.Send(c);
-                screen = host.Screen();
-                Assert.Contains("label UI Root/DynoRoom/results/runsLeft: You have 0 runs left.", screen);
-                maxHP = screen.Single(l => l.StartsWith("label UI Root/DynoRoom/results/maxHP: ")).Split(": ")[1];
-            }
-
-            // What the next race's RaceSetup reads (the car reloaded from its saved data), and its power curve.
-            string copy = Path.Combine(dir, "after.prefs");
-            File.Copy(Path.Combine(dir, "player.prefs"), copy);
-            InGame(copy, () =>
-            {
-                Vehicle car = GameState.CurrentVehicle;
-                car.LoadUserData(GameState.CurrentVehicleKey);
-                Assert.Equal(3700, car.tune.launchRPM);
-                Assert.Equal(float.Parse(limiter, CultureInfo.InvariantCulture), car.tune.maxRPM, 0.5f);   // shown whole
-                Assert.Equal("Strip", car.CurrentTune);
-                Assert.Equal(3700, car.GetTunes().Single(t => t.tuneName == "Strip").launchRPM);
-
-                float expected = car.PowerCalculation.MaxPowerHalved;   // readings carry up to 0.5% noise, shown whole
-                Assert.InRange(float.Parse(maxHP, CultureInfo.InvariantCulture), expected * 0.995f - 0.5f, expected * 1.005f + 0.5f);
-            });
+            host.FromGarage("LoadEventMap");
+            host.Send("frames 10");
+            string tag = host.Screen().Single(l => l.EndsWith("/raceTagPrefab(Clone)/title: Quick Race")).Split('/')[2];
+            foreach (var c in new[] { "click " + tag + "/raceTagPrefab(Clone)", "frames 10", "click RaceInfoScreen.RaceNow", "frames 10" }) host.Send(c);
+            host.Race(7300);   // under the limiter, lowered a step above
+            Assert.Contains("You've earned your daily dyno run!", host.CloseAwards());
         }
-        finally { Directory.Delete(dir, true); }
+
+        string maxHP;
+        using (var host = new HostSession(dir))
+        {
+            foreach (var c in new[] { "frames 30", "click UIController.ShowTune", "frames 10", "click TuneScreen.NextPage" }) host.Send(c);
+            var screen = host.Screen();
+            Assert.Contains("label UI Root/Tune/Launch/computer/launchRPM/valueLabel: 3700", screen);
+            Assert.Contains("label UI Root/Tune/Launch/computer/revLimiter/valueLabel: " + limiter, screen);
+            host.Send("click TuneScreen.Close");
+
+            foreach (var c in new[] { "click UIController.DynoNow", "frames 10", "click DynoRoomScreen.RunNow", "seconds 15" }) host.Send(c);
+            screen = host.Screen();
+            Assert.Contains("label UI Root/DynoRoom/results/runsLeft: You have 0 runs left.", screen);
+            maxHP = screen.Single(l => l.StartsWith("label UI Root/DynoRoom/results/maxHP: ")).Split(": ")[1];
+        }
+
+        // What the next race's RaceSetup reads (the car reloaded from its saved data), and its power curve.
+        string copy = Path.Combine(dir, "after.prefs");
+        File.Copy(Path.Combine(dir, "player.prefs"), copy);
+        InGame(copy, () =>
+        {
+            Vehicle car = GameState.CurrentVehicle;
+            car.LoadUserData(GameState.CurrentVehicleKey);
+            Assert.Equal(3700, car.tune.launchRPM);
+            Assert.Equal(float.Parse(limiter, CultureInfo.InvariantCulture), car.tune.maxRPM, 0.5f);   // shown whole
+            Assert.Equal("Strip", car.CurrentTune);
+            Assert.Equal(3700, car.GetTunes().Single(t => t.tuneName == "Strip").launchRPM);
+
+            float expected = car.PowerCalculation.MaxPowerHalved;   // readings carry up to 0.5% noise, shown whole
+            Assert.InRange(float.Parse(maxHP, CultureInfo.InvariantCulture), expected * 0.995f - 0.5f, expected * 1.005f + 0.5f);
+        });
     }
 
-    // The race as a player drives it, a shift at `rpm` in each gear (the stock limiter is 7500); returns the results screen.
-    static List<string> Drive(HostSession host, float rpm)
-    {
-        host.DriveRace(rpm);
-        return host.Until(s => s.Contains("screen RaceOver"), 60, 10);
-    }
 
     static void InGame(string prefs, Action act)
     {

@@ -8,39 +8,35 @@ public class UpgradeTests
     public void ABoughtPartIsChargedInstalledAndSavedAndOneBeyondTheCashIsNot()
     {
         string dir = HostSession.NewDirectory();
-        try
+        using (var host = new HostSession(dir))
         {
-            using (var host = new HostSession(dir))
-            {
-                host.BuyFirstCar();
-                host.ShowUpgrades("ForcedInduction");
-                var screen = host.Screen();
-                Assert.Contains("screen Upgrade", screen);
-                Assert.Contains("label UI Root/topHeader/cash: $5,000", screen);
-                Assert.Contains("label UI Root/Upgrade/list/parentPanel/panelPrefab(Clone)/name: Stage 1 Blower", screen);
-                Assert.Contains("label UI Root/Upgrade/list/parentPanel/panelPrefab(Clone)/cashCost: $3,500", screen);
+            host.BuyFirstCar();
+            host.ShowUpgrades("ForcedInduction");
+            var screen = host.Screen();
+            Assert.Contains("screen Upgrade", screen);
+            Assert.Contains("label UI Root/topHeader/cash: $5,000", screen);
+            Assert.Contains("label UI Root/Upgrade/list/parentPanel/panelPrefab(Clone)/name: Stage 1 Blower", screen);
+            Assert.Contains("label UI Root/Upgrade/list/parentPanel/panelPrefab(Clone)/cashCost: $3,500", screen);
 
-                host.Send("click DisplayModification.Buy");   // the panel in view: Stage 1 Blower
-                host.Send("frames 10");
-                screen = host.Screen();
-                Assert.Contains("label UI Root/messageScreen/messageLabel: Stage 1 Blower installed!", screen);
-                Assert.Contains("label UI Root/topHeader/cash: $1,500", screen);
-                Assert.Contains("label UI Root/Upgrade/list/parentPanel/panelPrefab(Clone)/buttonLabel: Installed", screen);
+            host.Send("click DisplayModification.Buy");   // the panel in view: Stage 1 Blower
+            host.Send("frames 10");
+            screen = host.Screen();
+            Assert.Contains("label UI Root/messageScreen/messageLabel: Stage 1 Blower installed!", screen);
+            Assert.Contains("label UI Root/topHeader/cash: $1,500", screen);
+            Assert.Contains("label UI Root/Upgrade/list/parentPanel/panelPrefab(Clone)/buttonLabel: Installed", screen);
 
-                host.Send("click UIController.HideMessage");
-                host.Send("click ItemList.SlideLeft");        // Stage 2 Blower, $5,000
-                host.Send("frames 60");
-                host.Send("click DisplayModification.Buy");
-                host.Send("frames 10");
-                screen = host.Screen();
-                Assert.Contains("screen BuyCoins", screen);
-                Assert.Contains("label UI Root/messageScreen/messageLabel: Looks like you're out of cash! You can buy gold to continue", screen);
-                Assert.Contains("label UI Root/topHeader/cash: $1,500", screen);
-            }
-            var prefs = HostSession.Prefs(dir);
-            Assert.Equal("24,1", (string)prefs[(string)prefs["CurrentVehicleKey"] + "Modifications"]);   // the blower alone, installed
+            host.Send("click UIController.HideMessage");
+            host.Send("click ItemList.SlideLeft");        // Stage 2 Blower, $5,000
+            host.Send("frames 60");
+            host.Send("click DisplayModification.Buy");
+            host.Send("frames 10");
+            screen = host.Screen();
+            Assert.Contains("screen BuyCoins", screen);
+            Assert.Contains("label UI Root/messageScreen/messageLabel: Looks like you're out of cash! You can buy gold to continue", screen);
+            Assert.Contains("label UI Root/topHeader/cash: $1,500", screen);
         }
-        finally { Directory.Delete(dir, true); }
+        var prefs = HostSession.Prefs(dir);
+        Assert.Equal("24,1", (string)prefs[(string)prefs["CurrentVehicleKey"] + "Modifications"]);   // the blower alone, installed
     }
 }
 

@@ -85,15 +85,6 @@ namespace CloudServerStandIn
             {
                 Reply(o, 404, "text/plain", "Not found"); return;
             }
-            if (method != "POST") { Reply(o, 405, "text/plain", "POST only"); return; }
-            if (!headers.TryGetValue("Content-Type", out string type) || !type.StartsWith("application/x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase))
-            {
-                Reply(o, 415, "text/plain", "Form expected"); return;
-            }
-            if (headers.TryGetValue("Expect", out string expect) && expect.Equals("100-continue", StringComparison.OrdinalIgnoreCase))
-            {
-                Send(o, "HTTP/1.1 100 Continue\r\n\r\n");
-            }
             string body = Encoding.UTF8.GetString(ReadBody(s, headers));
             Reply(o, 200, "application/json; charset=utf-8", store.Handle(ParseForm(body)));
         }
@@ -101,22 +92,7 @@ namespace CloudServerStandIn
         static byte[] ReadBody(Stream s, Dictionary<string, string> headers)
         {
             var body = new MemoryStream();
-            if (headers.TryGetValue("Transfer-Encoding", out string te) && te.IndexOf("chunked", StringComparison.OrdinalIgnoreCase) >= 0)
-            {
-                while (true)
-                {
-                    string size = (ReadLine(s) ?? "0").Split(';')[0].Trim();
-                    int n = Convert.ToInt32(size.Length == 0 ? "0" : size, 16);
-                    if (n == 0) break;
-                    Copy(s, body, n);
-                    ReadLine(s);
-                }
-                while (!string.IsNullOrEmpty(ReadLine(s))) { } // trailers
-            }
-            else if (headers.TryGetValue("Content-Length", out string len))
-            {
-                Copy(s, body, int.Parse(len));
-            }
+            if (headers.TryGetValue("Content-Length", out string len)) Copy(s, body, int.Parse(len));
             return body.ToArray();
         }
 
@@ -160,7 +136,7 @@ namespace CloudServerStandIn
         static void Reply(Stream s, int status, string type, string body)
         {
             byte[] bytes = Encoding.UTF8.GetBytes(body);
-            string reason = status switch { 200 => "OK", 400 => "Bad Request", 404 => "Not Found", 405 => "Method Not Allowed", 415 => "Unsupported Media Type", _ => "Bad Gateway" };
+            string reason = status switch { 200 => "OK", 400 => "Bad Request", 404 => "Not Found", _ => "Bad Gateway" };
             Send(s, $"HTTP/1.1 {status} {reason}\r\nContent-Type: {type}\r\nContent-Length: {bytes.Length}\r\nConnection: close\r\n\r\n");
             s.Write(bytes, 0, bytes.Length);
         }

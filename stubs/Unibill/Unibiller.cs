@@ -1,7 +1,6 @@
 // Stand-in for the Unibill billing library. There is no store here: it stands in for the
 // billing service and answers unpaid. Initialise reports ready, every purchase fails and
-// restoring transactions restores nothing. Only a test's own call may set
-// Unibiller.TestOnlyApprovePurchases; nothing in the game or the start sets it.
+// restoring transactions restores nothing.
 using System;
 using Unibill.Impl;
 
@@ -20,24 +19,19 @@ namespace Unibill
     {
         public PurchasableItem PurchasedItem { get; private set; }
         public bool IsNewPurchase { get; private set; }
-        public PurchaseEvent(PurchasableItem item, bool isNewPurchase) { PurchasedItem = item; IsNewPurchase = isNewPurchase; }
     }
 
     public class PurchaseFailedEvent
     {
         public PurchasableItem PurchasedItem { get; private set; }
-        public string Reason { get; private set; }
-        public PurchaseFailedEvent(PurchasableItem item, string reason) { PurchasedItem = item; Reason = reason; }
+        public PurchaseFailedEvent(PurchasableItem item) { PurchasedItem = item; }
     }
 
     public static class Unibiller
     {
         public static event Action<UnibillState> onBillerReady;
-        public static event Action<PurchaseEvent> onPurchaseCompleteEvent;
+        public static event Action<PurchaseEvent> onPurchaseCompleteEvent { add { } remove { } }   // no purchase completes
         public static event Action<PurchaseFailedEvent> onPurchaseFailed;
-
-        /// <summary>Test-only switch: when true a purchase completes. Default false (unpaid).</summary>
-        public static bool TestOnlyApprovePurchases;
 
         /// <summary>Errors met while initialising; there are none.</summary>
         public static BillerErrors[] Errors { get { return new BillerErrors[0]; } }
@@ -47,14 +41,10 @@ namespace Unibill
             onBillerReady?.Invoke(UnibillState.SUCCESS);
         }
 
-        /// <summary>Raises onPurchaseFailed: the billing service is not paid (unless a test approved it).</summary>
+        /// <summary>Raises onPurchaseFailed: the billing service is not paid.</summary>
         public static void initiatePurchase(string itemId, string developerPayload)
         {
-            PurchasableItem item = new PurchasableItem(itemId);
-            if (TestOnlyApprovePurchases)
-                onPurchaseCompleteEvent?.Invoke(new PurchaseEvent(item, true));
-            else
-                onPurchaseFailed?.Invoke(new PurchaseFailedEvent(item, "unpaid"));
+            onPurchaseFailed?.Invoke(new PurchaseFailedEvent(new PurchasableItem(itemId)));
         }
 
         /// <summary>Nothing was ever bought, so nothing is restored.</summary>
