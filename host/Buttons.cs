@@ -155,7 +155,8 @@ public static class Buttons
         if (place == "") return script.gameObject;
         if (place.StartsWith("/")) return UIController.Instance?.transform.Find(place.Substring(1))?.gameObject;
         var field = script.GetType().GetField(place);
-        if (field != null) return field.GetValue(script) is GameObject g ? g : (field.GetValue(script) as Component)?.gameObject;
+        var value = field?.GetValue(script);
+        if (field != null) return value as GameObject ?? (value as Component)?.gameObject;
         return script.transform.Find(place)?.gameObject;
     }
 }

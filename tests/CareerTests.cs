@@ -10,7 +10,6 @@ using static HostSession;
 // J10 career events and career races, J11 the tutorial.
 public class CareerTests
 {
-    static long Money(string label) => long.Parse(label.Replace("$", "").Replace(",", ""), CultureInfo.InvariantCulture);
 
     // The career races listed, by name: their payouts.
     static Dictionary<string, string> Payouts(List<string> screen)
@@ -75,14 +74,14 @@ public class CareerTests
             host.ShowCareerRaces(60);
             var payouts = Payouts(host.Screen());
             Assert.Equal("$125", payouts["City Championship #1"]);
-            long cash = Money(Label(host.Screen(), "topHeader/cash"));
+            long cash = Amount(Label(host.Screen(), "topHeader/cash"));
             host.Send("click DisplayRace.OnRaceNow");
             host.Send("frames 10");
             Assert.Equal("You won!", Label(host.UntilWon(() => host.Race(), host.Retry), "RaceOver/wonLost"));
             host.Send("click DisplayResults.NextScreen");
             screen = host.Screen();
             Assert.Equal(payouts["City Championship #2"], Label(screen, "RaceOver/Winnings/totalWinnings"));
-            Assert.Equal(cash + Money(payouts["City Championship #2"]), Money(Label(screen, "topHeader/cash")));
+            Assert.Equal(cash + Amount(payouts["City Championship #2"]), Amount(Label(screen, "topHeader/cash")));
         }
         var prefs = Prefs(dir);
         Assert.Contains(1, JObject.Parse((string)prefs["PlayerProgress"])["Licenses"].Select(l => (int)l));   // PlayerLicense.AMATUER_STREET

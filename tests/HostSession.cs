@@ -84,6 +84,9 @@ public sealed class HostSession : IDisposable
         return first ? texts.FirstOrDefault() : texts.SingleOrDefault();
     }
 
+    // A sum of money as the screen shows it ("$25,000").
+    public static long Amount(string money) => long.Parse(money.Replace("$", "").Replace(",", ""), CultureInfo.InvariantCulture);
+
     // The player's lane of the christmas tree, e.g. "tree left (you): prestage".
     public static string MyTree(List<string> screen) => screen.Single(l => l.StartsWith("tree ") && l.Contains("(you)"));
 

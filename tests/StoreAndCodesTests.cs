@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
+using static HostSession;
 
 // J13 slot machine, J17 store and membership, J18 codes and the beta lock.
 public class StoreAndCodesTests
@@ -10,7 +11,6 @@ public class StoreAndCodesTests
     const string Cash = "label UI Root/topHeader/cash: ", Gold = "label UI Root/topHeader/gold: Gold: ";
 
     static string Money(long n) { return n.ToString("$#,0", CultureInfo.InvariantCulture); }
-    static long Amount(string money) { return long.Parse(money.Replace("$", "").Replace(",", ""), CultureInfo.InvariantCulture); }
 
     [Fact]
     public void SpinSpendsOneTokenAndPaysThePrizeTheReelStoppedOn()
