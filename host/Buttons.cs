@@ -38,6 +38,11 @@ public static class Buttons
         Put("Settings", UI, "SerializeData", "SubmitBalanceData");
         Put("", "AccountScreen", "LogIn", "CreateAccount");
         Put("Play", UI, "ChangeView", "PauseGame");
+        Put("parachuteUI", UI, "DeployParachutes");
+        Put("memberPrompt", UI, "BecomeMember", "NeverToMembershipOffer", "HideMemberPrompt");
+        // The dial-in's Done passes the dial the player entered (`click MultiplayerManager.DialInComplete 10.5`).
+        Put("/enterDialIn", "MultiplayerManager", "DialInComplete");
+        Put("enterDialIn", UI, "CancelDialIn");
         Put("pauseScreen", UI, "PauseGame", "ExitGame");
         Put("exclamation|DynoRoom/damageScreen", UI, "RepairNow");
         Put("RaceOver/backToMap", UI, "LoadEventMap");
@@ -62,6 +67,7 @@ public static class Buttons
         Put("fuelBlock", "TuneScreen", "BuyStage1Fuel");
         Put("boostControllerBlock", "TuneScreen", "BuyStage1BoostController");
         Put("", "TuneManagement", "SaveTune");
+        Put("", "TuneManagementInstance", "LoadTune", "DeleteTune");
         Put("", "CurveControl", "Reset", "ResetNow", "CancelReset");
         Put("startButton", "DynoRoomScreen", "RunNow");
         Put("buyRunsScreen", "DynoRoomScreen", "BuyOption1", "BuyOption2", "BuyOption3");
@@ -83,6 +89,8 @@ public static class Buttons
         Put("retry", "DisplayResults", "RetryRace");
         Put("nextRace", "DisplayResults", "NextRace");
         Put("tune", "DisplayResults", "Tune");
+        Put("sponsorWindow", "DisplayResults", "CloseSponsorWindow");
+        Put("watchVideo", "DisplayResults", "WatchVideo");
         Put("reRaceButton", "DisplayResults", "ReRace");
         Put("repButtons", "DisplayResults", "SendRep", "TakeRep");
         Put("addFriendButton", "DisplayResults", "AddFriend");
@@ -113,6 +121,7 @@ public static class Buttons
         Put("closeButton", "FriendsListScreen", "CloseScreen");
         Put("chatButton", "FriendLine", "ChatNow");
         Put("raceButton", "FriendLine", "RaceNow");
+        Put("", "FriendLine", "Remove");
         Put("/BuyCoins", "UnibillProxy", "PurchaseItem");
     }
 

@@ -47,6 +47,9 @@ public static class Fill
         "MobileCarControllerProxy.rollCoalSingleStack", "Replay.recordTarget", "Replay.replayTarget",
     };
 
+    // GameObject fields for the owner's own button or panel, though another screen holds an object of that name.
+    static readonly HashSet<string> Own = new HashSet<string> { "DisplayResults.tune", "DynoRoomScreen.graph", "FriendsListScreen.Settings" };
+
     // GameObject fields that are prefabs the code clones, with the component it reads on each clone.
     static readonly Dictionary<string, Type> Templates = new Dictionary<string, Type>
     {
@@ -78,6 +81,7 @@ public static class Fill
         Put("Play/proTach", "proRPM", "proSlip", "proPump", "proLockup", "proTireTemp", "proBoost", "proStagingDepth");
         Put("Play/utilityGaugeParent", "utilityGauge", "utilityGaugeValue", "utilityGaugeTitle", "utilityGaugeOutline", "utilityGaugeOutlineNitrous");
         Put("Play/dialLabel", "leftDial", "rightDial");
+        Put("Play", "parachuteHandle", "parachuteUI");   // the parachute handle, shown for cars with chutes
         Put("startWarning", "startCountdown");
         // The RaceOver screen's pages (DisplayResults.screens, turned by NextScreen / PreviousScreen).
         foreach (var f in new[] { "dialIn", "rt", "sixty", "sixSixtyET", "sixSixtyMPH", "quarterET", "quarterMPH", "overUnder", "runFPS" })
@@ -86,6 +90,7 @@ public static class Fill
             Under["DisplayResults." + f] = "Timeslip";
         foreach (var f in new[] { "totalWinnings", "payout", "sponsorBonus", "xpEarned", "spinTokensEarned" }) Under["DisplayResults." + f] = "Winnings";
         foreach (var f in new[] { "engineState", "tiresState", "repairCost", "repairCostGold", "repair" }) Under["DisplayResults." + f] = "Vehicle";
+        Under["DisplayResults.sponsorText"] = "sponsorWindow";
         Put("screenFade", "screenFadeLabel");
         Put("messageScreen", "messageLabel");
         Put("topHeader", "cash", "gold", "xp", "rep", "spinBalance", "license", "memberTag");
@@ -172,7 +177,7 @@ public static class Fill
         {
             var named = built.Select(c => c.gameObject).Distinct().Where(g => string.Equals(g.name, name, StringComparison.OrdinalIgnoreCase)).ToList();
             var own = named.FirstOrDefault(g => Within(g.transform, owner.transform));
-            if (named.Count > 0) return own ?? named[0];
+            if (own != null || named.Count > 0 && !Own.Contains(owner.GetType().Name + "." + name)) return own ?? named[0];
             return Blank(owner, name);
         }
         if (typeof(Component).IsAssignableFrom(t))

@@ -9,7 +9,7 @@ using Xunit;
 public class MultiplayerTests
 {
     [Fact]
-    public void HostingAPrivateRaceShowsItsPinAndStakesTheWagerOnTheChosenTreeAndAnUnknownPinIsNotFound()
+    public void HostingAPrivateRaceShowsItsPinAndStakesTheWagerOnTheChosenTreeAnUnknownPinIsNotFoundAndABracketRaceTakesTheDial()
     {
         using (var host = new HostSession())
         {
@@ -46,11 +46,22 @@ public class MultiplayerTests
             screen = host.Screen();
             Assert.Contains("panel messageScreen", screen);
             Assert.Contains("label UI Root/messageScreen/messageLabel: Race not found!", screen);
+
+            // A Bracket race asks for the dial first; the room is made with the dial entered, shown over the player's lane.
+            foreach (var c in new[] { "click UIController.HideMessage", "click EnterPINScreen.Cancel", "click Lobby.HostRace", "frames 10",
+                "click HostScreen.ChooseBracket", "click HostScreen.HostNowPending", "frames 5" })
+                host.Send(c);
+            Assert.Contains("panel enterDialIn", host.Screen());
+            host.Send("click MultiplayerManager.DialInComplete 10.5");
+            host.Send("frames 5");
+            screen = host.Screen();
+            Assert.Contains("screen Play", screen);
+            Assert.Contains(screen, l => Regex.IsMatch(l, @"^label UI Root/Play/dialLabel/(left|right)Dial: 10\.500$"));
         }
     }
 
     [Fact]
-    public void ChatIsKeptPerFriendABadWordBlocksItAndAFriendChallengeSendsOneRequest()
+    public void ChatIsKeptPerFriendABadWordBlocksItAFriendChallengeSendsOneRequestAndARemovedFriendLeavesTheList()
     {
         string dir = HostSession.NewDirectory();
         // Logged in with a new account (Jessie). Alone on the chat service, the one friend who can be online is the
@@ -116,6 +127,11 @@ public class MultiplayerTests
             }
             Assert.DoesNotContain("panel waitBox", host.Screen());
             Assert.Equal(2, Regex.Matches(host.Log, "chat service: private message to " + me + ": [^:]+:PRIVATE_RACE_CANCELLED:").Count);
+
+            // A friend's row removes the friend from the list and the save.
+            foreach (var c in new[] { "click FriendLine.Remove", "frames 10" }) host.Send(c);
+            Assert.DoesNotContain(friend, host.Screen());
         }
+        Assert.Equal("", (string)HostSession.Prefs(dir)["Friends"]);
     }
 }

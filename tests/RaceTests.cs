@@ -36,7 +36,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void ALaunchBeforeTheGreenAgainstTheAIIsARedLightAndLosesWithNothingWon()
+    public void ALaunchBeforeTheGreenAgainstTheAIIsARedLightAndLosesWithNothingWonAndATwentiethRaceOffersMembership()
     {
         string dir = HostSession.NewDirectory();
         JObject worn;
@@ -82,5 +82,19 @@ public class RaceTests
         var wear = Wear(Prefs(dir));
         Assert.Equal((int)worn["Engine"]["Runs"] + 1, (int)wear["Engine"]["Runs"]);
         Assert.Equal((int)worn["Tires"]["Runs"] + 1, (int)wear["Tires"]["Runs"]);
+
+        // A non-member's 20th race offers membership over the results; closed, the results' Tune opens the car's tune.
+        EditPrefs(dir, prefs => prefs["RaceCount"] = 19);
+        using (var host = new HostSession(dir))
+        {
+            host.Send("frames 30");
+            host.StartTestAndTune();
+            Assert.Contains("panel memberPrompt", host.Race());
+            host.Send("click UIController.HideMemberPrompt");
+            host.Send("click DisplayResults.Tune");
+            var tune = host.Screen();
+            Assert.Contains("screen Tune", tune);
+            Assert.DoesNotContain("panel memberPrompt", tune);
+        }
     }
 }

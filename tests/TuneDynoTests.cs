@@ -49,6 +49,18 @@ public class TuneDynoTests
             Assert.Contains("label UI Root/messageScreen/messageLabel: Tune saved.", screen);
             Assert.Contains("label UI Root/Tune/Saved Tunes/tuneLineGrid/tuneLinePrefab(Clone)/tuneNameLabel: Strip", screen);
             host.Send("click UIController.HideMessage");
+            // A second tune, whose launch then goes a step higher (a change is kept in the tune in use); loading the first by its
+            // row brings its launch back (read by the next start), and the second's row deletes it once confirmed.
+            foreach (var c in new[] { "type tuneName Drag", "click TuneManagement.SaveTune", "click UIController.HideMessage" }) host.Send(c);
+            for (int i = 0; i < 5; i++) host.Send("click TuneScreen.PreviousPage");
+            host.Send("click launchRPM/Increase");
+            for (int i = 0; i < 5; i++) host.Send("click TuneScreen.NextPage");
+            foreach (var c in new[] { "frames 10", "click TuneManagementInstance.LoadTune#1", "frames 10", "click TuneManagementInstance.DeleteTune#2",
+                "click yesButton", "frames 10" })
+                host.Send(c);
+            screen = host.Screen();
+            Assert.Equal("Strip", HostSession.Label(screen, "Tune/Saved Tunes/tuneName"));
+            Assert.Equal(new[] { "Strip" }, screen.Where(l => l.Contains("/tuneLinePrefab(Clone)/tuneNameLabel: ")).Select(l => l.Split(": ")[1]));
             host.Send("click TuneScreen.Close");
 
             // No runs and no gold: the dyno offers runs, and buying sends the player to the gold store.
