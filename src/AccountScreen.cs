@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The account part of the Settings screen: log in to a racer, or create one. The password goes
-/// to the cloud hashed as GameState.PasswordHash hashes the stored one.
+/// to the cloud, and is stored, only as its hash (GameState.PasswordHash).
 /// </summary>
 public class AccountScreen : MonoBehaviour {
 	
@@ -27,7 +27,7 @@ public class AccountScreen : MonoBehaviour {
 		}
 		
 		GameState.PlayerId = int.Parse(result.Response[0]["PlayerId"].ToString());
-		GameState.Password = password.text;
+		GameState.PasswordHash = Utility.MD5(password.text);
 		GameState.RacerName = result.Response[0]["DisplayName"].ToString();
 		GameState.TeamName = result.Response[0]["TeamName"].ToString();
 		CloudManager.Instance.SubmitInstallationId(GameState.PlayerId, GameState.InstallationId);

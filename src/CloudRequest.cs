@@ -45,7 +45,7 @@ public class CloudRequest : MonoBehaviour {
 
 	public bool HadError {
 		get {
-			if(HasData && Response.Count() > 0 && Response[0].ContainsKey("ERROR") && Response[0]["ERROR"] != null) {
+			if(httpError != null || HasData && Response.Count() > 0 && Response[0].ContainsKey("ERROR") && Response[0]["ERROR"] != null) {
 				return true;
 			}
 			else {
@@ -99,7 +99,7 @@ public class CloudRequest : MonoBehaviour {
 			if(item.Value is int)
 				form.AddField(item.Key, (int)item.Value);
 			else
-				form.AddField(item.Key, item.Value.ToString());
+				form.AddField(item.Key, Convert.ToString(item.Value));
 		}
 
 		WWW request = new WWW("http://games.example/cloudrequest.aspx", form);
@@ -139,7 +139,7 @@ public class CloudRequest : MonoBehaviour {
 				}
 				catch(Exception e) {
 					Debug.Log("Error parsing JSON: " + e.Message);
-					response = new Dictionary<string, object>[0];
+					response = new Dictionary<string, object>[] { new Dictionary<string, object>() { { "ERROR", "Error parsing JSON: " + e.Message } } };
 				}
 			}
 			return response;

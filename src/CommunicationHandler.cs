@@ -285,6 +285,10 @@ public class CommunicationHandler: MonoBehaviour, IChatClientListener {
                 }
                 break;
             case "REP_POINT_REMOVED":
+                if(RepPointRemoved != null)
+                {
+                    RepPointRemoved(packet);
+                }
                 break;
             case "BUSY":
                 if(Busy != null)
@@ -430,7 +434,7 @@ public class CommunicationHandler: MonoBehaviour, IChatClientListener {
     {
         // Player id plus 6 random characters, so receivers can discard repeats.
         string messageId = GameState.PlayerId + "-" + Utility.RandomString(6);
-        string message = messageId + ":" + operation + ":" + GameState.PlayerId + ":" + GameState.RacerName;
+        string message = messageId + ":" + operation + ":" + GameState.PlayerId + ":" + GameState.RacerName.Replace(":", string.Empty);
         // With no data the fourth separator is left out, so receivers get 4 pieces and an empty
         // Data.
         if(data != null && data != string.Empty)

@@ -304,6 +304,7 @@ public class CommunicationUIHandler : MonoBehaviour {
 	public void BlockUser(CommunicationPacket packet) {
 		GameState.BlockedUsers.Add(packet.SourcePlayerId);
 		CommunicationHandler.Instance.SendPrivateRaceDenied(packet.SourcePlayerId);
+		GameState.NotBusy();
 		UIController.Instance.yesNoBox.SetActive(false);
 		UIController.Instance.PopMessage("User blocked for this game session. They will receive a message that you are busy if they contact you again.");
 	}

@@ -123,7 +123,7 @@ public class FriendsListScreen : MonoBehaviour {
 		if (handler == null && CommunicationHandler.Instance != null) {handler = CommunicationHandler.Instance; handler.ChatConnected += new ChatConnectedHandler(Handler_ChatConnected); handler.ChatDisconnected += new ChatDisconnectedHandler(Handler_ChatDisconnected);}
 		// The panel slides by lerping a damping fraction per frame. With damping 1.0 it lands on
 		// the target in one frame. It stops within 10 units.
-		if (Mathf.Abs(screen.position.x - targetPosition) > 10)
+		if (Mathf.Abs(screen.localPosition.x - targetPosition) > 10)
 		{
 			screen.localPosition = new Vector3 (Mathf.Lerp(screen.localPosition.x, targetPosition, damping), screen.localPosition.y, screen.localPosition.z);
 		}
@@ -182,7 +182,7 @@ public class FriendsListScreen : MonoBehaviour {
 		}
 		
 		// While disconnected, the old rows are left in place, just hidden.
-		if (!CommunicationHandler.Instance.connected)
+		if (CommunicationHandler.Instance == null || !CommunicationHandler.Instance.connected)
 		{
 			loadingPanel.SetActive(true);
 			grid.gameObject.SetActive(false);
@@ -226,10 +226,10 @@ public class FriendsListScreen : MonoBehaviour {
 	
 	public void OpenScreen()
 	{
-		tabArrow.transform.rotation = Quaternion.Euler(0, 0, -90);
 		LoadFriends();
 		// Snapping to closed first makes every open slide in from closeX.
 		CloseImmediate();
+		tabArrow.transform.rotation = Quaternion.Euler(0, 0, -90);
 		gameObject.SetActive(true);
 		targetPosition = openX;
 		justLoaded = true;

@@ -841,14 +841,20 @@ public class GameState
     {
         get
         {
+            // Only the hash is stored; a save from before that holds the password itself.
             if (Password == null || Password == string.Empty)
             {
-                return null;
+                return DataStore.GetString("PasswordHash", null);
             }
             else
             {
                 return Utility.MD5(Password);
             }
+        }
+        set
+        {
+            DataStore.SetString("PasswordHash", value);
+            Password = string.Empty;
         }
     }
 
@@ -1113,7 +1119,7 @@ public class GameState
 
     public static void AddPrestigeTokens(int number)
     {
-        DataStore.SetInt("PrestigeTokens", number);
+        DataStore.SetInt("PrestigeTokens", DataStore.GetInt("PrestigeTokens", 0) + number);
     }
 
     public static void RemovePrestigeToken()

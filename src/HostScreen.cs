@@ -126,6 +126,10 @@ public class HostScreen : MonoBehaviour {
 			comboAllMotor.enabled = false;
 			ChooseAnyCombo();
 		}
+		else
+		{
+			comboAllMotor.enabled = true;
+		}
 		
 		// The wager drops to 0 ("Friendly") only when neither cash nor its gold cost can cover it.
 		if (currentWager > GameState.Cash && (Utility.CashCostToGoldCost(currentWager) > GameState.Gold))

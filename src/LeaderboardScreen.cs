@@ -180,15 +180,14 @@ public class LeaderboardScreen : MonoBehaviour
         {
             ShowScoresList(request.Response);
             // This key must equal leaderboardId.ToString() as used in ShowScores, or cached lists
-            // are never found. The ContainsKey check avoids Add throwing on a duplicate key.
-            if (!scoreCache.ContainsKey(request.RequestData[1].Value.ToString()))
-            {
-                scoreCache.Add(request.RequestData[1].Value.ToString(), request.Response);
-            }
+            // are never found. A refetched list replaces the cached one.
+            scoreCache[request.RequestData[1].Value.ToString()] = request.Response;
         }
         else if (request.HadError)
         {
             Debug.Log("Couldn't get scores: " + request.Error);
+            waitingIcon.SetActive(false);
+            ShowLeaderboards(false);
         }
         else
         {

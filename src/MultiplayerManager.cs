@@ -4,6 +4,7 @@ using ExitGames.Client.Photon;
 using ClassLibraryMAD;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 using ExitGames.Client.Photon.Chat;
 
@@ -202,7 +203,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
         MultiplayerRace race = (MultiplayerRace)GameState.currentRace;
         Debug.Log("Tree type in mm: " + race.treeType);
 
-        race.raceId = int.Parse(Utility.RandomString(6));
+        if (isHost) race.raceId = int.Parse(Utility.RandomString(6));
 
         int myLane = (isHost) ? race.hostLane : (race.hostLane == 0) ? 1 : 0;
 
@@ -256,7 +257,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
                                                                                                     { "powerAdder", GameState.CurrentVehicle.PowerAdderString }, 
                                                                                                     { "tires", GameState.CurrentVehicle.tires }, { "dial", value }, 
                                                                                                     { "treeType", (int)race.treeType }, { "lane", race.hostLane }, { "isMember", (int)GameState.MemberLevel },
-                { "color", GameState.CurrentVehicle.color.r.ToString() + "," + GameState.CurrentVehicle.color.g.ToString() + "," + GameState.CurrentVehicle.color.b.ToString()},
+                { "color", GameState.CurrentVehicle.color.r.ToString(CultureInfo.InvariantCulture) + "," + GameState.CurrentVehicle.color.g.ToString(CultureInfo.InvariantCulture) + "," + GameState.CurrentVehicle.color.b.ToString(CultureInfo.InvariantCulture)},
                 { "wheelieBars", GameState.CurrentVehicle.hasWheelieBar },{ "location", race.locationID },{ "distance", race.DistanceInFeet() },
                 { "tireType", race.tireType }, { "comboType", race.comboType }, { "blockType", race.blockType }, { "playerId", GameState.PlayerId }, { "raceId", race.raceId }, { "playerRep", GameState.Rep },
                 { "playerXP", GameState.XP}, {"territory", (int)GameState.HomeTerritory}, { "opponentTeam", GameState.TeamName },
@@ -369,7 +370,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
                     if (colorString != null)
                     {
                         string[] colors = colorString.Split(',');
-                        race.opponentColor = new Color(float.Parse(colors[0]), float.Parse(colors[1]), float.Parse(colors[2]));
+                        race.opponentColor = new Color(float.Parse(colors[0], CultureInfo.InvariantCulture), float.Parse(colors[1], CultureInfo.InvariantCulture), float.Parse(colors[2], CultureInfo.InvariantCulture));
                     }
                 } catch (UnityException) { }
 

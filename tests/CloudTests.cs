@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
 using Xunit;
 using static HostSession;
 
@@ -24,6 +25,8 @@ public class CloudTests
         {
             host.BuyFirstCar();
             host.Account("LogIn", "Ace", "pw-ace");
+            host.FromGarage("ShowLeaderboards");   // the first board's scores before the race
+            foreach (var c in new[] { "wait", "wait", "click LeaderboardSummary.ShowScores", "wait" }) host.Send(c);
             host.StartTestAndTune();
             float et = float.Parse(Label(host.Race(), "RaceOver/Timeslip/quarterET0"), CultureInfo.InvariantCulture);
             host.Send("wait");
@@ -35,6 +38,7 @@ public class CloudTests
             var screen = host.Screen();
             Assert.Contains(screen, l => l.EndsWith("leaderboardSummary(Clone)/leaderLabel: Leader: Bo @ 9.5"));
 
+            host.Send("seconds 61");   // a minute on the boards: a board's scores are fetched afresh
             host.Send("click LeaderboardSummary.ShowScores");   // the first board: Quarter Mile ET, lowest first
             host.Send("wait");
             screen = host.Screen();
@@ -49,6 +53,11 @@ public class CloudTests
             host.Send("click LeaderboardScreen.ShowLeaderboards");   // back to the boards
             host.Send("frames 2");
             Assert.DoesNotContain(host.Screen(), l => l.Contains("leaderboardScore(Clone)/"));
+
+            // The boards reload on the next visit; the board shows the scores fetched last, the race's among them.
+            host.FromGarage("ShowLeaderboards");
+            foreach (var c in new[] { "wait", "wait", "click LeaderboardSummary.ShowScores", "frames 2" }) host.Send(c);
+            Assert.Contains(host.Screen(), l => l.EndsWith("leaderboardScore(Clone)/racerNameLabel: Ace"));
         }
         // A stock street car on street tyres: the boards DisplayResults chose for the run.
         var scores = JObject.Parse(File.ReadAllText(Path.Combine(dir, "cloud.json")))["Scores"].Where(s => (int)s["PlayerId"] == 1);
@@ -86,6 +95,7 @@ public class CloudTests
             host.Send("click UIController.HideMessage");
             host.Account("LogIn", "Ace", "pw-ace");
             Assert.Equal("Aces", (string)host.Prefs()["TeamName"]);
+            Assert.DoesNotContain("pw-ace", File.ReadAllText(host.PrefsPath));   // the save keeps no password
 
             host.Send("click UIController.SerializeData");
             host.Send("wait");
@@ -94,6 +104,25 @@ public class CloudTests
             Assert.Contains("label UI Root/topHeader/spinBalance: 1", screen);
         }
         Assert.Equal("25000", (string)Prefs(other)["CashString"]);
+    }
+
+    // Replies the cloud stand-in never gives, so called directly: an unreadable reply is an error, and a board whose scores
+    // come back as an error goes back to the boards.
+    [Fact]
+    public void AnUnreadableReplyIsAnErrorAndABoardWhoseScoresFailGoesBackToTheBoards()
+    {
+        Assert.True(new CloudRequest { ReturnData = "<html>Service Unavailable</html>" }.HadError);
+
+        var boards = new GameObject("Leaderboards").AddComponent<LeaderboardScreen>();
+        boards.waitingIcon = new GameObject("waitingIcon");
+        boards.leaderboardsMain = new GameObject("leaderboardsMain");
+        boards.scoresMain = boards.backButton = new GameObject("scoresMain");
+        boards.title = new GameObject("title").AddComponent<UILabel>();
+        boards.leaderboardsGrid = new GameObject("grid").AddComponent<UIGrid>();
+        boards.leaderboardsMain.SetActive(false);   // as ShowScores leaves it while the scores load
+        boards.HandleScoresResult(new CloudRequest { ReturnData = @"[{""ERROR"": ""Leaderboard not found.""}]" });
+        Assert.False(boards.waitingIcon.activeSelf);
+        Assert.True(boards.leaderboardsMain.activeSelf);
     }
 
 }

@@ -1,6 +1,10 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using ExitGames.Client.Photon;
+using ExitGames.Client.Photon.Chat;
+using UnityEngine;
 using Xunit;
 
 // J15 and J16: hosting a race and the PIN pad; the friends panel, its chat and a friend challenge.
@@ -133,5 +137,37 @@ public class MultiplayerTests
             Assert.DoesNotContain(friend, host.Screen());
         }
         Assert.Equal("", (string)HostSession.Prefs(dir)["Friends"]);
+    }
+
+    // What only another player's messages reach (this player is alone on the service), called directly: the friends panel
+    // opened before the chat handler exists, a rep point taken away, a race request blocked.
+    [Fact]
+    public void TheFriendsPanelWaitsForTheChatARemovedRepPointIsReportedAndBlockingARequestEndsTheBusyState()
+    {
+        // The scene's header and boxes, which the game's first load and its messages use.
+        var ui = new GameObject("UI Root").AddComponent<UIController>();
+        ui.cash = ui.gold = ui.xp = ui.spinBalance = ui.license = ui.messageLabel = new GameObject("label").AddComponent<UILabel>();
+        ui.memberTag = new GameObject("memberTag").AddComponent<UITexture>();
+        ui.yesNoBox = ui.infoBox = ui.waitBox = ui.messageScreen = new GameObject("box");
+        UIController.Instance = ui;
+        CommunicationHandler.Instance = null;
+        var friends = new GameObject("FriendsList").AddComponent<FriendsListScreen>();
+        friends.loadingLabel = new GameObject("loadingLabel").AddComponent<UILabel>();
+        friends.loadingPanel = new GameObject("loadingPanel");
+        friends.grid = new GameObject("grid").AddComponent<UIGrid>();
+        friends.LoadFriends();
+        Assert.False(friends.grid.gameObject.activeSelf);
+
+        var chat = new GameObject("CommunicationHandler").AddComponent<CommunicationHandler>();
+        chat.communicationClient = new ChatClient(chat, ConnectionProtocol.Udp);
+        CommunicationHandler.Instance = chat;
+        var takenBy = new List<string>();
+        chat.RepPointRemoved += packet => takenBy.Add(packet.SourcePlayerName);
+        chat.ProcessMessage("9", "9-123456:REP_POINT_REMOVED:9:Bo", null, true);
+        Assert.Equal(new[] { "Bo" }, takenBy);
+
+        GameState.Busy();   // as Bo's race request leaves it
+        new GameObject("chatUI").AddComponent<CommunicationUIHandler>().BlockUser(new CommunicationPacket("9-654321", "PRIVATE_RACE_REQUEST", "9", "Bo"));
+        Assert.False(GameState.IsBusy());
     }
 }
