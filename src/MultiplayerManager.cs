@@ -515,7 +515,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
                     Style localStyle = new Style();
                     localStyle.HasWheelieBar = Boolean.Parse(style[6]);
                     string[] mainColor = style[2].Split(',');
-                    localStyle.Color = new Color(float.Parse(mainColor[0]), float.Parse(mainColor[1]), float.Parse(mainColor[2]));
+                    localStyle.Color = new Color(float.Parse(mainColor[0], CultureInfo.InvariantCulture), float.Parse(mainColor[1], CultureInfo.InvariantCulture), float.Parse(mainColor[2], CultureInfo.InvariantCulture));
                     if (style[7].ToUpper() == "FULL SLICKS")
                     {
                         localStyle.hasSlicks = true;

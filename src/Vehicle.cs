@@ -2,6 +2,7 @@ using UnityEngine;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class Vehicle
 {
@@ -2104,7 +2105,7 @@ public class Vehicle
     {
         LoadUserData(GameState.CurrentVehicleKey);
         string b = "";
-        b = color.r.ToString() + "," + color.g.ToString() + "," + color.b.ToString();
+        b = color.r.ToString(CultureInfo.InvariantCulture) + "," + color.g.ToString(CultureInfo.InvariantCulture) + "," + color.b.ToString(CultureInfo.InvariantCulture);
         b += "|";
         b += hasBlower.ToString();
         b += "|";
