@@ -395,7 +395,7 @@ public class ClutchDynamics : MonoBehaviour {
         }
         else
         {
-            SetSpinLightsColor(new Color(0f, 75f, 7f));
+            SetSpinLightsColor(new Color(0f, 75f/255f, 7f/255f));
         }
     }
 

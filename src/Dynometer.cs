@@ -132,7 +132,7 @@ public class Dynometer : MonoBehaviour {
 		}
 
 		if(graphValuesPreviousHP != null && graphValuesPreviousHP.Count > 0) {
-			for(int a = 0; a < graphValuesPreviousHP.Count; a += 2) {
+			for(int a = 0; a < graphValuesPreviousHP.Count; a++) {
 				if(graphValuesPreviousHP[a].y * 1.1f > maxHPCache) {
 					maxHPCache = graphValuesPreviousHP[a].y * 1.1f;
 					maxHPCache += 1;

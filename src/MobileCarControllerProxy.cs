@@ -328,6 +328,9 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 			MultiplayerManager.Instance.hadNetworkedCar = false;
 		}
 
+		// Initialize runs again on every reset, so each handler is taken off before it is added.
+		RaceTiming.Instance.Reset -= HandleReset;
+		RaceTiming.Instance.HardStop -= HandleHardStop;
 		RaceTiming.Instance.Reset += HandleReset;
 		RaceTiming.Instance.HardStop += HandleHardStop;
 
@@ -367,6 +370,11 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 		throttlePercentage = 0;
 		launchControlActivated = false;
 		rollForward = false;
+		triggerLaunch = false;
+		launchReleased = 0;
+		blewUp = false;
+		startedToOverrevTime = 0;
+		launchHelperAmount = -1;
 
 		loadTime = 0;
 		burnoutStartTime = 0;
@@ -383,11 +391,15 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 		fullStageDelay = UnityEngine.Random.Range(fullStageDelayMin, fullStageDelayMax);
 		burnoutTime = UnityEngine.Random.Range(minBurnoutTime, maxBurnoutTime);
 
+		RaceTiming.Instance.GreenLightExpected -= GreenLightExpected;
+		RaceTiming.Instance.EveryoneStaged -= HandleEveryoneStaged;
 		RaceTiming.Instance.GreenLightExpected += GreenLightExpected;
 		RaceTiming.Instance.EveryoneStaged += HandleEveryoneStaged;
 
 		UIController.Instance.brakeButton.SetActive(false);
 
+		RaceTiming.Instance.Staged -= HandleStaged;
+		RaceTiming.Instance.DQ -= HandleDQ;
 		RaceTiming.Instance.Staged += HandleStaged;
 		RaceTiming.Instance.DQ += HandleDQ;
 
@@ -478,6 +490,9 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 		RaceTiming.Instance.Reset -= HandleReset;
 		RaceTiming.Instance.Staged -= HandleStaged;
 		RaceTiming.Instance.DQ -= HandleDQ;
+		RaceTiming.Instance.HardStop -= HandleHardStop;
+		RaceTiming.Instance.GreenLightExpected -= GreenLightExpected;
+		RaceTiming.Instance.EveryoneStaged -= HandleEveryoneStaged;
 
 		destroyed = true;
 	}
@@ -1512,7 +1527,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 
 			if(launched && carDrivetrain.rpm > maximumRevs && !blewUp && canBlowUp && startedToOverrevTime > 0) {
 				// The overrev clock starts on the first frame above maximumRevs, and only an
-				// upshift resets it to zero. Dropping back under the limit does not reset it. The
+				// upshift or a reset sets it to zero. Dropping back under the limit does not. The
 				// engine blows when it is over the limit again more than blowUpThreshold seconds
 				// after that first overrev. Funny cars and top fuel never blow here.
 				if(Time.time - startedToOverrevTime > blowUpThreshold) {
@@ -2224,7 +2239,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 
 				StartRollForward();
 			} else {
-				if(GameState.CurrentVehicle.category == VehicleCategory.Outlaw || currentVehicle.Class != VehicleClass.Street || (currentVehicle.Class == VehicleClass.Street && GameState.EnableProStreetStage)) {
+				if(currentVehicle.category == VehicleCategory.Outlaw || currentVehicle.Class != VehicleClass.Street || (currentVehicle.Class == VehicleClass.Street && GameState.EnableProStreetStage)) {
 					setupPrestage = true;
 				} else {
 					setupPrestage = false;
@@ -2240,7 +2255,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 		if(state == 0 && smokeLeft.isPlaying) {
 			smokeLeft.Stop();
 			smokeRight.Stop();
-		} else {
+		} else if(state != 0) {
 			if(!smokeLeft.isPlaying) {
 				smokeLeft.Play();
 				smokeRight.Play();

@@ -30,7 +30,7 @@ public class PowerAdder
         List.Add(new PowerAdder(PowerAdderType.Blower, VehicleClass.Street, 2, 0, 35, 0, 0, 0, 12));
         List.Add(new PowerAdder(PowerAdderType.Blower, VehicleClass.Street, 3, 0, 45, 0, 0, 0, 16));
         List.Add(new PowerAdder(PowerAdderType.Blower, VehicleClass.Street, 4, 0, 50, 0, 0, 0, 20));
-        List.Add(new PowerAdder(PowerAdderType.Blower, VehicleClass.Street, 5, 0, 55, 0, 0, 0, 45));
+        List.Add(new PowerAdder(PowerAdderType.Blower, VehicleClass.Street, 5, 0, 55, 0, 0, 0, 25));
 
         List.Add(new PowerAdder(PowerAdderType.Turbo, VehicleClass.Street, 1, 0, 25, 0, 0, 1000, 6));
         List.Add(new PowerAdder(PowerAdderType.Turbo, VehicleClass.Street, 2, 0, 35, 0, 0, 2000, 8));

@@ -47,6 +47,7 @@ public class PowerCalculation
     private Vehicle vehicle;
     public PowerCalculation(float staticPower, float peakRPM, Vehicle vehicle = null)
     {
+        this.vehicle = vehicle;
         if (vehicle != null && vehicle.category == VehicleCategory.Diesel)
         {
             this._basePowerCurve = new float[]
@@ -540,7 +541,10 @@ public class PowerCalculation
             float offset = rpm - index * this.rpmIncrement;
             result = current + delta * (offset / this.rpmIncrement);
         }
-        result = this.fuelRichness[index];
+        else
+        {
+            result = this.fuelRichness[index];
+        }
         this.cachedRichness = result;
         return result;
     }

@@ -738,8 +738,9 @@ public class RaceEvent
 		RaceEvent championship = null;
     
 		// HasChampionship() ignores vehicle class, so a championship of any class already listed
-		// blocks a new one. Generation returns null during a defend window or when the level is
-		// already on offer, and AssignRacers and the null check both accept null.
+		// blocks a new one. Generation returns null during a defend window, when the level is
+		// already on offer or when no pro track is unlocked, and AssignRacers and the null check
+		// both accept null.
 		if (HasChampionship () == false && IsChampionshipEligible(forClass))
 		{
 			championship = GenerateChampionship(forClass, pointsNeeded);
@@ -1144,6 +1145,12 @@ public class RaceEvent
 		championship.MaximumTrackLevel = TrackLevel.PRO;
 		championship.Track = Tracks.GetRandomTrack (championship.MinimumTrackLevel, championship.MaximumTrackLevel, true);
 
+		// Null means no pro track is unlocked, so there is no championship to offer.
+		if (championship.Track == null)
+		{
+			return null;
+		}
+
 		// Only one event per earned level may exist at a time.
 		foreach (RaceEvent e in CurrentEvents)
 		{
@@ -1157,7 +1164,7 @@ public class RaceEvent
 		// Remove shifts indices.
 		for(int e = CurrentEvents.Count; e-- > 0;)
 		{
-			if(CurrentEvents[e].Track.Name == championship.Track.Name)
+			if(CurrentEvents[e].Track != null && CurrentEvents[e].Track.Name == championship.Track.Name)
 			{
 				CurrentEvents.Remove(CurrentEvents[e]);
 			}
@@ -2244,12 +2251,12 @@ public class RaceEvent
 						if (QualifiedPosition() == 1)
 						{
 							SpinTokensEarned = GameState.MemberTokenMultiplyer;
-							GameState.AddSpinTokens(1);
+							GameState.AddSpinTokens(SpinTokensEarned);
 							UIController.Instance.AddAward("You qualified in the #1 position!\r\nYou've earned 1 Spin Token!");
 						}
 						
 						Participants.RemoveRange(this.NeededParticipants() - 1,
-						                         Participants.Count - this.NeededParticipants()); //Remove Extra People (Remove Extra Racers in Elimination); Grid (Elimination))
+						                         Participants.Count - this.NeededParticipants() + 1); //Remove Extra People (Remove Extra Racers in Elimination); Grid (Elimination))
 						
 						DidQualify = true;
 					}

@@ -268,6 +268,7 @@ public class RaceTiming : MonoBehaviour
 			uiTree.instantTreeLabel.SetActive(false);
 			uiTree.proTreeLabel.SetActive(true);
 			uiTree.fullTreeLabel.SetActive(false);
+			isInstantGreen = false;
 			isProTree = true;
 			treeType = TreeType.PRO;
 		}
@@ -276,6 +277,7 @@ public class RaceTiming : MonoBehaviour
 			uiTree.instantTreeLabel.SetActive(false);
 			uiTree.proTreeLabel.SetActive(false);
 			uiTree.fullTreeLabel.SetActive(true);
+			isInstantGreen = false;
 			isProTree = false;
 			treeType = TreeType.FULL;
 		}
@@ -740,7 +742,7 @@ public class RaceTiming : MonoBehaviour
 					runStage[0] = RunStage.TREESTARTED;
 				}
 
-				// The expected green is the instant tree's baseDelay after the trigger, 0.5 s for
+				// The expected green is the instant tree's baseDelay after the trigger, 0.97 s for
 				// the pro tree, and 2.0 s for the full tree.
 				if (GreenLightExpected != null)
 				{
@@ -750,7 +752,7 @@ public class RaceTiming : MonoBehaviour
 					}
 					else if (isProTree)
 					{
-						GreenLightExpected(0, Time.time + 0.5f);
+						GreenLightExpected(0, Time.time + 0.97f);
 					}
 					else
 					{
@@ -780,7 +782,7 @@ public class RaceTiming : MonoBehaviour
 					}
 					else if (isProTree)
 					{
-						GreenLightExpected(1, Time.time + 0.5f);
+						GreenLightExpected(1, Time.time + 0.97f);
 					}
 					else
 					{
@@ -902,7 +904,10 @@ public class RaceTiming : MonoBehaviour
 					if (!autoStartReady[0])
 					{
 						timeslips[0].disqualified = true;
-						RedLight(0);
+						if (RedLight != null)
+						{
+							RedLight(0);
+						}
 						LightOn(0, 6);
 						disqualified[0] = true;
 						if (GameState.currentRace.type == RaceType.MULTIPLAYER)
@@ -918,7 +923,10 @@ public class RaceTiming : MonoBehaviour
 					if (!autoStartReady[1])
 					{
 						timeslips[1].disqualified = true;
-						RedLight(1);
+						if (RedLight != null)
+						{
+							RedLight(1);
+						}
 						LightOn(1, 6);
 						disqualified[1] = true;
 						if (GameState.currentRace.type == RaceType.MULTIPLAYER)
@@ -1180,10 +1188,14 @@ public class RaceTiming : MonoBehaviour
 			if (treeStatus == TreeStatus.STAGED)
 			{
 				Staged(laneIndex, true);
-				// A remote lane reporting STAGED also arms the multiplayer start timer for that
-				// lane.
-				autoStartReady[laneIndex] = true;
 			}
+		}
+
+		// A remote lane reporting STAGED also arms the multiplayer start timer for that lane,
+		// whether or not anyone listens for Staged.
+		if (treeStatus == TreeStatus.STAGED)
+		{
+			autoStartReady[laneIndex] = true;
 		}
 
 		SetTreeLights(laneIndex, treeType);
@@ -1204,11 +1216,11 @@ public class RaceTiming : MonoBehaviour
 			if (Staged != null)
 			{
 				Staged(laneIndex, false);
+			}
 
-				if (MultiplayerManager.Instance != null && PhotonNetwork.connected)
-				{
-					MultiplayerManager.Instance.UpdateStatus(treeStatus[laneIndex], runStage[laneIndex], timeslips[laneIndex], laneIndex);
-				}
+			if (MultiplayerManager.Instance != null && PhotonNetwork.connected)
+			{
+				MultiplayerManager.Instance.UpdateStatus(treeStatus[laneIndex], runStage[laneIndex], timeslips[laneIndex], laneIndex);
 			}
 
 			SetTreeLights(laneIndex, treeType);
@@ -1236,11 +1248,11 @@ public class RaceTiming : MonoBehaviour
 			if (Staged != null)
 			{
 				Staged(laneIndex, true);
+			}
 
-				if (MultiplayerManager.Instance != null && PhotonNetwork.connected)
-				{
-					MultiplayerManager.Instance.UpdateStatus(treeStatus[laneIndex], runStage[laneIndex], timeslips[laneIndex], laneIndex);
-				}
+			if (MultiplayerManager.Instance != null && PhotonNetwork.connected)
+			{
+				MultiplayerManager.Instance.UpdateStatus(treeStatus[laneIndex], runStage[laneIndex], timeslips[laneIndex], laneIndex);
 			}
 
 			SetTreeLights(laneIndex, treeType);
@@ -1466,6 +1478,37 @@ public class RaceTiming : MonoBehaviour
 			timeslips[laneIndex].finishMPH = timeslips[laneIndex].trapHalfMileMPH;
 
 			if (GameState.currentRace.DistanceInFeet() == 2640)
+			{
+				if (IntervalTime != null)
+				{
+					IntervalTime(laneIndex, timeslips[laneIndex], RunStage.FINISHED);
+				}
+
+				runComplete[laneIndex] = true;
+				SetTimingBoard(laneIndex, timeslips[laneIndex]);
+				timeslips[laneIndex].runFPS = CalculateFPS();
+
+				if (GameState.currentRace.type == RaceType.MULTIPLAYER)
+				{
+					someoneDone = true;
+					someoneDoneTime = Time.time;
+					MultiplayerManager.Instance.RunComplete(laneIndex, timeslips[laneIndex]);
+				}
+			}
+		}
+		// 5280
+		else if (previousDistance[laneIndex] < mileDistance && distance >= mileDistance)
+		{
+			timeslips[laneIndex].realTimeFinish = interval;
+			timeslips[laneIndex].mileTime = CorrectTime(distance, interval, mileDistance, laneIndex) + laneTimingOffset[laneIndex];
+			timeslips[laneIndex].finishTime = timeslips[laneIndex].mileTime;
+
+			float determineInterval5280 = (timeslips[laneIndex].mileTime - timeslips[laneIndex].trapMileTime);
+
+			timeslips[laneIndex].trapMileMPH = Utility.Round((float)(60d / (determineInterval5280 * 88d) * 60d));
+			timeslips[laneIndex].finishMPH = timeslips[laneIndex].trapMileMPH;
+
+			if (GameState.currentRace.DistanceInFeet() == 5280)
 			{
 				if (IntervalTime != null)
 				{

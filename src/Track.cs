@@ -48,7 +48,7 @@ public static class Tracks
 			{
 				if (!ignoreTaken)
 				{
-					if (RaceEvent.CurrentEvents.Find(x => x.Track.Name == track.Name) == null)
+					if (RaceEvent.CurrentEvents.Find(x => x.Track != null && x.Track.Name == track.Name) == null)
 						tracks.Add(track);
 				}
 				else

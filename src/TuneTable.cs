@@ -125,7 +125,10 @@ public class TuneTable
 		}
 		else
 		{
-			LoadDefaults(vehicle);
+			if (vehicle != null)
+				LoadDefaults(vehicle);
+			else
+				LoadDefaults2();
 			isUserTune = false;
 		}
 	}
@@ -427,15 +430,11 @@ public class TuneTable
 	/// <param name="power">Power.</param>
 	public static TuneTable GetTune(float power, Vehicle forVehicle = null)
 	{	
-		// Defaults are loaded into the first row only. The loop then keeps the highest row at or
-		// below the power, and falls back to the first row below 300. The returned object is that
-		// shared row, not a copy, so the writes below stay on it.
+		// The loop keeps the highest row at or below the power, and falls back to the first row
+		// below 300. A copy of that row is returned, so the shared table stays as built. The
+		// vehicle's defaults replace the generic ones under the row's own launch and max RPM, as
+		// each row was built.
 		TuneTable result = tables[0];
-		
-		if (forVehicle != null)
-			result.LoadDefaults(forVehicle);
-		else
-			result.LoadDefaults2();
 		
 		foreach (TuneTable table in tables)
 		{
@@ -444,6 +443,17 @@ public class TuneTable
 			else
 				result = table;
 		}
+		
+		TuneTable row = result;
+		result = (TuneTable)row.MemberwiseClone();
+		
+		if (forVehicle != null)
+			result.LoadDefaults(forVehicle);
+		else
+			result.LoadDefaults2();
+		
+		result.launchRPM = row.launchRPM;
+		result.maxRPM = row.maxRPM;
 		
 		result.vehicle = forVehicle;
 		

@@ -97,4 +97,72 @@ public class RaceTests
             Assert.DoesNotContain("panel memberPrompt", tune);
         }
     }
+
+    // The tree of a race (J8): the opponent's expected green on a pro tree, a tree type not kept from an earlier race, a mile's finish.
+    [Fact]
+    public void TheOpponentOfAProTreeCareerRaceLeavesOnTheGreen()
+    {
+        string dir = NewDirectory();
+        using (var host = new HostSession(dir)) host.BuyFirstCar();
+        EditPrefs(dir, prefs => prefs["CareerProgress"] = 47);   // the National Championship (the fifth group, a pro tree) open
+        using (var host = new HostSession(dir))
+        {
+            host.Send("frames 30");
+            host.FromGarage("TestRunNow");
+            foreach (var c in new[] { "frames 10", "click RaceScreen.ShowScreen raceGroups", "frames 10" }) host.Send(c);
+            for (int i = 0; i < 4; i++) host.Send("click ItemList.SlideLeft#2");
+            foreach (var c in new[] { "frames 30", "click RaceGroupDisplay.GoRacing", "frames 60" }) host.Send(c);
+            Assert.Equal("Pro Tree", Label(host.Screen(), "Race/careerRaces/parentPanel/panelPrefab(Clone)/treeType", true));
+            host.Send("click DisplayRace.OnRaceNow");
+            host.Send("frames 10");
+            Assert.True(Seconds(Label(host.Race(), "RaceOver/Timeslip/rt1")) > 0);
+        }
+    }
+
+    [Fact]
+    public void AfterAnInstantTreeRaceATestAndTuneTreeWaitsItsFullDelay()
+    {
+        using (var host = new HostSession())
+        {
+            host.BuyFirstCar();
+            host.ShowMultiplayer();
+            foreach (var c in new[] { "click Lobby.HostRace", "frames 10", "click treeTypeButton", "click treeTypeButton", "click HostScreen.HostNowPending",
+                "frames 5", "click UIController.PauseGame", "click UIController.ExitGame", "frames 30" })
+                host.Send(c);
+            host.StartTestAndTune();
+            int frames = 0, staged = -1, amber = -1;
+            host.Launch(stage: s => { if (s == "staged") staged = frames; },
+                seen: s => { frames++; if (amber < 0 && MyTree(s).Contains("amber1")) amber = frames; });
+            Assert.True(amber - staged > 250);   // 5 s from staging to the trigger, then the first amber half a second on
+        }
+    }
+
+    [Fact]
+    public void AMileRaceFinishesWithItsTimeOnTheBoard()
+    {
+        string dir = NewDirectory();
+        using (var host = new HostSession(dir))
+        {
+            host.BuyFirstCar();
+            host.FromGarage("LoadEventMap");
+            host.Send("frames 10");
+        }
+        // The licence test made a mile long.
+        EditPrefs(dir, prefs =>
+        {
+            var events = JArray.Parse((string)prefs["Events_Street"]);
+            events[0]["Distance"] = events[0]["GoalDistance"] = 5280;
+            events[0]["Races"][0]["distance"] = 1609.344;
+            prefs["Events_Street"] = events.ToString();
+        });
+        using (var host = new HostSession(dir))
+        {
+            host.Send("frames 30");
+            host.RaceFirstEvent();
+            string board = null;
+            host.Race(seen: s => { if (s.Contains("screen Play")) board = Label(s, MyTimingBoard(s)); });
+            Assert.True(Seconds(board) > 0);
+        }
+    }
 }
+
