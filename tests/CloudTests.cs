@@ -105,7 +105,11 @@ public class CloudTests
         }
         Assert.Equal("25000", (string)Prefs(other)["CashString"]);
     }
+}
 
+[Collection("In-process game")]
+public class CloudRequestTests
+{
     // Replies the cloud stand-in never gives, so called directly: an unreadable reply is an error, and a board whose scores
     // come back as an error goes back to the boards.
     [Fact]

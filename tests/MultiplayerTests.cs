@@ -138,7 +138,11 @@ public class MultiplayerTests
         }
         Assert.Equal("", (string)HostSession.Prefs(dir)["Friends"]);
     }
+}
 
+[Collection("In-process game")]
+public class FriendsMessageTests
+{
     // What only another player's messages reach (this player is alone on the service), called directly: the friends panel
     // opened before the chat handler exists, a rep point taken away, a race request blocked.
     [Fact]
