@@ -418,7 +418,8 @@ public class ApplyVehicleStyle : MonoBehaviour {
 		}
 
 		foreach (GameObject hood in hoods){
-			if (!hood.name.ToUpper ().Contains ("STOCK")) {
+			// The supercharger hood that SetAccessories shows with a stock hood stays up.
+			if (!hood.name.ToUpper ().Contains ("STOCK") && !(hood.name.Contains("Supercharger") && this.style.Hood == "Stock" && this.style.HasSupercharger)) {
 				hood.SetActive (false);
 			}
 
@@ -907,7 +908,7 @@ public class ApplyVehicleStyle : MonoBehaviour {
 
 	private void DestroyBeadLock(GameObject wheel){
 		foreach (Transform child in wheel.transform) {
-			GameObject.Destroy(child);
+			GameObject.Destroy(child.gameObject);
 		}
 	}
 
@@ -1055,8 +1056,9 @@ public class ApplyVehicleStyle : MonoBehaviour {
 		else{
 			Debug.Log("USING NORMAL MATERIAL");
 		
-			// Without the alternative material, mainMaterial is edited in place, so every renderer
-			// sharing that material object takes the new colour and finish.
+			// Without the alternative material, the body's own material (the copy that reading
+			// materials gave it) is edited in place and becomes mainMaterial.
+			mainMaterial = bodyRenderer.materials[materialIndex];
 			mainMaterial.SetFloat("_ReflectionStrength", reflect);
 			
 			if(style.isMatte){

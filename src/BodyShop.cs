@@ -409,17 +409,18 @@ public class BodyShop : MonoBehaviour {
 	
 	/// <summary>
 	/// An owned mod is installed directly. Otherwise it is bought, and BuyModification clears its
-	/// group on success.
+	/// group on success. Returns false only when the purchase fails.
 	/// </summary>
-	public void InstallModification(Modification modification)
+	public bool InstallModification(Modification modification)
 	{
 		if(GameState.CurrentVehicle.HasModification(modification.id))
 		{
 			GameState.CurrentVehicle.InstallModification(modification.id);
+			return true;
 		}
 		else
 		{
-			BuyModification(modification);
+			return BuyModification(modification);
 		}
 	}
 
@@ -662,8 +663,9 @@ public class BodyShop : MonoBehaviour {
 		}
 		else if(paintType  == (int)Paint.MATTE)
 		{
-			InstallModification(Modification.GetByName("Matte Paint"));
-			GameState.CurrentVehicle.RemoveModification(Modification.GetByName("Chrome Paint").id);
+			success = InstallModification(Modification.GetByName("Matte Paint"));
+			if(success)
+				GameState.CurrentVehicle.RemoveModification(Modification.GetByName("Chrome Paint").id);
 
 			currentBodyShopVehicle.GetComponent<ApplyVehicleStyle>().style.isExtraGloss = false;
 			currentBodyShopVehicle.GetComponent<ApplyVehicleStyle>().style.isMatte = true;
@@ -672,8 +674,10 @@ public class BodyShop : MonoBehaviour {
 		}
 		else if(paintType == (int)Paint.CHROME)
 		{
-			GameState.CurrentVehicle.RemoveModification(Modification.GetByName("Matte Paint").id);
-			InstallModification (Modification.GetByName("Chrome Paint"));
+			// An unowned chrome finish removes matte in BuyModification, on success only.
+			if(GameState.CurrentVehicle.HasModification(Modification.GetByName("Chrome Paint").id))
+				GameState.CurrentVehicle.RemoveModification(Modification.GetByName("Matte Paint").id);
+			success = InstallModification (Modification.GetByName("Chrome Paint"));
 			
 			currentBodyShopVehicle.GetComponent<ApplyVehicleStyle>().style.isExtraGloss = true;
 			currentBodyShopVehicle.GetComponent<ApplyVehicleStyle>().style.isMatte = false;
@@ -683,7 +687,7 @@ public class BodyShop : MonoBehaviour {
 
 		if (HasCustomCarColor)
 		{
-			success = InstallOrBuyModification(customPaint);
+			success = InstallOrBuyModification(customPaint) && success;
 		}
 
 		int wheelModIndex = int.Parse(wheelModNumber) - 1;
@@ -698,8 +702,8 @@ public class BodyShop : MonoBehaviour {
 		{
 			Modification wheelMod = Modification.GetByName("Wheel " + wheelModIndex.ToString());
 		
-			// The group is uninstalled in both branches so that the chosen wheel replaces the
-			// current one.
+			// The chosen wheel replaces the current one: an owned one here, a bought one in
+			// BuyModification, which clears the group on success only.
 			if(GameState.CurrentVehicle.HasModification(wheelMod.id))
 			{
 				GameState.CurrentVehicle.UninstallGroup(wheelMod.group);
@@ -707,7 +711,6 @@ public class BodyShop : MonoBehaviour {
 			}
 			else
 			{
-				GameState.CurrentVehicle.UninstallGroup(wheelMod.group);
 				if(!BuyModification(wheelMod))
 				{
 					success = false;
@@ -772,7 +775,8 @@ public class BodyShop : MonoBehaviour {
 		}
 	
 		//check for side exhaust
-		GameState.CurrentVehicle.UninstallGroup(sideExit.group);
+		if(!applyStyle.style.HasSideExit && !applyStyle.style.HasZoomies)
+			GameState.CurrentVehicle.UninstallGroup(sideExit.group);
 		if(applyStyle.style.HasSideExit && !InstallOrBuyModification(sideExit))
 		{
 			success = false;
@@ -821,8 +825,8 @@ public class BodyShop : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Clears the mod's group in both branches so the mod replaces any other in that group. Returns
-	/// false only when the purchase fails.
+	/// The mod replaces any other in its group: an owned one here, a bought one in BuyModification,
+	/// which clears the group on success only. Returns false only when the purchase fails.
 	/// </summary>
 	public bool InstallOrBuyModification(Modification mod)
 	{
@@ -834,7 +838,6 @@ public class BodyShop : MonoBehaviour {
 		}
 		else
 		{
-			GameState.CurrentVehicle.UninstallGroup(mod.group);
 			return (BuyModification(mod));
 		}
 	}

@@ -42,14 +42,15 @@ public class CarListScreen : MonoBehaviour {
 	void OnEnable() {
 		try {
 			// With no owned vehicles the list is rebuilt on every enable from what current cash
-			// can buy. Otherwise the list and selected index are kept until the category changes.
+			// can buy. Otherwise the category's list and selected index are kept until the category
+			// changes; the price list counts as no category list loaded.
 			if(GameState.OwnedVehicles.Count == 0) {
 				firstCarHint.SetActive(true);
 				// Cash is truncated to a whole number for this lookup.
 				vehicles = Vehicle.VehiclesByPrice((int)GameState.Cash);
 				currentVehicleIndex = 0;
 				previousCategory = currentCategory;
-				loadedOnce = true;
+				loadedOnce = false;
 			} else {
 				firstCarHint.SetActive(false);
 				if(previousCategory != currentCategory || !loadedOnce) {

@@ -18,16 +18,18 @@ public class CircularGauage : MonoBehaviour {
 	
 	void Update() {
 		if(value != lastValue) {
+			// The needle eases a tenth of the way each frame; value stays the target.
+			float shownValue = value;
 			if(smoothRotation) {
-				value = Mathf.Lerp(lastValue, value , 0.1f);
+				shownValue = Mathf.Lerp(lastValue, value , 0.1f);
 			}
 			
 			// maxValue must differ from minValue. With min 0, max 8000 and maxRotation 270, a
 			// value of 4000 turns the needle 135 degrees clockwise from the offset.
-			float normalizedValue = (value - minValue) / (maxValue - minValue); 
+			float normalizedValue = (shownValue - minValue) / (maxValue - minValue); 
 			float degreesOfRotation = maxRotation * normalizedValue;
 			needle.rotation = Quaternion.Euler(0, 0, rotationOffset - degreesOfRotation);
-			lastValue = value;
+			lastValue = shownValue;
 		}
 	}
 

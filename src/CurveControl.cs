@@ -1,9 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Edits one tuning curve with a slider per RPM point. Values are stored as a "|"-separated string
-/// under "&lt;vehicle key&gt;_&lt;curve&gt;_Values".
+/// under "&lt;vehicle key&gt;_&lt;curve&gt;_Values", written and read in the invariant culture.
 /// </summary>
 public class CurveControl : MonoBehaviour {
 
@@ -34,7 +35,7 @@ public class CurveControl : MonoBehaviour {
 		
 		foreach(GameObject slider in sliders) {
 			TuningSlider s = slider.GetComponent<TuningSlider>();
-			saveValues += s.Value + "|";
+			saveValues += s.Value.ToString(CultureInfo.InvariantCulture) + "|";
 		}
 		
 		if(curveToControl == CurveToControl.Boost || curveToControl == CurveToControl.Nitrous){
@@ -137,7 +138,7 @@ public class CurveControl : MonoBehaviour {
 		for(int i = 0; i < stringValues.Length && i < values.Length; i++) {
 			// Empty entries, such as the one after the trailing "|", are skipped.
 			if(stringValues[i] != string.Empty && stringValues[i] != null)
-				values[i] = float.Parse(stringValues[i]);
+				values[i] = float.Parse(stringValues[i], CultureInfo.InvariantCulture);
 		}
 		
 		// Old sliders are detached first. Destroy only takes effect at frame end, and the grid

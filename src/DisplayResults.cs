@@ -461,7 +461,7 @@ public class DisplayResults : MonoBehaviour {
 		GameState.RaceCount++;
 		sponsorWindow.SetActive(false);
 		this.timeslips = timeslips;
-		if (timeslips[1].reactionTime < 0 || timeslips[0].reactionTime < 0) {
+		if ((timeslips.Length > 1 && timeslips[1].reactionTime < 0) || timeslips[0].reactionTime < 0) {
 			margin.text = "Redlight";
 		}
 		else {
@@ -715,7 +715,8 @@ public class DisplayResults : MonoBehaviour {
 				SetAchievements(runId);
 			}
 		}
-		catch (Exception) {
+		catch (Exception e) {
+			Debug.Log("Exception: " + e.Message);
 		}
 	}
 

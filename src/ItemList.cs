@@ -97,6 +97,7 @@ public class ItemList : MonoBehaviour
         {
             Debug.Log("REFRESH");
             listData = dataItems;
+            minOffset = -(dataItems.Length - 1) * spacing;
             // Neighbours wrap around the ring. With 3 templates and shownTemplate 0, left is 2 and
             // right is 1.
             int  leftIndex = shownTemplate - 1;
@@ -156,6 +157,7 @@ public class ItemList : MonoBehaviour
                 if (items[i] == null)
                 {
                     Debug.Log("ITEM NULL");
+                    continue;
                 }
 			    GameObject item = items[i];
                 item.transform.parent = parentPanel.transform;			
@@ -179,7 +181,10 @@ public class ItemList : MonoBehaviour
             shownItem = 0;
             shownTemplate = 0;
         }
-        ((IListItem)items[shownTemplate].GetComponent(typeof(IListItem))).IsActive();
+        if (items[shownTemplate] != null)
+        {
+            ((IListItem)items[shownTemplate].GetComponent(typeof(IListItem))).IsActive();
+        }
 
         // Offsets only move in whole steps of spacing from 0, so equality with a bound marks the
         // end of the list. The matching button is hidden there.
@@ -318,9 +323,24 @@ public class ItemList : MonoBehaviour
                     {
                         Debug.Log("LEFT IS NULL");
                     }
-                    items[leftIndex].transform.localPosition = leftPosition;
-                    items[rightIndex].transform.localPosition = rightPosition;
+                    else
+                    {
+                        items[leftIndex].transform.localPosition = leftPosition;
+                    }
+                    if (items[rightIndex] != null)
+                    {
+                        items[rightIndex].transform.localPosition = rightPosition;
+                    }
 					((IListItem)items[shownTemplate].GetComponent(typeof(IListItem))).SetData(listData[shownItem]);
+					// The neighbour moved ahead of the scroll takes its item's data.
+					if (right && shownItem > 0)
+					{
+						((IListItem)items[leftIndex].GetComponent(typeof(IListItem))).SetData(listData[shownItem - 1]);
+					}
+					else if (!right && shownItem + 1 < listData.Length)
+					{
+						((IListItem)items[rightIndex].GetComponent(typeof(IListItem))).SetData(listData[shownItem + 1]);
+					}
 
 					((IListItem)items[shownTemplate].GetComponent(typeof(IListItem))).IsActive();
                     return;

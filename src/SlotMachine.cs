@@ -284,7 +284,10 @@ public class SlotMachine : MonoBehaviour
 			//if the center item is close enough or has slowed down, snap to correct place
 			if ( snapCurrentSpeed < 1 || Mathf.Abs(snapDistance) < 10)
 			{
-				snapTarget.transform.localPosition = new Vector3(snapTarget.transform.localPosition.x,startPosition,snapTarget.transform.localPosition.z);
+				// Every row moves by the target's remaining offset, so the spacing holds.
+				float snapOffset = snapTarget.transform.localPosition.y-startPosition;
+				foreach (var item in items)
+					item.transform.localPosition = new Vector3(item.transform.localPosition.x,item.transform.localPosition.y-snapOffset,item.transform.localPosition.z);
 				snapClosest = false;
 				SpinComplete();
 			}

@@ -40,8 +40,8 @@ public class TuneScreen : ScreenController {
     public GameObject timingCrewChiefBlock,fuelCrewChiefBlock,chassisCrewChiefBlock;
 
     /// <summary>
-    /// One-based: page N is pages[N - 1]. It must stay within 1..pages.Length for the active page
-    /// set, or ShowPage indexes out of range. It is not reset when the screen is enabled again.
+    /// One-based: page N is pages[N - 1]. It is not reset when the screen is enabled again; ShowPage
+    /// lowers it to the last page of a set with fewer pages.
     /// </summary>
     public int currentPageIndex = 1;
 
@@ -239,6 +239,15 @@ public class TuneScreen : ScreenController {
 		foreach(GameObject page in topFuelPages){
 			page.SetActive(false);			
 		}
+		foreach(GameObject page in dieselPages){
+			page.SetActive(false);
+		}
+		foreach(GameObject page in outlawPages){
+			page.SetActive(false);
+		}
+		foreach(GameObject page in prestigePages){
+			page.SetActive(false);
+		}
 	}
 
     /// <summary>
@@ -353,6 +362,7 @@ public class TuneScreen : ScreenController {
         else if(GameState.CurrentVehicle.category == VehicleCategory.Outlaw){
             pages = outlawPages;
         }
+		currentPageIndex = Mathf.Min(currentPageIndex, pages.Length);
 
 		// With 5 pages and index 1, pages[0] is shown, the previous label is hidden and the next
 		// label reads pages[1].name.

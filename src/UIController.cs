@@ -832,7 +832,7 @@ public class UIController : MonoBehaviour
 
         if (show)
         {
-            if (tractionControl.color.a == 0)
+            if (tractionControl.color.a <= 0.1f)
             {
                 Color color = new Color(tractionControl.color.r, tractionControl.color.g, tractionControl.color.b, 1f);
                 tractionControl.color = color;
@@ -1412,7 +1412,7 @@ public class UIController : MonoBehaviour
 
         if (engineBlown)
         {
-            if (Mathf.RoundToInt(Time.time / 1000f) % 2 == 0)
+            if (Mathf.RoundToInt(Time.time) % 2 == 0)
             {
                 blownEngine.SetActive(true);
             }

@@ -9,6 +9,7 @@ using Newtonsoft.Json;
 using System.Text;
 using System.Security.Cryptography;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Static helpers shared across the game; SetLayerRecursively is the only instance method.
@@ -92,7 +93,7 @@ public class Utility : MonoBehaviour
 
 	/// <summary>
 	/// Parses a pipe-separated list and skips empty segments: "1.5||2|" gives [1.5, 2]. float.Parse
-	/// follows the current culture and throws on any non-numeric segment. A null string throws.
+	/// reads the invariant culture and throws on any non-numeric segment. A null string throws.
 	/// </summary>
 	public static float[] StringToFloatArray(string data)
 	{
@@ -102,7 +103,7 @@ public class Utility : MonoBehaviour
 		{
 			if (fstr[j] != string.Empty && fstr[j] != null)
 			{
-				retVal = AddToFloatArray(float.Parse(fstr[j]), retVal);
+				retVal = AddToFloatArray(float.Parse(fstr[j], CultureInfo.InvariantCulture), retVal);
 			}
 		}
 		return retVal;
@@ -400,32 +401,37 @@ public class Utility : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Depth-first, so a matching descendant wins over the parent itself. Names compare
-	/// case-insensitively, exactly or by substring when contains is set.
+	/// Depth-first, so a matching descendant wins over the parent itself; without recursive only
+	/// the direct children and then the parent are checked. Names compare case-insensitively,
+	/// exactly or by substring when contains is set.
 	/// </summary>
 	public static GameObject FindChild(GameObject parent, string name, bool recursive, bool contains)
 	{
 		GameObject retVal = null;
-		if (recursive)
+		foreach (Transform child in parent.transform)
 		{
-			foreach (Transform child in parent.transform)
+			if (recursive)
 			{
 				retVal = FindChild(child.gameObject, name, recursive, contains);
-				if (retVal != null)
-				{
-					break;
-				}
 			}
-			if (retVal == null)
+			else if (contains ? child.name.ToUpper().Contains(name.ToUpper()) : child.name.ToUpper() == name.ToUpper())
 			{
-				if (!contains && parent.name.ToUpper() == name.ToUpper())
-				{
-					retVal = parent;
-				}
-				else if (contains && parent.name.ToUpper().Contains(name.ToUpper()))
-				{
-					retVal = parent;
-				}
+				retVal = child.gameObject;
+			}
+			if (retVal != null)
+			{
+				break;
+			}
+		}
+		if (retVal == null)
+		{
+			if (!contains && parent.name.ToUpper() == name.ToUpper())
+			{
+				retVal = parent;
+			}
+			else if (contains && parent.name.ToUpper().Contains(name.ToUpper()))
+			{
+				retVal = parent;
 			}
 		}
 		return retVal;

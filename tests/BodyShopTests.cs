@@ -70,4 +70,35 @@ public class BodyShopTests
         Assert.Equal("", (string)prefs[key + "Modifications"]);
         Assert.Equal("0.2|0.4|0.6", (string)prefs[key + "Color"]);
     }
+
+    // A save whose car has wheels 2, zoomies, chrome paint and the scoop hood installed (with the wheel set and hood that
+    // a save of them writes). Without gold, matte paint alone is refused and the shop stays (no garage as if bought); then
+    // matte, wheels 3, side exits and the cowl hood are refused too, and what was installed stays installed.
+    [Fact]
+    public void ARefusedInstallStaysInTheShopAndKeepsWhatWasInstalled()
+    {
+        string dir = HostSession.NewDirectory();
+        const string Installed = "58,1|66,1|70,1|55,1";
+        File.WriteAllText(Path.Combine(dir, "player.prefs"), "{\"FirstLoad\":0,\"TerritorySet\":1,\"HomeTerritory\":1,\"CurrentVehicleKey\":\"Backwoods-1\"," +
+            "\"OwnedVehicles\":\"Backwoods-1\",\"Backwoods-1Wheelset\":\"3\",\"Backwoods-1Hood\":\"Scoop\",\"Backwoods-1Modifications\":\"" + Installed + "\"}");
+        using (var host = new HostSession(dir))
+        {
+            foreach (var c in new[] { "frames 30", "click UIController.ShowCustomize", "frames 30", "click BodyShop.ShowPaint", "click BodyShop.MattePaint",
+                "click BodyShop.Back", "click BodyShop.ApplyStyleMods", "frames 30" })
+                host.Send(c);
+            var screen = host.Screen();
+            Assert.Contains("screen BuyCoins", screen);
+            Assert.DoesNotContain("screen Main", screen);
+
+            foreach (var c in new[] { "click UIController.HideMessage", "click UIController.MainScreen", "click UIController.ShowCustomize", "frames 30",
+                "click BodyShop.ShowPaint", "click BodyShop.MattePaint", "click BodyShop.Back", "click BodyShop.ShowWheels", "click wheelTiles/Wheels04",
+                "click BodyShop.Back", "click BodyShop.ShowBody", "click SideExit", "click CowlHood", "click BodyShop.Back", "frames 2" })
+                host.Send(c);
+            Assert.Contains(Invoice + @"Matte Paint: 100\nWheels: 100\nCowl Hood: 30\nSide Exits: 100\n--------------\nTotal: 330", host.Screen());
+            host.Send("click BodyShop.ApplyStyleMods");
+            host.Send("frames 30");
+            Assert.Contains("screen BuyCoins", host.Screen());
+        }
+        Assert.Equal(Installed, (string)Prefs(dir)["Backwoods-1Modifications"]);
+    }
 }

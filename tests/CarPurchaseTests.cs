@@ -63,12 +63,19 @@ public class CarPurchaseTests
             saved = host.Prefs();
             Assert.Equal("", (string)saved["OwnedVehicles"]);
             Assert.Equal("", (string)saved["CurrentVehicleKey"]);
+
+            // With no car again the dealership lists what the cash buys; once that car is bought, Modern Street lists its own.
+            host.Send("click UIController.HideMessage");
+            host.BuyCar(shown: 30);
+            host.FromGarage("ShowDealership");
+            foreach (var c in new[] { "frames 10", "click UIController.ShowModernStreet", "frames 30" }) host.Send(c);
+            Assert.Contains("label UI Root/CarList/bottomHolderNormal/costCash: $30,000.00", host.Screen());
         }
     }
 
-    // A save with two full garages (twelve cars): the garages page by six, and a further car asks for a new garage,
-    // which a player without gold cannot buy. Two cars sold pay for one model bought in this session and again in the next:
-    // two cars, each saved under its own key.
+    // A save with two full garages (twelve cars): the garage shows the current car in its own paint (not the last one made),
+    // the garages page by six, and a further car asks for a new garage, which a player without gold cannot buy. Two cars sold
+    // pay for one model bought in this session and again in the next: two cars, each saved under its own key.
     [Fact]
     public void GaragesPageBySixAndAFullGarageOffersANewOneAndOneModelBoughtTwiceIsTwoCars()
     {
@@ -76,11 +83,12 @@ public class CarPurchaseTests
         File.WriteAllText(Path.Combine(dir, "player.prefs"), new JObject
         {
             ["FirstLoad"] = 0, ["TerritorySet"] = 1, ["HomeTerritory"] = 1, ["GarageCount"] = 2, ["CurrentVehicleKey"] = "Bite-1",
-            ["OwnedVehicles"] = string.Join("|", Enumerable.Range(1, 12).Select(i => "Bite-" + i)),
+            ["Bite-1Color"] = "0|1|0", ["OwnedVehicles"] = string.Join("|", Enumerable.Range(1, 12).Select(i => "Bite-" + i)),
         }.ToString());
         using (var host = new HostSession(dir))
         {
             host.Send("frames 30");
+            Assert.Contains("car paint 0.00 1.00 0.00", host.Screen());
             Assert.Contains("label UI Root/Main/nextGarageLabels0: GARAGE 2", host.Screen());
             host.Send("click UIController.NextGarage");
             host.Send("frames 5");

@@ -97,4 +97,24 @@ public class RaceTests
             Assert.DoesNotContain("panel memberPrompt", tune);
         }
     }
+
+    // An engine held past its limit in first gear blows, and its warning blinks: on and off in turn.
+    [Fact]
+    public void ABlownEnginesWarningBlinks()
+    {
+        using (var host = new HostSession())
+        {
+            host.BuyFirstCar();
+            host.StartTestAndTune();
+            host.Launch();
+            host.Until(s => s.Contains("panel blownEngine"), 20, 5);
+            var shown = new HashSet<bool>();
+            for (int i = 0; i < 6; i++)
+            {
+                host.Send("frames 25");
+                shown.Add(host.Screen().Contains("panel blownEngine"));
+            }
+            Assert.Equal(2, shown.Count);
+        }
+    }
 }

@@ -114,6 +114,44 @@ public class TuneDynoTests
     }
 
 
+    // A save owning a Funny Car (nine tune pages) and a street car (seven): the Funny Car's last page reached, then the car
+    // sold, the street car's tune opens on its own last page.
+    [Fact]
+    public void TheTuneOfACarWithFewerPagesOpensOnItsLastPage()
+    {
+        string dir = HostSession.NewDirectory();
+        File.WriteAllText(Path.Combine(dir, "player.prefs"), "{\"FirstLoad\":0,\"TerritorySet\":1,\"HomeTerritory\":1,\"CurrentVehicleKey\":\"FunnyCar-1\"," +
+            "\"OwnedVehicles\":\"Backwoods-1|FunnyCar-1\"}");
+        using (var host = new HostSession(dir))
+        {
+            host.Send("frames 30");
+            host.FromGarage("ShowTune");
+            host.Send("frames 10");
+            for (int i = 0; i < 8; i++) host.Send("click TuneScreen.NextPage");
+            Assert.Equal("Data Log", HostSession.Label(host.Screen(), "Tune/currentLabel"));
+            foreach (var c in new[] { "click TuneScreen.Close", "click UIController.ShowManageGarage", "click ManageGarageScreen.SellCar", "click yesButton",
+                "frames 5", "click UIController.HideMessage" })
+                host.Send(c);
+            host.FromGarage("ShowTune");
+            host.Send("frames 10");
+            Assert.Equal("Saved Tunes", HostSession.Label(host.Screen(), "Tune/currentLabel"));
+        }
+    }
+
+    // On a device whose decimal separator is a comma, the timing and fuel curves' defaults that a car never tuned reads for
+    // its power curve (".5" each) are halves all the same.
+    [Fact]
+    public void TheCurvesDefaultsReadAsHalvesOnACommaDecimalDevice()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Assert.Equal(new[] { 0.5f, 0.5f, 0.5f }, Utility.StringToFloatArray(".5|.5|.5|"));
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
+    }
+
     static void InGame(string prefs, Action act)
     {
         try { EngineHost.PrefsPath = prefs; act(); }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 // J4: upgrades.
@@ -37,6 +38,26 @@ public class UpgradeTests
         }
         var prefs = HostSession.Prefs(dir);
         Assert.Equal("24,1", (string)prefs[(string)prefs["CurrentVehicleKey"] + "Modifications"]);   // the blower alone, installed
+    }
+
+    // The list keeps three panels for its parts: a tab with no parts for the car opens empty, and after two slides the panel
+    // beside the part in view shows the next part.
+    [Fact]
+    public void ATabWithoutPartsOpensEmptyAndThePanelsBesideThePartInViewShowItsNeighbours()
+    {
+        using (var host = new HostSession())
+        {
+            host.BuyFirstCar();
+            host.ShowUpgrades("Driveline");
+            var screen = host.Screen();
+            Assert.Contains("screen Upgrade", screen);
+            Assert.DoesNotContain(screen, l => l.Contains("/panelPrefab(Clone)/name: "));
+            foreach (var c in new[] { "click UpgradeListHandler.BackToMain", "click UpgradeListHandler.ShowStyleSubMenu", "click UpgradeListHandler.ApplyWheelsFilter",
+                "frames 10", "click ItemList.SlideLeft", "click ItemList.SlideLeft", "frames 10" })
+                host.Send(c);
+            Assert.Equal(new[] { "Wheel 4", "Wheel 2", "Wheel 3" },
+                host.Screen().Where(l => l.StartsWith("label UI Root/Upgrade/list/parentPanel/panelPrefab(Clone)/name: ")).Select(l => l.Split(": ")[1]));
+        }
     }
 }
 
