@@ -2252,7 +2252,7 @@ public class RaceEvent
 						{
 							SpinTokensEarned = GameState.MemberTokenMultiplyer;
 							GameState.AddSpinTokens(SpinTokensEarned);
-							UIController.Instance.AddAward("You qualified in the #1 position!\r\nYou've earned 1 Spin Token!");
+							UIController.Instance.AddAward("You qualified in the #1 position!\r\nYou've earned " + SpinTokensEarned + (SpinTokensEarned > 1 ? " Spin Tokens!" : " Spin Token!"));
 						}
 						
 						Participants.RemoveRange(this.NeededParticipants() - 1,
