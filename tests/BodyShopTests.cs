@@ -1,4 +1,5 @@
 using System.IO;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using static HostSession;
 
@@ -77,10 +78,9 @@ public class BodyShopTests
     [Fact]
     public void ARefusedInstallStaysInTheShopAndKeepsWhatWasInstalled()
     {
-        string dir = HostSession.NewDirectory();
         const string Installed = "58,1|66,1|70,1|55,1";
-        File.WriteAllText(Path.Combine(dir, "player.prefs"), "{\"FirstLoad\":0,\"TerritorySet\":1,\"HomeTerritory\":1,\"CurrentVehicleKey\":\"Backwoods-1\"," +
-            "\"OwnedVehicles\":\"Backwoods-1\",\"Backwoods-1Wheelset\":\"3\",\"Backwoods-1Hood\":\"Scoop\",\"Backwoods-1Modifications\":\"" + Installed + "\"}");
+        string dir = HostSession.NewSave("Backwoods-1", "Backwoods-1",
+            new JObject { ["Backwoods-1Wheelset"] = "3", ["Backwoods-1Hood"] = "Scoop", ["Backwoods-1Modifications"] = Installed });
         using (var host = new HostSession(dir))
         {
             foreach (var c in new[] { "frames 30", "click UIController.ShowCustomize", "frames 30", "click BodyShop.ShowPaint", "click BodyShop.MattePaint",

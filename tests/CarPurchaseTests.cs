@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -79,12 +78,8 @@ public class CarPurchaseTests
     [Fact]
     public void GaragesPageBySixAndAFullGarageOffersANewOneAndOneModelBoughtTwiceIsTwoCars()
     {
-        string dir = HostSession.NewDirectory();
-        File.WriteAllText(Path.Combine(dir, "player.prefs"), new JObject
-        {
-            ["FirstLoad"] = 0, ["TerritorySet"] = 1, ["HomeTerritory"] = 1, ["GarageCount"] = 2, ["CurrentVehicleKey"] = "Bite-1",
-            ["Bite-1Color"] = "0|1|0", ["OwnedVehicles"] = string.Join("|", Enumerable.Range(1, 12).Select(i => "Bite-" + i)),
-        }.ToString());
+        string dir = HostSession.NewSave("Bite-1", string.Join("|", Enumerable.Range(1, 12).Select(i => "Bite-" + i)),
+            new JObject { ["GarageCount"] = 2, ["Bite-1Color"] = "0|1|0" });
         using (var host = new HostSession(dir))
         {
             host.Send("frames 30");

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using Xunit;
 using static HostSession;
 
@@ -53,11 +51,7 @@ public class GhostAndLoggerTests
     [Fact]
     public void AClutchTimerChangedOnTheDataLoggerIsSavedOnTheCar()
     {
-        string dir = HostSession.NewDirectory();
-        File.WriteAllText(Path.Combine(dir, "player.prefs"), new JObject
-        {
-            ["FirstLoad"] = 0, ["TerritorySet"] = 1, ["HomeTerritory"] = 1, ["CurrentVehicleKey"] = "FunnyCar-1", ["OwnedVehicles"] = "FunnyCar-1",
-        }.ToString());
+        string dir = HostSession.NewSave("FunnyCar-1", "FunnyCar-1");
         using (var host = new HostSession(dir))
         {
             host.Send("frames 30");

@@ -75,6 +75,17 @@ public sealed class HostSession : IDisposable
         File.WriteAllText(Path.Combine(directory, "player.prefs"), prefs.ToString());
     }
 
+    // A fresh directory holding the save of a started player (home territory North) who owns `owned` ('|'-separated), with
+    // `current` the car in use and the keys of `more` besides.
+    public static string NewSave(string current, string owned, JObject more = null)
+    {
+        string directory = NewDirectory();
+        var prefs = new JObject { ["FirstLoad"] = 0, ["TerritorySet"] = 1, ["HomeTerritory"] = 1, ["CurrentVehicleKey"] = current, ["OwnedVehicles"] = owned };
+        if (more != null) prefs.Merge(more);
+        File.WriteAllText(Path.Combine(directory, "player.prefs"), prefs.ToString());
+        return directory;
+    }
+
     // The text of the label at `path` under UI Root, or null when none is shown; `first`: the first of several (rows of a
     // list share their path), else there must be one at most.
     public static string Label(List<string> screen, string path, bool first = false)

@@ -119,9 +119,7 @@ public class TuneDynoTests
     [Fact]
     public void TheTuneOfACarWithFewerPagesOpensOnItsLastPage()
     {
-        string dir = HostSession.NewDirectory();
-        File.WriteAllText(Path.Combine(dir, "player.prefs"), "{\"FirstLoad\":0,\"TerritorySet\":1,\"HomeTerritory\":1,\"CurrentVehicleKey\":\"FunnyCar-1\"," +
-            "\"OwnedVehicles\":\"Backwoods-1|FunnyCar-1\"}");
+        string dir = HostSession.NewSave("FunnyCar-1", "Backwoods-1|FunnyCar-1");
         using (var host = new HostSession(dir))
         {
             host.Send("frames 30");
