@@ -48,7 +48,7 @@ public class Race
 	{
 		this.type = type;
 		RaceMessage = string.Empty;
-		SetDistanceInFeet(1320);
+		SetDistanceInFeet(GameState.QUARTER_MILE);
 	}
 
 	/// <summary>

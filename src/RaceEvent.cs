@@ -219,7 +219,7 @@ public class RaceEvent
 		}
 		else if (forClass == VehicleClass.FunnyCar && (PlayerProgress.Instance.HasLicense (PlayerLicense.PRO_FUNNY_CAR) == false)) {
 			if (HasLicenseTest (PlayerLicense.PRO_FUNNY_CAR) == false) {
-				CurrentEvents.Add (GenerateLicenseTest (VehicleClass.FunnyCar, PlayerLicense.PRO_FUNNY_CAR, 4.70F, 1000));
+				CurrentEvents.Add (GenerateLicenseTest (VehicleClass.FunnyCar, PlayerLicense.PRO_FUNNY_CAR, 4.70F, GameState.THOUSAND_FEET));
 			}
 		}
 		else if ((GameState.PlayerLevel < PlayerLevel.PRO_MOD_CHAMPION) && (PlayerProgress.Instance.HasLicense (PlayerLicense.PRO_FUNNY_CAR)) && (GameState.CurrentVehicle.Class == VehicleClass.FunnyCar)) {
@@ -233,7 +233,7 @@ public class RaceEvent
 		}
 		else if (forClass == VehicleClass.TopFuel && (PlayerProgress.Instance.HasLicense (PlayerLicense.PRO_TOP_FUEL) == false)) {
 			if (HasLicenseTest (PlayerLicense.PRO_TOP_FUEL) == false) {
-				CurrentEvents.Add (GenerateLicenseTest (VehicleClass.TopFuel, PlayerLicense.PRO_TOP_FUEL, 4.60F, 1000));
+				CurrentEvents.Add (GenerateLicenseTest (VehicleClass.TopFuel, PlayerLicense.PRO_TOP_FUEL, 4.60F, GameState.THOUSAND_FEET));
 			}
 		}
 		else if ((GameState.PlayerLevel < PlayerLevel.FUNNY_CAR_CHAMPION) && (PlayerProgress.Instance.HasLicense (PlayerLicense.PRO_TOP_FUEL)) && (GameState.CurrentVehicle.Class == VehicleClass.TopFuel)) {
@@ -2076,7 +2076,7 @@ public class RaceEvent
 				int bonus = RivalBonus;
 				if (bonus == 0)
 				{
-					bonus = 1000;
+					bonus = GameState.BASE_RIVAL_BONUS;
 				}
 				
 				UIController.Instance.AddAward("You beat a rival!\r\n +" + bonus.ToString("$0,0"));
