@@ -708,7 +708,7 @@ public class Vehicle
                     s += s * (Modification.Modifications[modifications[i]].strength / 100f);
                 }
             }
-            return Mathf.Min(100f, s);
+            return Mathf.Min(GameState.MAX_STRENGTH, s);
         }
     }
 
@@ -753,7 +753,7 @@ public class Vehicle
                 }
             }
             // Weight never drops below 880 from parts.
-            return Mathf.Max(w, 880f);
+            return Mathf.Max(w, GameState.MIN_WEIGHT);
         }
     }
 
@@ -771,7 +771,7 @@ public class Vehicle
                 g += g * (Modification.Modifications[modifications[i]].grip / 100f);
             }
         }
-        return Mathf.Clamp(g, 0, 5);
+        return Mathf.Clamp(g, 0, GameState.MAX_GRIP);
     }
 
     [JsonIgnore]
@@ -795,9 +795,9 @@ public class Vehicle
             // with no lower bound.
             if (category == VehicleCategory.Outlaw)
             {
-                return Mathf.Min(g, 6f);
+                return Mathf.Min(g, GameState.MAX_GRIP_OUTLAW);
             }
-            return Mathf.Min(g, 5f);
+            return Mathf.Min(g, GameState.MAX_GRIP);
         }
     }
 
