@@ -225,11 +225,11 @@ public class Utility : MonoBehaviour
 		}
 	}
 
-	public static MultiplayerRace[] AddToMultiplayerRaceArray(MultiplayerRace go, MultiplayerRace[] array)
+	public static MultiplayerRace[] AddToMultiplayerRaceArray(MultiplayerRace race, MultiplayerRace[] array)
 	{
 		MultiplayerRace[] newArray = new MultiplayerRace[array.Length + 1];
 		array.CopyTo(newArray, 0);
-		newArray[newArray.Length - 1] = go;
+		newArray[newArray.Length - 1] = race;
 		return newArray;
 	}
 

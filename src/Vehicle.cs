@@ -1274,7 +1274,6 @@ public class Vehicle
     {
         string v = vehicle.resourceName;
         Debug.Log("Resetting vehicle: " + v);
-        float power = 0;
 
         vehicle._powerCalculation = null;
         vehicle.HoodName = "Stock";
@@ -1311,7 +1310,7 @@ public class Vehicle
 
         vehicle.tune.LoadDefaults(vehicle);
         vehicle.tune = new TuneTable(string.Empty, vehicle);
-        vehicle.dialIn = power;
+        vehicle.dialIn = 0;
         vehicle.fuelTuningStage = 0;
         vehicle.boostTuningStage = 0;
         vehicle.timingTuningStage = 0;
@@ -1475,10 +1474,10 @@ public class Vehicle
                 // characters.
                 if (mods[i].Length > 2)
                 {
-                    string[] modID = mods[i].Split(',');
+                    string[] fields = mods[i].Split(',');
                     int modId = 0;
                     string modAttribute = string.Empty;
-                    string str = modID[0];
+                    string str = fields[0];
                     if (str.Contains("-"))
                     {
                         string[] splStr = str.Split(new char[] { '-' }, 2);
@@ -1487,15 +1486,15 @@ public class Vehicle
                     }
                     else
                     {
-                        modId = int.Parse(modID[0]);
+                        modId = int.Parse(fields[0]);
                     }
                     // Dictionary.Add throws if the same id appears twice in the stored string.
                     // Uninstalled entries are added too, so a duplicate id fails the whole load.
                     vehicle.modificationAttributes.Add(modId, modAttribute);
                     vehicle.modifications[i] = modId;
-                    // Any status text other than "1" counts as owned but not installed. modID[1]
+                    // Any status text other than "1" counts as owned but not installed. fields[1]
                     // relies on the ",status" suffix that SaveUserData always appends.
-                    if (modID[1] != "1")
+                    if (fields[1] != "1")
                     {
                         vehicle.modificationStatus[i] = 0;
                     }
