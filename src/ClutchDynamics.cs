@@ -135,7 +135,7 @@ public class ClutchDynamics : MonoBehaviour {
                 carDriveTrain.spinLoss = Mathf.Min(Mathf.Abs(spinDiff * 0.4f), 0.4f);
                 if (!isAI)
                 {
-                    SetSpinLights((float)carDriveTrain.spinLoss * 10f);
+                    SetSpinLights(carDriveTrain.spinLoss * 10f);
                 }
                 float slideForce = (carDriveTrain.spinLoss ) * 30f;
                 
@@ -272,19 +272,17 @@ public class ClutchDynamics : MonoBehaviour {
             int nextSpeedIndex = currentSpeedIndex + 1;
             float currentGrip = gripBySpeed[currentSpeedIndex];
             float nextGrip = gripBySpeed[nextSpeedIndex];
-            float currentSpeedTime = currentSpeedIndex * stepLength;
-            float nextSpeedTime = nextSpeedIndex * stepLength;
-            // Despite its name, this holds the change in grip across the step.
-            float stepTime = nextGrip - currentGrip;
-            float stepDiff = speed - currentSpeedTime;
-            if (currentSpeedTime == speed)
+            float currentStepSpeed = currentSpeedIndex * stepLength;
+            float stepGrip = nextGrip - currentGrip;
+            float stepDiff = speed - currentStepSpeed;
+            if (currentStepSpeed == speed)
             {
                 currentSpeedGrip = gripBySpeed[currentSpeedIndex];
             }
             else
             {
                 var percentOfStep = stepDiff / stepLength;
-                currentSpeedGrip = currentGrip + percentOfStep * stepTime;
+                currentSpeedGrip = currentGrip + percentOfStep * stepGrip;
             }
         }
         return currentSpeedGrip;
@@ -296,7 +294,7 @@ public class ClutchDynamics : MonoBehaviour {
     /// </summary>
     public float CurrentTrackGripPercentage(float distanceTraveled)
     {
-        int currentTimeIndex = -1;
+        int currentStepIndex = -1;
         float currentTrackGrip = 0f;
         float stepLength = 1320f / trackGrip.Length;
         
@@ -304,32 +302,31 @@ public class ClutchDynamics : MonoBehaviour {
         {
             if ((i * stepLength) > distanceTraveled)
             {
-                currentTimeIndex = i - 1;
+                currentStepIndex = i - 1;
                 break;
             }
         }
-        if (currentTimeIndex == -1 || currentTimeIndex == (trackGrip.Length - 1))
+        if (currentStepIndex == -1 || currentStepIndex == (trackGrip.Length - 1))
         {
-            currentTimeIndex = trackGrip.Length - 1;
-            currentTrackGrip = trackGrip[currentTimeIndex];
+            currentStepIndex = trackGrip.Length - 1;
+            currentTrackGrip = trackGrip[currentStepIndex];
         }
         else
         {
-            int nextTimeIndex = currentTimeIndex + 1;
-            float currentGrip = trackGrip[currentTimeIndex];
-            float nextGrip = trackGrip[nextTimeIndex];
-            float currentTimeTime = currentTimeIndex * stepLength;
-            float nextTimeTime = nextTimeIndex * stepLength;
-            float stepTime = nextGrip - currentGrip;
-            float stepDiff = distanceTraveled - currentTimeTime;
-            if (currentTimeTime == distanceTraveled)
+            int nextStepIndex = currentStepIndex + 1;
+            float currentGrip = trackGrip[currentStepIndex];
+            float nextGrip = trackGrip[nextStepIndex];
+            float currentStepDistance = currentStepIndex * stepLength;
+            float stepGrip = nextGrip - currentGrip;
+            float stepDiff = distanceTraveled - currentStepDistance;
+            if (currentStepDistance == distanceTraveled)
             {
-                currentTrackGrip = trackGrip[currentTimeIndex];
+                currentTrackGrip = trackGrip[currentStepIndex];
             }
             else
             {
                 var percentOfStep = stepDiff / stepLength;
-                currentTrackGrip = currentGrip + percentOfStep * stepTime;
+                currentTrackGrip = currentGrip + percentOfStep * stepGrip;
                 
             }
         }
