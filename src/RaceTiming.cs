@@ -1033,7 +1033,7 @@ public class RaceTiming : MonoBehaviour
         }
         else if (timeslips[opponentLaneIndex].finishTime == 0 ||
                  timeslips[opponentLaneIndex].quarterMileTime == 0 &&
-                 GameState.currentRace.DistanceInFeet() >= 1320)
+                 GameState.currentRace.DistanceInFeet() >= GameState.QUARTER_MILE)
         {
             // Opponent has no finish time.
             timeslips[playerLaneIndex].won = true;
@@ -1114,21 +1114,21 @@ public class RaceTiming : MonoBehaviour
 		if (raceStage >= RaceStage.STAGED)
 			return;
 
-		bool temp = true;
+		bool allStaged = true;
 		// Outside multiplayer, a lane without a contact counts as staged. In multiplayer every
 		// lane must reach STAGED, which the remote lane reports through MultiplayerUpdate.
-		for (int x = 0; x < runStage.Length && temp; x++)
+		for (int x = 0; x < runStage.Length && allStaged; x++)
 		{
 			if (runStage[x] < RunStage.STAGED)
 			{
 				if (vehicleContact[x] != null || GameState.currentRace.type == RaceType.MULTIPLAYER)
 				{
-					temp = false;
+					allStaged = false;
 				}
 			}
 		}
         
-		if (temp)
+		if (allStaged)
 		{
 			raceStage = RaceStage.STAGED;
 
@@ -1291,7 +1291,7 @@ public class RaceTiming : MonoBehaviour
 			float distRatio = adjustedDistance / changeInDistance;
 
             Debug.Log("Lane staged first: " + laneStagedFirst);
-			float dt = timeslips[laneIndex].sixtyFootTime = CorrectTime(distance, interval, sixtyFootDistance, laneIndex);
+			timeslips[laneIndex].sixtyFootTime = CorrectTime(distance, interval, sixtyFootDistance, laneIndex);
 
 			// The offset is zeroed at 60 ft and added to every later mark, so it has to be set
 			// here, before any of those marks are recorded.
@@ -1346,7 +1346,7 @@ public class RaceTiming : MonoBehaviour
 			// Runs of 660 ft and 1000 ft end at their own mark. Their finish time is interpolated
 			// to the race distance, and the lane is marked complete, which stops further CheckLane
 			// calls.
-			if (GameState.currentRace.DistanceInFeet() == 660)
+			if (GameState.currentRace.DistanceInFeet() == GameState.SIX_SIXTY_FEET)
 			{
 				if (IntervalTime != null)
 				{
@@ -1389,7 +1389,7 @@ public class RaceTiming : MonoBehaviour
 				IntervalTime(laneIndex, timeslips[laneIndex], RunStage.THOUSAND);
 			}
 
-			if (GameState.currentRace.DistanceInFeet() == 1000)
+			if (GameState.currentRace.DistanceInFeet() == GameState.THOUSAND_FEET)
 			{
 				if (IntervalTime != null)
 				{
@@ -1446,7 +1446,7 @@ public class RaceTiming : MonoBehaviour
 			timeslips[laneIndex].finishMPH = timeslips[laneIndex].trap1320MPH;
 
 		
-			if (GameState.currentRace.DistanceInFeet() == 1320)
+			if (GameState.currentRace.DistanceInFeet() == GameState.QUARTER_MILE)
 			{
 				if (IntervalTime != null)
 				{
@@ -1472,12 +1472,12 @@ public class RaceTiming : MonoBehaviour
 			timeslips[laneIndex].halfMileTime = CorrectTime(distance, interval, halfMileDistance, laneIndex) + laneTimingOffset[laneIndex];
 			timeslips[laneIndex].finishTime = CorrectTime(distance, interval, halfMileDistance, laneIndex) + laneTimingOffset[laneIndex];
 
-			float determineInterval1320 = (timeslips[laneIndex].halfMileTime - timeslips[laneIndex].trapHalfMileTime);
+			float determineInterval2640 = (timeslips[laneIndex].halfMileTime - timeslips[laneIndex].trapHalfMileTime);
 
-			timeslips[laneIndex].trapHalfMileMPH = Utility.Round((float)(60d / (determineInterval1320 * 88d) * 60d));
+			timeslips[laneIndex].trapHalfMileMPH = Utility.Round((float)(60d / (determineInterval2640 * 88d) * 60d));
 			timeslips[laneIndex].finishMPH = timeslips[laneIndex].trapHalfMileMPH;
 
-			if (GameState.currentRace.DistanceInFeet() == 2640)
+			if (GameState.currentRace.DistanceInFeet() == GameState.HALF_MILE)
 			{
 				if (IntervalTime != null)
 				{
@@ -1508,7 +1508,7 @@ public class RaceTiming : MonoBehaviour
 			timeslips[laneIndex].trapMileMPH = Utility.Round((float)(60d / (determineInterval5280 * 88d) * 60d));
 			timeslips[laneIndex].finishMPH = timeslips[laneIndex].trapMileMPH;
 
-			if (GameState.currentRace.DistanceInFeet() == 5280)
+			if (GameState.currentRace.DistanceInFeet() == GameState.MILE)
 			{
 				if (IntervalTime != null)
 				{
