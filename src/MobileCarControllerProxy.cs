@@ -1092,9 +1092,9 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 			myRigidBody.AddForceAtPosition(wiggleAmount * slideDirection, myRigidBody.transform.position + Vector3.up * .35f, ForceMode.Acceleration);
 			myRigidBody.MovePosition(myRigidBody.position + Vector3.right * wiggleAmount);
 		} else {
-			float offsetToGroove = RaceTiming.Instance.lanePositionsX[RaceTiming.Instance.playerLaneIndex] + grooveCutOff;
+			float groovePosition = RaceTiming.Instance.lanePositionsX[RaceTiming.Instance.playerLaneIndex] + grooveCutOff;
 
-			float playerOffsetToGroove = myRigidBody.transform.position.x - offsetToGroove;
+			float playerOffsetToGroove = myRigidBody.transform.position.x - groovePosition;
 
 			if(playerOffsetToGroove < 0) {
 				// Without spin, grooveCutOff is chosen between 0.5 and 1 on the side opposite the
@@ -1131,8 +1131,6 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 		carDrivetrain.maxPowerCache = 0;
 
 		GameState.CurrentVehicle.ClearPowerCalculation ();
-		var powerCruncher = GameState.CurrentVehicle.PowerCalculation;
-
 		carDrivetrain.PowerCalculation = GameState.CurrentVehicle.PowerCalculation;
 
 		if (!currentVehicle.IsNitro ()) {
