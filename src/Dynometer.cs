@@ -83,32 +83,28 @@ public class Dynometer : MonoBehaviour {
 		vehicle.overridePower = 0;
 		vehicle.ClearPowerCalculation();
 		// The curves are cloned so the noise never alters the vehicle's own arrays.
-		float[] maxPower = (float[])vehicle.PowerCalculation.FinalPowerCurveHalved.Clone();
+		float[] powerCurve = (float[])vehicle.PowerCalculation.FinalPowerCurveHalved.Clone();
 		float[] ratioAFR = (float[])vehicle.PowerCalculation.fuelRichness.Clone();
 		// The first 4 buckets are skipped, and the curve must be longer than 4. The loop fills one
 		// pair fewer than allocated, so the last pair stays 0 and the y > 0 filter drops it. For
 		// example, length 20 gives 16 pairs, of which 15 are filled.
-		double[] graphValuesHP = new double[((maxPower.Length-4)*2)];
+		double[] graphValuesHP = new double[((powerCurve.Length-4)*2)];
 		double[] graphValuesAFR = new double[((ratioAFR.Length-4)*2)];
-		int rpm = 4;
+		int point = 4;
 		int i = 0;
-		while(rpm < maxPower.Length - 1) {
+		while(point < powerCurve.Length - 1) {
 			// x is (index+1) times rpmIncrement, e.g. index 4 with an increment of 500 gives 2500
 			// RPM.
-			graphValuesHP[i] = (rpm + 1) * vehicle.PowerCalculation.rpmIncrement;
+			graphValuesHP[i] = (point + 1) * vehicle.PowerCalculation.rpmIncrement;
 			// The power is scaled by (1 + r), with r drawn from range.x to range.y.
-			graphValuesHP[i + 1] = maxPower[rpm] + (maxPower[rpm] * UnityEngine.Random.Range(range.x, range.y));
-			graphValuesAFR[i] = (rpm + 1) * vehicle.PowerCalculation.rpmIncrement;
+			graphValuesHP[i + 1] = powerCurve[point] + (powerCurve[point] * UnityEngine.Random.Range(range.x, range.y));
+			graphValuesAFR[i] = (point + 1) * vehicle.PowerCalculation.rpmIncrement;
 			// The AFR is plotted negated.
-			graphValuesAFR[i + 1] = -ratioAFR[rpm];
-			rpm++;
+			graphValuesAFR[i + 1] = -ratioAFR[point];
+			point++;
 			i+=2;
 		}
 
-		double[] defaultValues = graphValuesHP;
-		double[] defaultValuesAFR = graphValuesAFR;
-		graphValuesHP = defaultValues;
-		graphValuesAFR = defaultValuesAFR;
 		this.graphValuesHP = new WMG_List<Vector2>();
 		this.graphValuesAFR = new WMG_List<Vector2>();
 
@@ -127,7 +123,7 @@ public class Dynometer : MonoBehaviour {
 			// Non-positive readings are dropped, and AFR points are kept in step with them.
 			if((float)graphValuesHP[a+1] > 0f) {
 				this.graphValuesHP.Add (new Vector2((float)graphValuesHP[a] / correctionFactor, (float)graphValuesHP[a+1]));
-				this.graphValuesAFR.Add (new Vector2((float)defaultValuesAFR[a], (float)defaultValuesAFR[a+1]));
+				this.graphValuesAFR.Add (new Vector2((float)graphValuesAFR[a], (float)graphValuesAFR[a+1]));
 			}
 		}
 
@@ -157,8 +153,8 @@ public class Dynometer : MonoBehaviour {
 		afrGraph.yAxis.AxisMaxValue *= (UnityEngine.Random.Range(0f, 1f) > 0.5f) ? 1.001f : 0.999f;
 		DynometerResults results = new DynometerResults();
 		Vector2[] tempVect = new Vector2[this.graphValuesHP.Count];
-		for(int i1 = 0; i1 < this.graphValuesHP.Count; i1++) {
-			tempVect[i1] = this.graphValuesHP[i1];
+		for(int a = 0; a < this.graphValuesHP.Count; a++) {
+			tempVect[a] = this.graphValuesHP[a];
 		}
 
 		results.readings = tempVect;
@@ -257,7 +253,7 @@ public class Dynometer : MonoBehaviour {
 	/// </summary>
 	public void Bezier2D(double[] b, int cpts, ref double[] p) {
 		int i, j;
-		int npts = (int)(b.Length / 2);
+		int npts = b.Length / 2;
 		int icount,jcount;
 		double step,t;
 
@@ -265,7 +261,7 @@ public class Dynometer : MonoBehaviour {
 
 		icount = 0;
 		t = 0;
-		step = (double)1.0/(cpts-1);
+		step = 1.0/(cpts-1);
 
 		for (i = 0; i != cpts; i++) {
 			// Snaps t to exactly 1 when accumulated steps fall just short of it.
