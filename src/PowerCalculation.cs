@@ -210,8 +210,7 @@ public class PowerCalculation
                 modifiersByPercentage = false;
                 for (int k = 0; k < powerModifiers.Length; k++)
                 {
-                    float addedHorsepower = powerAdder.AddedHorsepower * powerModifiers[k];
-                    powerModifiers[k] = addedHorsepower;
+                    powerModifiers[k] = powerAdder.AddedHorsepower * powerModifiers[k];
                 }
             }
         }
@@ -223,36 +222,36 @@ public class PowerCalculation
         {
             float degradationLevel = vehicle.PartsWear.PowerAdder.DegradationLevel;
             float modifierRpmStep = (this.maxRPM - 1000f) / (powerModifiers.Length - 1);
-            for (int l = 0; l < this._naturalPowerCurve.Length; l++)
+            for (int point = 0; point < this._naturalPowerCurve.Length; point++)
             {
                 float lowerModifier = 0f;
                 float upperModifier = 0f;
                 float lowerRpm = 0f;
                 float upperRpm = 0f;
-                float rpm = l * this.rpmIncrement;
+                float rpm = point * this.rpmIncrement;
                 float lowerPsi = 0f;
                 float upperPsi = 0f;
                 float lowerPsiRpm = 0f;
                 float upperPsiRpm = 0f;
-                for (int m = 0; m < powerModifiers.Length; m++)
+                for (int upper = 0; upper < powerModifiers.Length; upper++)
                 {
-                    if (m * modifierRpmStep + 1000f >= l * this.rpmIncrement)
+                    if (upper * modifierRpmStep + 1000f >= point * this.rpmIncrement)
                     {
-                        upperRpm = m * modifierRpmStep + 1000f;
-                        upperModifier = powerModifiers[m];
-                        upperPsiRpm = m * modifierRpmStep + 1000f;
-                        upperPsi = psiValues[m];
+                        upperRpm = upper * modifierRpmStep + 1000f;
+                        upperModifier = powerModifiers[upper];
+                        upperPsiRpm = upper * modifierRpmStep + 1000f;
+                        upperPsi = psiValues[upper];
                         break;
                     }
                 }
-                for (int n = 0; n < powerModifiers.Length; n++)
+                for (int lower = 0; lower < powerModifiers.Length; lower++)
                 {
-                    if (n * modifierRpmStep + 1000f <= l * this.rpmIncrement)
+                    if (lower * modifierRpmStep + 1000f <= point * this.rpmIncrement)
                     {
-                        lowerRpm = n * modifierRpmStep + 1000f;
-                        lowerModifier = powerModifiers[n];
-                        lowerPsiRpm = n * modifierRpmStep + 1000f;
-                        lowerPsi = psiValues[n];
+                        lowerRpm = lower * modifierRpmStep + 1000f;
+                        lowerModifier = powerModifiers[lower];
+                        lowerPsiRpm = lower * modifierRpmStep + 1000f;
+                        lowerPsi = psiValues[lower];
                     }
                     else
                     {
@@ -261,7 +260,7 @@ public class PowerCalculation
                 }
                 float modifier = lowerModifier + (upperModifier - lowerModifier) * Mathf.InverseLerp(lowerRpm, upperRpm, rpm);
                 float psiAtRpm = lowerPsi + (upperPsi - lowerPsi) * Mathf.InverseLerp(lowerPsiRpm, upperPsiRpm, rpm);
-                this.PowerAdderCurve[l] = psiAtRpm;
+                this.PowerAdderCurve[point] = psiAtRpm;
                 float addedPower = modifier * 2f;
                 if (powerAdder.Type == PowerAdderType.Nitrous && rpm < 3500f)
                 {
@@ -269,7 +268,7 @@ public class PowerCalculation
                 }
                 if (modifiersByPercentage)
                 {
-                    addedPower = modifier * this._naturalPowerCurve[l];
+                    addedPower = modifier * this._naturalPowerCurve[point];
                 }
                 addedPower *= degradationLevel;
                 if (maxAdditionValue == 0f)
@@ -284,9 +283,9 @@ public class PowerCalculation
                 {
                 addedPower,
                 maxAdditionValue * 2f,
-                maxAdditionPercentage * this._naturalPowerCurve[l]
+                maxAdditionPercentage * this._naturalPowerCurve[point]
                 });
-                this._forcedPowerCurve[l] = this._naturalPowerCurve[l] + addedPower;
+                this._forcedPowerCurve[point] = this._naturalPowerCurve[point] + addedPower;
             }
         }
         else
@@ -419,8 +418,7 @@ public class PowerCalculation
             }
         }
         this._finalPowerCurve = this._forcedPowerCurve;
-        float maxPowerCalculated = this.MaxPowerCalculated;
-        this._peakRPM = this.GetPeakRPM(maxPowerCalculated);
+        this._peakRPM = this.GetPeakRPM(this.MaxPowerCalculated);
         this.rpmIncrement = this._peakRPM / 17f;
         float wearFactor = vehicle.PartsWear.Drivetrain.DegradationLevel;
         for (int i = 0; i < this._finalPowerCurve.Length; i++)
@@ -445,11 +443,11 @@ public class PowerCalculation
         {
             float dieselPowerRange = 1200f;
             float dieselRpmRange = 2300f;
-            return Mathf.Clamp(6200f + dieselRpmRange * ((power - 300f) / dieselPowerRange), 6200f, 8500f);
+            return Mathf.Clamp(Modification.MIN_DIESEL_RPM + dieselRpmRange * ((power - Modification.MIN_DIESEL_POWER) / dieselPowerRange), Modification.MIN_DIESEL_RPM, Modification.MAX_DIESEL_RPM);
         }
         float powerRange = 1200f;
         float rpmRange = 2300f;
-        return Mathf.Clamp(6200f + rpmRange * ((power - 300f) / powerRange), 6200f, 8500f);
+        return Mathf.Clamp(Modification.MIN_STREET_RPM + rpmRange * ((power - Modification.MIN_STREET_POWER) / powerRange), Modification.MIN_STREET_RPM, Modification.MAX_STREET_RPM);
     }
     public float GetPeakRPM()
     {
