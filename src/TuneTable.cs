@@ -201,13 +201,13 @@ public class TuneTable
 			return exampleARatio - (exampleARatio - exampleBRatio) * ((powerLevel - exampleA) / (exampleB - exampleA));
 		}
 		
-		float xRatio = 5.2f;
-		float rearRatio = 5f;
+		float lowPowerRatio = 5.2f;
+		float highPowerRatio = 5f;
 		
-		float x = 350f;
-		float y = 2000f;
+		float lowPower = 350f;
+		float highPower = 2000f;
 		
-		return xRatio - (xRatio - rearRatio) * ((powerLevel - x) / (y - x));
+		return lowPowerRatio - (lowPowerRatio - highPowerRatio) * ((powerLevel - lowPower) / (highPower - lowPower));
 	}
 	
 	/// <summary>
