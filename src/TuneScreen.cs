@@ -647,12 +647,12 @@ public class TuneScreen : ScreenController {
 
     /// <summary>
     /// Two taps are needed: the first only arms reallyClearTune and changes the label, and the
-    /// second resets to LoadDefaults2 and disarms.
+    /// second resets to LoadGenericDefaults and disarms.
     /// </summary>
     public void ClearTune(){
         if(reallyClearTune){
             TuneTable newTable = new TuneTable();
-            newTable.LoadDefaults2();
+            newTable.LoadGenericDefaults();
             GameState.CurrentVehicle.tune = newTable;
             GameState.CurrentVehicle.Save();
             LoadTune();

@@ -128,7 +128,7 @@ public class TuneTable
 			if (vehicle != null)
 				LoadDefaults(vehicle);
 			else
-				LoadDefaults2();
+				LoadGenericDefaults();
 			isUserTune = false;
 		}
 	}
@@ -138,7 +138,7 @@ public class TuneTable
 	/// </summary>
 	private TuneTable(float powerLevel, int launchRPM, int shiftRPM, float maxRPM, float grip, float reaction, float weight, float dialIn)
 	{
-		LoadDefaults2();
+		LoadGenericDefaults();
 		
 		this.powerLevel = powerLevel;
 		this.launchRPM = launchRPM;
@@ -392,14 +392,14 @@ public class TuneTable
 		}
 		else
 		{
-			LoadDefaults2();
+			LoadGenericDefaults();
 		}
 	}
 	
 	/// <summary>
 	/// Used for categories without their own defaults, and as the base for every table row.
 	/// </summary>
-	public void LoadDefaults2()
+	public void LoadGenericDefaults()
 	{
 		maxRPM = 7500f;
 		launchRPM = 3500;
@@ -450,7 +450,7 @@ public class TuneTable
 		if (forVehicle != null)
 			result.LoadDefaults(forVehicle);
 		else
-			result.LoadDefaults2();
+			result.LoadGenericDefaults();
 		
 		result.launchRPM = row.launchRPM;
 		result.maxRPM = row.maxRPM;
