@@ -223,7 +223,7 @@ public class RaceSetup : MonoBehaviour {
 
             drivetrain.maxPower = powerNoAdders;
             drivetrain.maxTorque = powerNoAdders;
-            drivetrain.PowerCalculation = new PowerCalculation(powerNoAdders, 7000f, (Vehicle)null);
+            drivetrain.PowerCalculation = new PowerCalculation(powerNoAdders, 7000f, null);
             playerCar.GetComponent<Rigidbody>().mass = weight;
             axles.rearAxle.forwardGripFactor = grip;
             axles.rearAxle.wheels[0].forwardGripFactor = grip;
@@ -369,14 +369,14 @@ public class RaceSetup : MonoBehaviour {
                         leveling = true;
                     }
                 }
-                PowerCalculation pc = new PowerCalculation(opponentPower, 7000f, (Vehicle)null);
+                PowerCalculation pc = new PowerCalculation(opponentPower, 7000f, null);
                 aiCar.GetComponent<Drivetrain>().PowerCalculation = pc;
                 aiCar.GetComponent<Drivetrain>().maxPower = pc.MaxPowerHalved;
                 aiCar.GetComponent<Drivetrain>().maxTorque = pc.MaxPowerHalved;
             }
             else {
 
-                PowerCalculation pc = new PowerCalculation(opponentPower, 7000f, (Vehicle)null);
+                PowerCalculation pc = new PowerCalculation(opponentPower, 7000f, null);
                 aiCar.GetComponent<Drivetrain>().PowerCalculation = pc;
 
                 float minPower = RaceDifficulty.GetMinPower(GameState.CurrentVehicle.Class);

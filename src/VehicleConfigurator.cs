@@ -34,7 +34,7 @@ public static class VehicleConfigurator
 			}
 		}
 
-		GameObject car = (GameObject)GameObject.Instantiate((GameObject)Resources.Load(Vehicle.ResourceNameFromKey(keyOrResourceName)));
+		GameObject car = GameObject.Instantiate((GameObject)Resources.Load(Vehicle.ResourceNameFromKey(keyOrResourceName)));
 		car.SetActive(false);
 
 		if (displayOnly)
