@@ -93,7 +93,7 @@ public class Replay : MonoBehaviour
 			{
 				data.Append(';');
 			}
-			data.Append(string.Join(",", new string[] { F(p.x), F(p.y), F(p.z), F(q.x), F(q.y), F(q.z), F(q.w) }));
+			data.Append(string.Join(",", new string[] { Format(p.x), Format(p.y), Format(p.z), Format(q.x), Format(q.y), Format(q.z), Format(q.w) }));
 		}
 		PlayerPrefs.SetString(name, data.ToString());
 	}
@@ -113,8 +113,8 @@ public class Replay : MonoBehaviour
 			{
 				continue;
 			}
-			positions.Add(new Vector3(P(v[0]), P(v[1]), P(v[2])));
-			rotations.Add(new Quaternion(P(v[3]), P(v[4]), P(v[5]), P(v[6])));
+			positions.Add(new Vector3(Parse(v[0]), Parse(v[1]), Parse(v[2])));
+			rotations.Add(new Quaternion(Parse(v[3]), Parse(v[4]), Parse(v[5]), Parse(v[6])));
 		}
 	}
 
@@ -148,12 +148,12 @@ public class Replay : MonoBehaviour
 		replayIndex++;
 	}
 
-	static string F(float value)
+	static string Format(float value)
 	{
 		return value.ToString("0.###", CultureInfo.InvariantCulture);
 	}
 
-	static float P(string value)
+	static float Parse(string value)
 	{
 		return float.Parse(value, CultureInfo.InvariantCulture);
 	}
