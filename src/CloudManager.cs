@@ -196,7 +196,7 @@ public class CloudManager : MonoBehaviour {
 
 		var data = new List<KeyValuePair<string, object>>() {
 			new KeyValuePair<string, object>("Command", "SubmitBalanceSnapshot"),
-			new KeyValuePair<string, object>("GameId", 2),
+			new KeyValuePair<string, object>("GameId", GameState.GAME_ID),
 			new KeyValuePair<string, object>("PlayerInstallationId", GameState.PlayerInstallationId),
 			new KeyValuePair<string, object>("Cash", GameState.Cash),
 			new KeyValuePair<string, object>("Gold", GameState.Gold)
@@ -255,7 +255,7 @@ public class CloudManager : MonoBehaviour {
 		//submit a run on a timeslip
 		var data = new List<KeyValuePair<string, object>>() {
 			new KeyValuePair<string, object>("Command", "SubmitRun"),
-			new KeyValuePair<string, object>("GameId", 2),
+			new KeyValuePair<string, object>("GameId", GameState.GAME_ID),
 			new KeyValuePair<string, object>("ReactionTime", timeslip.reactionTime),
 			new KeyValuePair<string, object>("SixtyFootTime", timeslip.sixtyFootTime),
 			new KeyValuePair<string, object>("Trap330Time", timeslip.trap330Time),
