@@ -56,7 +56,7 @@ public class HostScreen : MonoBehaviour {
 	TreeType					treeType;
 	int							currentWager 			= 100;
 	bool						wagerValid 				= true;
-	int							distance				= 1320;
+	int							distance				= GameState.QUARTER_MILE;
 	
 	public string				recipientPlayerId;
 	
@@ -252,7 +252,7 @@ public class HostScreen : MonoBehaviour {
 		locationID = 1;
 		
 		// Distances above 1320 fall back to 1320 here.
-		if (distance > 1320) {Choose1320();}
+		if (distance > GameState.QUARTER_MILE) {Choose1320();}
 	}
 	
 	public void ChooseCustomDial()
@@ -323,7 +323,7 @@ public class HostScreen : MonoBehaviour {
 	
 	public void Choose1320()
 	{
-		distance = 1320;
+		distance = GameState.QUARTER_MILE;
 		UIUtility.SetState(distance1000, false);
 		UIUtility.SetState(distance1320, true);
 		UIUtility.SetState(distance660, false);
@@ -331,7 +331,7 @@ public class HostScreen : MonoBehaviour {
 	
 	public void Choose660()
 	{
-		distance = 660;
+		distance = GameState.SIX_SIXTY_FEET;
 		UIUtility.SetState(distance1000, false);
 		UIUtility.SetState(distance1320, false);
 		UIUtility.SetState(distance660, true);
@@ -339,7 +339,7 @@ public class HostScreen : MonoBehaviour {
 	
 	public void Choose1000()
 	{
-		distance = 1000;
+		distance = GameState.THOUSAND_FEET;
 		UIUtility.SetState(distance1320, false);
 		UIUtility.SetState(distance660, false);
 		UIUtility.SetState(distance1000, true);
@@ -353,7 +353,7 @@ public class HostScreen : MonoBehaviour {
 		UIUtility.SetState(world, true);
 		locationID = 6;
 		
-		if (distance > 1320) {Choose1320();}
+		if (distance > GameState.QUARTER_MILE) {Choose1320();}
 	}
 	
 	public void ChooseWarehouse()
@@ -364,7 +364,7 @@ public class HostScreen : MonoBehaviour {
 		UIUtility.SetState(warhouse, true);
 		locationID = 8;
 		
-		if (distance > 1320) {Choose1320();}
+		if (distance > GameState.QUARTER_MILE) {Choose1320();}
 	}
 	
 	public void ChooseAirport()
@@ -595,7 +595,7 @@ public class HostScreen : MonoBehaviour {
 				race.vehicleClassRestriction = Utility.VehicleClassName(GameState.CurrentVehicle.Class, GameState.CurrentVehicle.isPrestige);
 			}
 
-			if (race.locationID == 9) {distance = 2640;}
+			if (race.locationID == 9) {distance = GameState.HALF_MILE;}
 			
 			race.SetDistanceInFeet(distance);
 			

@@ -79,10 +79,10 @@ public class MultiplayerRace : Race
 	{
 		switch (DistanceInFeet())
 		{
-		case 660: return "1/8";
-		case 1320: return "1/4";
-		case 2640: return "1/2";
-		case 5280: return "1";
+		case GameState.SIX_SIXTY_FEET: return "1/8";
+		case GameState.QUARTER_MILE: return "1/4";
+		case GameState.HALF_MILE: return "1/2";
+		case GameState.MILE: return "1";
 		default: return (DistanceInFeet() / 5280f).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}
