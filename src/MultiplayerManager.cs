@@ -207,7 +207,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
 
         int myLane = (isHost) ? race.hostLane : (race.hostLane == 0) ? 1 : 0;
 
-        UIController.Instance.timing.dialIn[(int)myLane] = value;
+        UIController.Instance.timing.dialIn[myLane] = value;
         GameState.CurrentVehicle.dialIn = value;
         GameState.CurrentVehicle.Save();
         //If the player is joining the race
@@ -339,7 +339,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
                     raceId = int.Parse(info.customProperties["raceId"].ToString());
                 }
 
-                MultiplayerRace race = new MultiplayerRace(racerName, dial, wager, powerAdder, tires, type, password, treeType, lane, tireType, comboType, blockType, (int)playerRep);
+                MultiplayerRace race = new MultiplayerRace(racerName, dial, wager, powerAdder, tires, type, password, treeType, lane, tireType, comboType, blockType, playerRep);
                 race.SetDistanceInFeet(distanceInFeet);
                 race.locationID = location;
                 race.opponentPlayerId = playerId;
