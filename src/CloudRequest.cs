@@ -21,14 +21,14 @@ public class CloudRequest : MonoBehaviour {
 	public CloudRequest(int playerId, string passwordHash, List<KeyValuePair<string, object>> data, Complete callBack)
 		: this(playerId, passwordHash, data) {
 		if(callBack != null) {
-			this.OnComplete = new Complete(callBack);
+			this.OnComplete = callBack;
 		}
 	}
 
 	public CloudRequest(List<KeyValuePair<string, object>> data, Complete callBack) {
 		RequestData = data;
 		if(callBack != null) {
-			this.OnComplete = new Complete(callBack);
+			this.OnComplete = callBack;
 		}
 	}
 

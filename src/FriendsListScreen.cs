@@ -120,7 +120,7 @@ public class FriendsListScreen : MonoBehaviour {
 	{
 		// CommunicationHandler may appear after this screen starts, so it is polled here. The
 		// events are subscribed only once, when handler is first found.
-		if (handler == null && CommunicationHandler.Instance != null) {handler = CommunicationHandler.Instance; handler.ChatConnected += new ChatConnectedHandler(Handler_ChatConnected); handler.ChatDisconnected += new ChatDisconnectedHandler(Handler_ChatDisconnected);}
+		if (handler == null && CommunicationHandler.Instance != null) {handler = CommunicationHandler.Instance; handler.ChatConnected += Handler_ChatConnected; handler.ChatDisconnected += Handler_ChatDisconnected;}
 		// The panel slides by lerping a damping fraction per frame. With damping 1.0 it lands on
 		// the target in one frame. It stops within 10 units.
 		if (Mathf.Abs(screen.localPosition.x - targetPosition) > 10)
