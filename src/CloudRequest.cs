@@ -118,16 +118,14 @@ public class CloudRequest : MonoBehaviour {
 
 	public string RequestHash {
 		get {
-			string result = String.Empty;
-			string tempString = String.Empty;//This has to match what server does.
+			string hashInput = String.Empty;//This has to match what server does.
 			foreach(KeyValuePair<string, object> item in RequestData) {
 				if(item.Value != null)
-					tempString += item.Value.ToString();
+					hashInput += item.Value.ToString();
 			}
 
-			tempString += RequestData.Count.ToString();
-			result = Utility.MD5(Utility.MD5(tempString));
-			return result;
+			hashInput += RequestData.Count.ToString();
+			return Utility.MD5(Utility.MD5(hashInput));
 		}
 	}
 
