@@ -354,9 +354,9 @@ public class CommunicationHandler: MonoBehaviour, IChatClientListener {
         }
         if (FriendStatus != null)
         {
-            // inRace is true for Online or Playing.
-            bool inRace = (status == ChatUserStatus.Online || status == ChatUserStatus.Playing) ? true : false;
-            FriendStatus(user, status, inRace);
+            // isOnline is true for Online or Playing.
+            bool isOnline = (status == ChatUserStatus.Online || status == ChatUserStatus.Playing) ? true : false;
+            FriendStatus(user, status, isOnline);
         }
     }
 

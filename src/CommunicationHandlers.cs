@@ -8,7 +8,7 @@ public delegate void FriendAddedHandler(CommunicationPacket packet);
 public delegate void RepPointAddedHandler(CommunicationPacket packet);
 public delegate void RepPointRemovedHandler(CommunicationPacket packet);
 public delegate void GoodRaceHandler(CommunicationPacket packet);
-public delegate void FriendStatusHandler(string playerId, int status, bool inRace);
+public delegate void FriendStatusHandler(string playerId, int status, bool isOnline);
 public delegate void BusyHandler(CommunicationPacket packet);
 public delegate void IncorrectComboHandler(CommunicationPacket packet);
 public delegate void PrivateChatReceivedHandler(CommunicationPacket packet);
