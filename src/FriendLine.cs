@@ -9,7 +9,7 @@ public class FriendLine : MonoBehaviour {
 	public UILabel			nameLabel;
 	public GameObject		raceButton, chatButton, memberIcon;
 	
-	string					name, playerId;
+	string					friendName, playerId;
 
 	void Start () {
 	
@@ -21,7 +21,7 @@ public class FriendLine : MonoBehaviour {
 	
 	public void SetData(string playerId, string name, bool isOnline)
 	{
-		this.name = name;
+		this.friendName = name;
 		this.playerId = playerId;
 		nameLabel.text = name;
 		
@@ -57,7 +57,7 @@ public class FriendLine : MonoBehaviour {
 	
 	public void ChatNow()
 	{
-		Debug.Log("Chatting with: " + playerId + "(" + name + ")");
-		FriendsListScreen.Instance.ShowChat(playerId, name);
+		Debug.Log("Chatting with: " + playerId + "(" + friendName + ")");
+		FriendsListScreen.Instance.ShowChat(playerId, friendName);
 	}
 }

@@ -9,11 +9,7 @@ public class LeaderboardSummary : MonoBehaviour
     public UILabel nameLabel;
     public UILabel leaderLabel;
 
-    /// <summary>
-    /// This field hides the inherited name property. It holds the leaderboard name, not the
-    /// GameObject's.
-    /// </summary>
-    string name;
+    string leaderboardName;
     int id;
     string ordering;
     string scoreField;
@@ -23,12 +19,12 @@ public class LeaderboardSummary : MonoBehaviour
 
     public void Populate(string name, int id, string ordering, string scoreField, string scoreFormat, LeaderboardScreen mainScreen)
     {
-        this.name = name;
+        this.leaderboardName = name;
         this.id = id;
         this.ordering = ordering;
         this.scoreField = scoreField;
         this.scoreFormat = scoreFormat;
-        nameLabel.text = this.name;
+        nameLabel.text = this.leaderboardName;
         this.mainScreen = mainScreen;
         // Each row issues its own request. PopulateLeader runs when the reply arrives.
         UIController.Instance.cloudManager.GetLeaderboardLeader(ordering, id, PopulateLeader);
@@ -64,7 +60,7 @@ public class LeaderboardSummary : MonoBehaviour
 
     public void ShowScores()
     {
-        mainScreen.ShowScores(id, ordering, name);
+        mainScreen.ShowScores(id, ordering, leaderboardName);
     }
 
 
