@@ -86,7 +86,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
     {
         UIController.Instance.enterDialIn.SetActive(false);
         currentRoom = PhotonNetwork.room.name;
-        int myLane = (int)PhotonNetwork.room.customProperties["lane"];
+        int hostLane = (int)PhotonNetwork.room.customProperties["lane"];
 
         if (isHost) UIController.Instance.ShowWaiting(false);
 
@@ -101,7 +101,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
         }
 
         //The joining player takes the opposite lane.
-        int lane = (isHost) ? myLane : (myLane == 0) ? 1 : 0;
+        int lane = (isHost) ? hostLane : (hostLane == 0) ? 1 : 0;
 
         if (((MultiplayerRace)GameState.currentRace).multiplayerRaceType == MultiplayerRaceType.BRACKET 
             || ((MultiplayerRace)GameState.currentRace).multiplayerRaceType == MultiplayerRaceType.INDEX1050
