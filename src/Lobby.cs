@@ -155,9 +155,9 @@ public class Lobby : MonoBehaviour
 
     void ClearOldRaces()
     {
-        foreach (GameObject obj in currentRaces)
+        foreach (GameObject raceLine in currentRaces)
         {
-            Destroy(obj);
+            Destroy(raceLine);
         }
         currentRaces = new GameObject[0];
     }
