@@ -63,30 +63,30 @@ namespace CloudServerStandIn
             }
         }
 
-        void Answer(Stream s, Stream o)
+        void Answer(Stream input, Stream output)
         {
-            string[] request = (ReadLine(s) ?? "").Split(' ');
-            if (request.Length < 3) { Reply(o, 400, "text/plain", "Bad request"); return; }
+            string[] request = (ReadLine(input) ?? "").Split(' ');
+            if (request.Length < 3) { Reply(output, 400, "text/plain", "Bad request"); return; }
             var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            for (string line; !string.IsNullOrEmpty(line = ReadLine(s));)
+            for (string line; !string.IsNullOrEmpty(line = ReadLine(input));)
             {
                 int colon = line.IndexOf(':');
                 if (colon > 0) headers[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
             }
             string method = request[0].ToUpperInvariant(), target = request[1];
-            if (method == "CONNECT") { Reply(o, 502, "text/plain", "No tunnels"); return; }
+            if (method == "CONNECT") { Reply(output, 502, "text/plain", "No tunnels"); return; }
 
             Uri uri;
             if (target.StartsWith("http://", StringComparison.OrdinalIgnoreCase)) uri = new Uri(target);
             else if (target.StartsWith("/") && headers.TryGetValue("Host", out string host)) uri = new Uri("http://" + host + target);
-            else { Reply(o, 400, "text/plain", "Bad request"); return; }
+            else { Reply(output, 400, "text/plain", "Bad request"); return; }
             if (!string.Equals(uri.Host, Host, StringComparison.OrdinalIgnoreCase) || uri.Port != 80
                 || !string.Equals(uri.AbsolutePath, Path, StringComparison.OrdinalIgnoreCase))
             {
-                Reply(o, 404, "text/plain", "Not found"); return;
+                Reply(output, 404, "text/plain", "Not found"); return;
             }
-            string body = Encoding.UTF8.GetString(ReadBody(s, headers));
-            Reply(o, 200, "application/json; charset=utf-8", store.Handle(ParseForm(body)));
+            string body = Encoding.UTF8.GetString(ReadBody(input, headers));
+            Reply(output, 200, "application/json; charset=utf-8", store.Handle(ParseForm(body)));
         }
 
         static byte[] ReadBody(Stream s, Dictionary<string, string> headers)
