@@ -297,9 +297,9 @@ public class ApplyVehicleStyle : MonoBehaviour {
 					hood.SetActive(true);
 
 					if(parentVehicle.Class == VehicleClass.ProMod){
-						foreach (GameObject hood2 in hoods){
-							if(hood2.name.Contains("Stock")){
-								hood2.SetActive(false);
+						foreach (GameObject otherHood in hoods){
+							if(otherHood.name.Contains("Stock")){
+								otherHood.SetActive(false);
 							}
 						}
 					}
@@ -452,42 +452,42 @@ public class ApplyVehicleStyle : MonoBehaviour {
 			// On ProMod every hood is painted, shown or not. It uses the hood's own Renderer, or
 			// its first child's when the hood has none, so one of the two must have a Renderer.
 			if(parentVehicle.Class == VehicleClass.ProMod){
-				GameObject gameObject_register = hood;
+				GameObject paintedObject = hood;
 				if(hood.name == "Hood_"+this.style.Hood){
 					hood.SetActive(true);
 				}
 				if(hood.transform.childCount > 0 && hood.GetComponent<Renderer>() == null){
-					gameObject_register = hood.transform.GetChild(0).gameObject;
+					paintedObject = hood.transform.GetChild(0).gameObject;
 				}
-				gameObject_register.GetComponent<Renderer>().materials[0] = mainMaterial;
-				gameObject_register.GetComponent<Renderer>().materials[0].SetColor("_BaseColor", mainMaterial.GetColor("_BaseColor"));
-				gameObject_register.GetComponent<Renderer>().materials[0].SetFloat("_ReflectionStrength", reflect);
+				paintedObject.GetComponent<Renderer>().materials[0] = mainMaterial;
+				paintedObject.GetComponent<Renderer>().materials[0].SetColor("_BaseColor", mainMaterial.GetColor("_BaseColor"));
+				paintedObject.GetComponent<Renderer>().materials[0].SetFloat("_ReflectionStrength", reflect);
 
 				if(style.isMatte){
-					gameObject_register.GetComponent<Renderer>().materials[0].SetTexture("_ReflectionMap", UIController.Instance.matteCubeMap);
+					paintedObject.GetComponent<Renderer>().materials[0].SetTexture("_ReflectionMap", UIController.Instance.matteCubeMap);
 				}
 				else if(style.isExtraGloss){
-					gameObject_register.GetComponent<Renderer>().materials[0].SetTexture("_ReflectionMap", UIController.Instance.chromeCubeMap);
+					paintedObject.GetComponent<Renderer>().materials[0].SetTexture("_ReflectionMap", UIController.Instance.chromeCubeMap);
 				}
 				else{
-					gameObject_register.GetComponent<Renderer>().materials[0].SetTexture("_ReflectionMap", UIController.Instance.normalCubeMap);
+					paintedObject.GetComponent<Renderer>().materials[0].SetTexture("_ReflectionMap", UIController.Instance.normalCubeMap);
 				}
 
 				// When the painted object has children, the hood's first child is painted too.
-				if(gameObject_register.transform.childCount > 0){
-					gameObject_register = hood.transform.GetChild(0).gameObject;
-					gameObject_register.GetComponent<Renderer>().materials[0] = mainMaterial;
-					gameObject_register.GetComponent<Renderer>().materials[0].SetColor("_BaseColor", mainMaterial.GetColor("_BaseColor"));
-					gameObject_register.GetComponent<Renderer>().materials[0].SetFloat("_ReflectionStrength", reflect);
+				if(paintedObject.transform.childCount > 0){
+					paintedObject = hood.transform.GetChild(0).gameObject;
+					paintedObject.GetComponent<Renderer>().materials[0] = mainMaterial;
+					paintedObject.GetComponent<Renderer>().materials[0].SetColor("_BaseColor", mainMaterial.GetColor("_BaseColor"));
+					paintedObject.GetComponent<Renderer>().materials[0].SetFloat("_ReflectionStrength", reflect);
 
 					if(style.isMatte){
-						gameObject_register.GetComponent<Renderer>().materials[0].SetTexture("_ReflectionMap", UIController.Instance.matteCubeMap);
+						paintedObject.GetComponent<Renderer>().materials[0].SetTexture("_ReflectionMap", UIController.Instance.matteCubeMap);
 					}
 					else if(style.isExtraGloss){
-						gameObject_register.GetComponent<Renderer>().materials[0].SetTexture("_ReflectionMap", UIController.Instance.chromeCubeMap);
+						paintedObject.GetComponent<Renderer>().materials[0].SetTexture("_ReflectionMap", UIController.Instance.chromeCubeMap);
 					}
 					else{
-						gameObject_register.GetComponent<Renderer>().materials[0].SetTexture("_ReflectionMap", UIController.Instance.normalCubeMap);
+						paintedObject.GetComponent<Renderer>().materials[0].SetTexture("_ReflectionMap", UIController.Instance.normalCubeMap);
 					}
 				}
 			}
@@ -652,19 +652,15 @@ public class ApplyVehicleStyle : MonoBehaviour {
 		// is not. An ID that is not all digits makes int.Parse throw here.
 		bool onFatty = (int.Parse(wheelID) > 7 ? true : false);
 		
-		Vector3 flTemp = leftFrontHolder.transform.GetChild(0).localScale;
 		Vector3 flVec = leftFrontHolder.transform.GetChild(0).localPosition;
 		Quaternion flQuat = leftFrontHolder.transform.GetChild(0).localRotation;
 		
-		Vector3 frTemp = rightFrontHolder.transform.GetChild(0).localScale;
 		Vector3 frVec = rightFrontHolder.transform.GetChild(0).localPosition;
 		Quaternion frQuat = rightFrontHolder.transform.GetChild(0).localRotation;
 		
-		Vector3 rlTemp = leftRearHolder.transform.GetChild(0).localScale;
 		Vector3 rlVec = leftRearHolder.transform.GetChild(0).localPosition;
 		Quaternion rlQuat = leftRearHolder.transform.GetChild(0).localRotation;
 		
-		Vector3 rrTemp = rightRearHolder.transform.GetChild(0).localScale;
 		Vector3 rrVec = rightRearHolder.transform.GetChild(0).localPosition;
 		Quaternion rrQuat = rightRearHolder.transform.GetChild(0).localRotation;
 		
@@ -676,138 +672,138 @@ public class ApplyVehicleStyle : MonoBehaviour {
 		GameObject.Destroy(leftRearHolder.transform.GetChild(0).gameObject);
 		GameObject.Destroy(rightRearHolder.transform.GetChild(0).gameObject);
 		
-		GameObject leftFront1 = (GameObject)Instantiate(Resources.Load(wheelID + "Whl Drag FL"));
-		GameObject rightFront1 = (GameObject)Instantiate(Resources.Load(wheelID + "Whl Drag FR"));
-		GameObject leftRear1 = (GameObject)Instantiate(Resources.Load(wheelID + "Whl Drag RL"));
-		GameObject rightRear1 = (GameObject)Instantiate(Resources.Load(wheelID + "Whl Drag RR"));
+		GameObject leftFrontWheel = (GameObject)Instantiate(Resources.Load(wheelID + "Whl Drag FL"));
+		GameObject rightFrontWheel = (GameObject)Instantiate(Resources.Load(wheelID + "Whl Drag FR"));
+		GameObject leftRearWheel = (GameObject)Instantiate(Resources.Load(wheelID + "Whl Drag RL"));
+		GameObject rightRearWheel = (GameObject)Instantiate(Resources.Load(wheelID + "Whl Drag RR"));
 		
-		leftFront1.transform.parent = leftFrontHolder.transform;
-		rightFront1.transform.parent = rightFrontHolder.transform;
-		leftRear1.transform.parent = leftRearHolder.transform;
-		rightRear1.transform.parent = rightRearHolder.transform;
+		leftFrontWheel.transform.parent = leftFrontHolder.transform;
+		rightFrontWheel.transform.parent = rightFrontHolder.transform;
+		leftRearWheel.transform.parent = leftRearHolder.transform;
+		rightRearWheel.transform.parent = rightRearHolder.transform;
 		
 		// Scales come from a wide and a narrow table per category, and unlisted categories take
 		// the last branch. Outlaw has its own wide entry but uses the uniform 1.5 narrow one.
 		if(onFatty && showSlicks){
 			if(parentVehicle.category == VehicleCategory.ProMod){
-				leftFront1.transform.localScale = new Vector3(1.7f, 1.4f, 1.4f);
-				rightFront1.transform.localScale = new Vector3(1.7f, 1.4f, 1.4f);
-				leftRear1.transform.localScale = new Vector3(1.4f,1.55f,1.55f);
-				rightRear1.transform.localScale = new Vector3(1.4f,1.55f,1.55f);
+				leftFrontWheel.transform.localScale = new Vector3(1.7f, 1.4f, 1.4f);
+				rightFrontWheel.transform.localScale = new Vector3(1.7f, 1.4f, 1.4f);
+				leftRearWheel.transform.localScale = new Vector3(1.4f,1.55f,1.55f);
+				rightRearWheel.transform.localScale = new Vector3(1.4f,1.55f,1.55f);
 			}
 			else if(parentVehicle.category == VehicleCategory.FunnyCar){
-				leftFront1.transform.localScale = new Vector3(2f,1,1);
-				rightFront1.transform.localScale = new Vector3(2f,1,1);
-				leftRear1.transform.localScale = new Vector3(1.7f,1.7f,1.7f);
-				rightRear1.transform.localScale = new Vector3(1.7f,1.7f,1.7f);
+				leftFrontWheel.transform.localScale = new Vector3(2f,1,1);
+				rightFrontWheel.transform.localScale = new Vector3(2f,1,1);
+				leftRearWheel.transform.localScale = new Vector3(1.7f,1.7f,1.7f);
+				rightRearWheel.transform.localScale = new Vector3(1.7f,1.7f,1.7f);
 			}
 			else if(parentVehicle.category == VehicleCategory.TopFuel){
-				leftFront1.transform.localScale = new Vector3(0.5f,1,1);
-				rightFront1.transform.localScale = new Vector3(0.5f,1,1);
-				leftRear1.transform.localScale = new Vector3(1.7f,1.7f,1.7f);
-				rightRear1.transform.localScale = new Vector3(1.7f,1.7f,1.7f);
+				leftFrontWheel.transform.localScale = new Vector3(0.5f,1,1);
+				rightFrontWheel.transform.localScale = new Vector3(0.5f,1,1);
+				leftRearWheel.transform.localScale = new Vector3(1.7f,1.7f,1.7f);
+				rightRearWheel.transform.localScale = new Vector3(1.7f,1.7f,1.7f);
 			}
 			else if(parentVehicle.category == VehicleCategory.Outlaw){
-				leftFront1.transform.localScale = new Vector3(1.175f,1.16f,1.16f);
-				rightFront1.transform.localScale = new Vector3(1.175f,1.16f,1.16f);
-				leftRear1.transform.localScale = new Vector3(1.065f,1.308f,1.308f);
-				rightRear1.transform.localScale = new Vector3(1.065f,1.308f,1.308f);
+				leftFrontWheel.transform.localScale = new Vector3(1.175f,1.16f,1.16f);
+				rightFrontWheel.transform.localScale = new Vector3(1.175f,1.16f,1.16f);
+				leftRearWheel.transform.localScale = new Vector3(1.065f,1.308f,1.308f);
+				rightRearWheel.transform.localScale = new Vector3(1.065f,1.308f,1.308f);
 			}
 			else{
-				leftFront1.transform.localScale = new Vector3(2.175f,1.26f,1.26f);
-				rightFront1.transform.localScale = new Vector3(2.175f,1.26f,1.26f);
-				leftRear1.transform.localScale = new Vector3(1.065f,1.308f,1.308f);
-				rightRear1.transform.localScale = new Vector3(1.065f,1.308f,1.308f);
+				leftFrontWheel.transform.localScale = new Vector3(2.175f,1.26f,1.26f);
+				rightFrontWheel.transform.localScale = new Vector3(2.175f,1.26f,1.26f);
+				leftRearWheel.transform.localScale = new Vector3(1.065f,1.308f,1.308f);
+				rightRearWheel.transform.localScale = new Vector3(1.065f,1.308f,1.308f);
 			}
 		}
 		else if (showSlicks){
 			if(parentVehicle.category == VehicleCategory.ProMod){
-				leftFront1.transform.localScale = new Vector3(1.2f,1.7f,1.7f);
-				rightFront1.transform.localScale = new Vector3(1.2f,1.7f,1.7f);
-				leftRear1.transform.localScale = new Vector3(1.9f,1.8f,1.8f);
-				rightRear1.transform.localScale = new Vector3(1.9f,1.8f,1.8f);
+				leftFrontWheel.transform.localScale = new Vector3(1.2f,1.7f,1.7f);
+				rightFrontWheel.transform.localScale = new Vector3(1.2f,1.7f,1.7f);
+				leftRearWheel.transform.localScale = new Vector3(1.9f,1.8f,1.8f);
+				rightRearWheel.transform.localScale = new Vector3(1.9f,1.8f,1.8f);
 			}
 			else if(parentVehicle.category == VehicleCategory.FunnyCar){
-				leftFront1.transform.localScale = new Vector3(1.5f,1.3f,1.3f);
-				rightFront1.transform.localScale = new Vector3(1.5f,1.3f,1.3f);
-				leftRear1.transform.localScale = new Vector3(2.2f,1.9f,1.9f);
-				rightRear1.transform.localScale = new Vector3(2.2f,1.9f,1.9f);
+				leftFrontWheel.transform.localScale = new Vector3(1.5f,1.3f,1.3f);
+				rightFrontWheel.transform.localScale = new Vector3(1.5f,1.3f,1.3f);
+				leftRearWheel.transform.localScale = new Vector3(2.2f,1.9f,1.9f);
+				rightRearWheel.transform.localScale = new Vector3(2.2f,1.9f,1.9f);
 			}
 			else if(parentVehicle.category == VehicleCategory.TopFuel){
-				leftFront1.transform.localScale = new Vector3(0.5f,1.3f,1.3f);
-				rightFront1.transform.localScale = new Vector3(0.5f,1.3f,1.3f);
-				leftRear1.transform.localScale = new Vector3(2.2f,1.9f,1.9f);
-				rightRear1.transform.localScale = new Vector3(2.2f,1.9f,1.9f);
+				leftFrontWheel.transform.localScale = new Vector3(0.5f,1.3f,1.3f);
+				rightFrontWheel.transform.localScale = new Vector3(0.5f,1.3f,1.3f);
+				leftRearWheel.transform.localScale = new Vector3(2.2f,1.9f,1.9f);
+				rightRearWheel.transform.localScale = new Vector3(2.2f,1.9f,1.9f);
 			}
 			else{
-				leftFront1.transform.localScale = new Vector3(1.5f,1.5f,1.5f);
-				rightFront1.transform.localScale = new Vector3(1.5f,1.5f,1.5f);
-				leftRear1.transform.localScale = new Vector3(1.5f,1.5f,1.5f);
-				rightRear1.transform.localScale = new Vector3(1.5f,1.5f,1.5f);
+				leftFrontWheel.transform.localScale = new Vector3(1.5f,1.5f,1.5f);
+				rightFrontWheel.transform.localScale = new Vector3(1.5f,1.5f,1.5f);
+				leftRearWheel.transform.localScale = new Vector3(1.5f,1.5f,1.5f);
+				rightRearWheel.transform.localScale = new Vector3(1.5f,1.5f,1.5f);
 			}
 		}
 		
-		leftFront1.transform.localPosition = flVec;
-		rightFront1.transform.localPosition = frVec;
-		leftRear1.transform.localPosition = rlVec;
-		rightRear1.transform.localPosition = rrVec;
+		leftFrontWheel.transform.localPosition = flVec;
+		rightFrontWheel.transform.localPosition = frVec;
+		leftRearWheel.transform.localPosition = rlVec;
+		rightRearWheel.transform.localPosition = rrVec;
 		
-		leftFront1.transform.localRotation = flQuat;
-		rightFront1.transform.localRotation = frQuat;
-		leftRear1.transform.localRotation = rlQuat;
-		rightRear1.transform.localRotation = rrQuat;
+		leftFrontWheel.transform.localRotation = flQuat;
+		rightFrontWheel.transform.localRotation = frQuat;
+		leftRearWheel.transform.localRotation = rlQuat;
+		rightRearWheel.transform.localRotation = rrQuat;
 		
-		leftFront1.layer = leftFrontHolder.layer;
-		rightFront1.layer = rightFrontHolder.layer;
-		leftRear1.layer = leftRearHolder.layer;
-		rightRear1.layer = rightRearHolder.layer;
+		leftFrontWheel.layer = leftFrontHolder.layer;
+		rightFrontWheel.layer = rightFrontHolder.layer;
+		leftRearWheel.layer = leftRearHolder.layer;
+		rightRearWheel.layer = rightRearHolder.layer;
 
 		if(showSlicks) {
 			if(style.hasBeadLocks){
 				// Bead locks go on the rear wheels only; -1 and 1 place them on opposite sides
 				// along local x.
-				CreateBeadLock(leftRear1, -1, onFatty);
-				CreateBeadLock(rightRear1, 1, onFatty);
+				CreateBeadLock(leftRearWheel, -1, onFatty);
+				CreateBeadLock(rightRearWheel, 1, onFatty);
 			}
 			else{
 				// Prestige cars skip bead lock removal and the striped slick.
 				if(!this.parentVehicle.resourceName.ToUpper().Contains("PRESTIGE")){
-					DestroyBeadLock(leftRear1);
-					DestroyBeadLock(rightRear1);
+					DestroyBeadLock(leftRearWheel);
+					DestroyBeadLock(rightRearWheel);
 				}
 			}
 			
 			if(style.hasSlicks){
 				if(!this.parentVehicle.resourceName.ToUpper().Contains("PRESTIGE")){
-					this.MakeWheelSlick(leftRear1);
-					this.MakeWheelSlick(rightRear1);
+					this.MakeWheelSlick(leftRearWheel);
+					this.MakeWheelSlick(rightRearWheel);
 				}
 			}
 			
 			// Black is applied before the tints, and tints go to _ReflectionColor rather than
 			// _Color, so both can apply to one wheel.
 			if(isBlackWheels){
-				MakeWheelBlack(leftFront1);
-				MakeWheelBlack(rightFront1);
-				MakeWheelBlack(leftRear1);
-				MakeWheelBlack(rightRear1);
+				MakeWheelBlack(leftFrontWheel);
+				MakeWheelBlack(rightFrontWheel);
+				MakeWheelBlack(leftRearWheel);
+				MakeWheelBlack(rightRearWheel);
 			}
 			
 			if(style.hasColoredFronts){
-				MakeWheelColored(leftFront1, style.frontWheelColor);
-				MakeWheelColored(rightFront1, style.frontWheelColor);
+				MakeWheelColored(leftFrontWheel, style.frontWheelColor);
+				MakeWheelColored(rightFrontWheel, style.frontWheelColor);
 			}
 			if(style.hasColoredRears){
-				MakeWheelColored(leftRear1, style.rearWheelColor);
-				MakeWheelColored(rightRear1, style.rearWheelColor);
+				MakeWheelColored(leftRearWheel, style.rearWheelColor);
+				MakeWheelColored(rightRearWheel, style.rearWheelColor);
 			}
 		}
 		// We destroyed the old wheels, lets update the pointers in the Wheels scripts
 		if(leftFrontHolder.GetComponent<Wheel>() != null){
-			leftFrontHolder.GetComponent<Wheel>().model = leftFront1;
-			rightFrontHolder.GetComponent<Wheel>().model = rightFront1;
-			leftRearHolder.GetComponent<Wheel>().model = leftRear1;
-			rightRearHolder.GetComponent<Wheel>().model = rightRear1;
+			leftFrontHolder.GetComponent<Wheel>().model = leftFrontWheel;
+			rightFrontHolder.GetComponent<Wheel>().model = rightFrontWheel;
+			leftRearHolder.GetComponent<Wheel>().model = leftRearWheel;
+			rightRearHolder.GetComponent<Wheel>().model = rightRearWheel;
 		}
 	}
 
@@ -884,26 +880,26 @@ public class ApplyVehicleStyle : MonoBehaviour {
 	/// <param name="modifier">Modifier.</param>
 	/// <param name="onFatty">If set to <c>true</c> on fatty.</param>
 	private void CreateBeadLock(GameObject wheel, int modifier, bool onFatty){
-		GameObject shiny = (GameObject)Instantiate(Resources.Load("BeadLock"));
+		GameObject beadLock = (GameObject)Instantiate(Resources.Load("BeadLock"));
 		// Setting .material gives this lock its own instance, so the colour leaves the BeadLock
 		// asset untouched.
-		shiny.GetComponent<Renderer>().material.color = style.beadLockColor;
-		shiny.transform.parent = wheel.transform;
+		beadLock.GetComponent<Renderer>().material.color = style.beadLockColor;
+		beadLock.transform.parent = wheel.transform;
 
 		// Narrow wheels sit the lock 0.175 from centre and wide ones 0.251. For example, a left
 		// rear wide wheel puts it at x = -0.251.
 		if(!onFatty){
-			shiny.transform.localPosition = new Vector3(0.175f*modifier, 0, 0);
-			shiny.transform.localRotation = Quaternion.Euler(0, 90, -180);
-			shiny.transform.localScale = new Vector3(0.244f, 0.244f, 0.281144f);
+			beadLock.transform.localPosition = new Vector3(0.175f*modifier, 0, 0);
+			beadLock.transform.localRotation = Quaternion.Euler(0, 90, -180);
+			beadLock.transform.localScale = new Vector3(0.244f, 0.244f, 0.281144f);
 		}
 		else{
-			shiny.transform.localPosition = new Vector3(0.251f*modifier, 0, 0);
-			shiny.transform.localRotation = Quaternion.Euler(0, 90, -180);
-			shiny.transform.localScale = new Vector3(0.22f, 0.22f, 0.22f);
+			beadLock.transform.localPosition = new Vector3(0.251f*modifier, 0, 0);
+			beadLock.transform.localRotation = Quaternion.Euler(0, 90, -180);
+			beadLock.transform.localScale = new Vector3(0.22f, 0.22f, 0.22f);
 		}
 
-		shiny.layer = wheel.layer;
+		beadLock.layer = wheel.layer;
 	}
 
 	private void DestroyBeadLock(GameObject wheel){
@@ -1086,19 +1082,19 @@ public class ApplyVehicleStyle : MonoBehaviour {
 		foreach (GameObject bodyPart in bodyParts){
 			// Only materials whose shader name contains BEFFIO, in any case, take the body colour.
 			// Each body part needs a MeshRenderer.
-			foreach (Material mat1 in bodyPart.GetComponent<MeshRenderer>().materials){
-				if(mat1.shader.name.ToUpper().Contains("BEFFIO")){
-					mat1.SetColor("_BaseColor", color);
-					mat1.SetFloat("_ReflectionStrength", reflection);
+			foreach (Material partMaterial in bodyPart.GetComponent<MeshRenderer>().materials){
+				if(partMaterial.shader.name.ToUpper().Contains("BEFFIO")){
+					partMaterial.SetColor("_BaseColor", color);
+					partMaterial.SetFloat("_ReflectionStrength", reflection);
 
 					if(style.isMatte){
-						mat1.SetTexture("_ReflectionMap", UIController.Instance.matteCubeMap);
+						partMaterial.SetTexture("_ReflectionMap", UIController.Instance.matteCubeMap);
 					}
 					else if(style.isExtraGloss){
-						mat1.SetTexture("_ReflectionMap", UIController.Instance.chromeCubeMap);
+						partMaterial.SetTexture("_ReflectionMap", UIController.Instance.chromeCubeMap);
 					}
 					else{
-						mat1.SetTexture("_ReflectionMap", UIController.Instance.normalCubeMap);
+						partMaterial.SetTexture("_ReflectionMap", UIController.Instance.normalCubeMap);
 					}
 				}
 			}
