@@ -856,7 +856,7 @@ public class BodyShop : MonoBehaviour {
 		
 		if(body.GetComponent<ApplyVehicleStyle>() != null)
 		{
-			if(!(bool)workingRollbar)
+			if(!workingRollbar)
 			{
 				body.GetComponent<ApplyVehicleStyle>().SetColor(color);
 			}
@@ -907,7 +907,6 @@ public class BodyShop : MonoBehaviour {
 		{
 			// see if we need to update our color
 			Color c = carColorPicker.value;
-			GameObject currentBodyShopVehicle = this.currentBodyShopVehicle;
 			if (c != currentBodyShopVehicle.GetComponent<ApplyVehicleStyle>().Color)
 			{
 				this.SetColor(c);
