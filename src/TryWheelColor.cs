@@ -6,7 +6,7 @@ public class TryWheelColor : MonoBehaviour
 	void OnClick()
 	{
 		// Needs a child named "Texture"; its colour is the colour chosen.
-		var beadTex = ((UITexture)this.transform.Find("Texture").GetComponent<UITexture>());
+		var colorTexture = this.transform.Find("Texture").GetComponent<UITexture>();
 		var vehicle = BodyShopCarDisplay.Instance.currentVehicle;
 		// BodyShop decides whether this button sets the front or the rear wheels. "None" resets to
 		// white.
@@ -15,7 +15,7 @@ public class TryWheelColor : MonoBehaviour
 			if ( !isNone)
 			{
 				vehicle.GetComponent<ApplyVehicleStyle>().style.hasColoredFronts = true;
-				vehicle.GetComponent<ApplyVehicleStyle>().style.frontWheelColor = beadTex.color;
+				vehicle.GetComponent<ApplyVehicleStyle>().style.frontWheelColor = colorTexture.color;
 			}
 			else
 			{
@@ -28,7 +28,7 @@ public class TryWheelColor : MonoBehaviour
 			if ( !isNone)
 			{
 				vehicle.GetComponent<ApplyVehicleStyle>().style.hasColoredRears = true;
-				vehicle.GetComponent<ApplyVehicleStyle>().style.rearWheelColor = beadTex.color;
+				vehicle.GetComponent<ApplyVehicleStyle>().style.rearWheelColor = colorTexture.color;
 			}
 			else
 			{

@@ -8,7 +8,7 @@ public class TryWheels : MonoBehaviour
 		BodyShop.Instance.modsChanged = true;
 		// The wheel id is characters 1–2 of the texture name, so the name needs at least three
 		// characters.
-		var newWheels = ((UITexture)this.transform.Find("Texture").GetComponent<UITexture>()).mainTexture.name.Substring(1,2);
+		var newWheels = this.transform.Find("Texture").GetComponent<UITexture>().mainTexture.name.Substring(1,2);
 
 		var vehicle = BodyShopCarDisplay.Instance.currentVehicle;
 		vehicle.GetComponent<ApplyVehicleStyle>().style.Wheels = newWheels;
