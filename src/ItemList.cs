@@ -140,8 +140,7 @@ public class ItemList : MonoBehaviour
                 // Templates are created only up to the data count.
                 for (int i = 0; i < recycleCount && i < dataItems.Length; i++)
                 {
-                    GameObject newObj = (GameObject)GameObject.Instantiate(itemTemplatePrefab);
-                    items[i] = newObj;
+                    items[i] = (GameObject)GameObject.Instantiate(itemTemplatePrefab);
                     
                 }
             }

@@ -191,8 +191,7 @@ public partial class TextureScaler : MonoBehaviour
 		string color2Str = color2.r + delimeter + color2.g + delimeter + color2.b + delimeter + color2.a;
 		string scale1Str = layer1ScaleControlX.ToString() + delimeter + layer1ScaleControlY.ToString() + delimeter + layer1OffsetControlX.ToString() + delimeter + layer1OffsetControlY.ToString();
 		string scale2Str = layer2ScaleControlX.ToString() + delimeter + layer2ScaleControlY.ToString() + delimeter + layer2OffsetControlX.ToString() + delimeter + layer2OffsetControlY.ToString();
-		string retVal = layer1TexName + delimeter + layer2TexName + delimeter + color1Str + delimeter + color2Str + delimeter + scale1Str + delimeter + scale2Str;
-		return retVal;
+		return layer1TexName + delimeter + layer2TexName + delimeter + color1Str + delimeter + color2Str + delimeter + scale1Str + delimeter + scale2Str;
 	}
 
 	public void Deserialize(string data)
