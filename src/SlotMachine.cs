@@ -315,7 +315,7 @@ public class SlotMachine : MonoBehaviour
 				var item = items[i];
 				if ( item.transform.localPosition.y < startPosition-rowSpacing)
 				{
-					firstItemIndex = i+0;
+					firstItemIndex = i;
 
 					if ( firstItemIndex >= items.Count)
 						firstItemIndex = 0;
@@ -329,11 +329,11 @@ public class SlotMachine : MonoBehaviour
 				}
 			}
 
-			int myFirstItem = firstItemIndex;
+			int itemIndex = firstItemIndex;
 			// Walks all rows once, starting at firstItemIndex and wrapping.
 			for(int i = 0; i < items.Count; i++)
 			{
-				var item = items[myFirstItem];
+				var item = items[itemIndex];
 
 				item.transform.localPosition = 
 					new Vector3(
@@ -341,9 +341,9 @@ public class SlotMachine : MonoBehaviour
 						item.transform.localPosition.y-(verticalCurrentSpeed * Time.deltaTime),
 						item.transform.localPosition.z);
 
-				myFirstItem++;
-				if ( myFirstItem >= items.Count)
-					myFirstItem = 0;
+				itemIndex++;
+				if ( itemIndex >= items.Count)
+					itemIndex = 0;
 			}
 		}
 	}

@@ -29,7 +29,7 @@ public class TuneManagement : MonoBehaviour
 		var tunes = GameState.CurrentVehicle.GetTunes();
 
 		//spawn lines
-		int ti = 0;
+		int lineIndex = 0;
 		foreach ( var tune in tunes)
 		{
 			var line = (GameObject)Instantiate(tuneLinePrefab);
@@ -38,10 +38,10 @@ public class TuneManagement : MonoBehaviour
 			tuneLines.Add(line);
 			line.transform.parent = tuneLineGrid.transform;
 			line.transform.localScale = new Vector3(1,1,1);
-			line.transform.localPosition = new Vector3(0,(-ti*70),0);
+			line.transform.localPosition = new Vector3(0,(-lineIndex*70),0);
 			line.SetActive(true);
 
-			ti++;
+			lineIndex++;
 		}
 
 		if ( GameState.CurrentVehicle.CurrentTune != string.Empty)
