@@ -39,13 +39,11 @@ public class TuningSlider : MonoBehaviour {
             mySlider.numberOfSteps = numberOfSteps;
         }
 		fillTextureMax = backgroundTexture.width;
-        // The local range here is the display range, not the property. The label is Value times
-        // that range plus displayMin, so Value 0.5 on 10..30 reads 20.00. displayDivisor is
-        // ignored on this path.
+        // The label is Value times the display range (not the range property) plus displayMin,
+        // so Value 0.5 on 10..30 reads 20.00. displayDivisor is ignored on this path.
         if(useDisplayMinMax){
-            var val = Value;
-            var range = Mathf.Abs(displayMin-displayMax);
-            val = (Value * range)+displayMin;
+            var displayRange = Mathf.Abs(displayMin-displayMax);
+            var val = (Value * displayRange)+displayMin;
             if (labelFormat=="0.000"){
                 valueLabel.text = Utility.Round(val,3).ToString(labelFormat);
             }
@@ -79,9 +77,8 @@ public class TuningSlider : MonoBehaviour {
 
 	public void ValueChange() {
         if(useDisplayMinMax){
-            var val = Value;
-            var range = Mathf.Abs(displayMin-displayMax);
-            val = (Value * range)+displayMin;
+            var displayRange = Mathf.Abs(displayMin-displayMax);
+            var val = (Value * displayRange)+displayMin;
             if (labelFormat=="0.000"){
                 valueLabel.text = Utility.Round(val,3).ToString(labelFormat);
             }
@@ -117,8 +114,7 @@ public class TuningSlider : MonoBehaviour {
             return Mathf.Clamp(minRatio + (range * mySlider.value), minRatio, maxRatio) ;
         }
         set {
-            var pos = (value - minRatio)/(range);
-            mySlider.value = pos;
+            mySlider.value = (value - minRatio)/(range);
         }
     }
 }
