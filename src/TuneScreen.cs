@@ -429,18 +429,18 @@ public class TuneScreen : ScreenController {
 
 	/// <summary>
 	/// Charged in cash; statuses other than success and insufficient funds show nothing. On success
-	/// ApplyBlocks recomputes every block from the installed modifications. block2 is then hidden
+	/// ApplyBlocks recomputes every block from the installed modifications. extraBlock is then hidden
 	/// and its siblings shown, overriding what ApplyBlocks set for it.
 	/// </summary>
-	public void BuyModification(Modification modification, GameObject block, GameObject block2 = null){
+	public void BuyModification(Modification modification, GameObject block, GameObject extraBlock = null){
 		var status = Purchase.Item(modification.cost);
 		if(status == PurchaseStatus.SUCCESS){
             if(GameState.CurrentVehicle!=null){
     			GameState.CurrentVehicle.AddModification(modification.id, true);
             }
 			ApplyBlocks();
-            if(block2!=null){
-                ShowBlock(false,block2);
+            if(extraBlock!=null){
+                ShowBlock(false,extraBlock);
             }
 
 
@@ -481,7 +481,7 @@ public class TuneScreen : ScreenController {
         fuelControl.Refresh();
 	}
 	public void BuyLaunch(){
-		// fuelBlock is passed as block2, so a successful launch purchase also hides the fuel block
+		// fuelBlock is passed as extraBlock, so a successful launch purchase also hides the fuel block
 		// and shows its siblings.
 		BuyModification(launchModification, launchBlock, fuelBlock);
 	}
