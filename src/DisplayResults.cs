@@ -388,7 +388,7 @@ public class DisplayResults : MonoBehaviour {
 		float finishTime = timeslips[RaceTiming.Instance.playerLaneIndex].finishTime;
 		float speed = timeslips[RaceTiming.Instance.playerLaneIndex].trap1320MPH;
 		//Quarter mile only
-		if (GameState.currentRace.DistanceInFeet() == 1320) {
+		if (GameState.currentRace.DistanceInFeet() == GameState.QUARTER_MILE) {
 			if (GameState.currentRace.type != RaceType.HIREDGUN) {
 				//leaderboards
 				SubmitScore(1, runId, finishTime);
@@ -750,12 +750,12 @@ public class DisplayResults : MonoBehaviour {
         string className = vehicleClass.ToUpper().Replace(" ", string.Empty);
         int distance = GameState.currentRace.DistanceInFeet();
         if (className == "PROMOD" || className == "STREET") {
-            if ((distance == 660 && time < 2f) || (distance == 1000 && time < 4f) || (distance == 1320 && time < 5f)) {
+            if ((distance == GameState.SIX_SIXTY_FEET && time < 2f) || (distance == GameState.THOUSAND_FEET && time < 4f) || (distance == GameState.QUARTER_MILE && time < 5f)) {
                 valid = false;
             }
         }
         if (className == "TOPFUEL" || className == "FUNNYCAR") {
-            if ((distance == 660 && time < 2f) || (distance == 1000 && time < 3.4f) || (distance == 1320 && time < 3.6f)) {
+            if ((distance == GameState.SIX_SIXTY_FEET && time < 2f) || (distance == GameState.THOUSAND_FEET && time < 3.4f) || (distance == GameState.QUARTER_MILE && time < 3.6f)) {
                 valid = false;
             }
         }
@@ -827,7 +827,7 @@ public class DisplayResults : MonoBehaviour {
                     runFPS[1].gameObject.SetActive(false);
                 }
 
-                if (GameState.currentRace.DistanceInFeet() == 1320) {
+                if (GameState.currentRace.DistanceInFeet() == GameState.QUARTER_MILE) {
                     et1320.text = "1/4 ET:";
                     mph1320.text = "1/4 MPH:";
                     et660.text = "1/8 ET:";
@@ -840,7 +840,7 @@ public class DisplayResults : MonoBehaviour {
                         quarterET[index].text = Utility.Round(timeslip.finishTime).ToString();
                     }
                     quarterMPH[index].text = Utility.Round(timeslip.trap1320MPH).ToString();
-                } else if (GameState.currentRace.DistanceInFeet() == 2640) {
+                } else if (GameState.currentRace.DistanceInFeet() == GameState.HALF_MILE) {
                     et1320.text = "1/2 ET:";
                     mph1320.text = "1/2 MPH:";
                     et660.text = "1/4 ET:";
@@ -849,7 +849,7 @@ public class DisplayResults : MonoBehaviour {
                     sixSixtyMPH[index].text = Utility.Round(timeslip.trap1320MPH).ToString();
                     quarterET[index].text = Utility.Round(timeslip.halfMileTime).ToString();
                     quarterMPH[index].text = Utility.Round(timeslip.trapHalfMileMPH).ToString();
-                } else if (GameState.currentRace.DistanceInFeet() == 5280) {
+                } else if (GameState.currentRace.DistanceInFeet() == GameState.MILE) {
                     et1320.text = "1/8 ET:";
                     mph1320.text = "1/8 MPH:";
                     et660.text = "330 ET:";
@@ -858,7 +858,7 @@ public class DisplayResults : MonoBehaviour {
                     sixSixtyMPH[index].text = Utility.Round(timeslip.trap330MPH).ToString();
                     quarterET[index].text = Utility.Round(timeslip.sixSixtyFootTime).ToString();
                     quarterMPH[index].text = Utility.Round(timeslip.trap660MPH).ToString();
-                } else if (GameState.currentRace.DistanceInFeet() == 1000) {
+                } else if (GameState.currentRace.DistanceInFeet() == GameState.THOUSAND_FEET) {
                     et1320.text = "1000 ET:";
                     mph1320.text = "1000 MPH:";
                     sixSixtyET[index].text = Utility.Round(timeslip.sixSixtyFootTime).ToString();
