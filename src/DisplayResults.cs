@@ -176,7 +176,7 @@ public class DisplayResults : MonoBehaviour {
 		reRaceButton.SetActive(false);
 		if (GameState.currentRace.type == RaceType.MULTIPLAYER && GameState.RacerName.ToUpper() != "GUEST") {
 			GameState.RacesToday += 1;
-			if (GameState.RacesToday == 50 && !bonusEarned) {
+			if (GameState.RacesToday == GameState.dailyRacesThreshold && !bonusEarned) {
 				GameState.AddGold(GameState.dailyRacesBonus);
 				UIController.Instance.AddAward(GameState.dailyRacesThreshold + " races today!\r\nYou get " + GameState.dailyRacesBonus + " Gold!");
 			}
