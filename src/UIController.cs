@@ -1697,10 +1697,10 @@ public class UIController : MonoBehaviour
         Vehicle.LoadUserData(vehicleToDisplay, currentVehicleKey);
 
         // Bars are scaled against fixed maxima. For example, 737.5 power fills half the power bar.
-        vehiclePower.value = (float)vehicleToDisplay.TotalPower / 1475f;
-        vehicleGrip.value = vehicleToDisplay.TotalGrip / 5f;
-        vehicleWeight.value = vehicleToDisplay.TotalWeight / 1200f;
-        vehicleStrength.value = vehicleToDisplay.TotalStrength / 100f;
+        vehiclePower.value = vehicleToDisplay.TotalPower / GameState.MAX_POWER;
+        vehicleGrip.value = vehicleToDisplay.TotalGrip / GameState.MAX_GRIP;
+        vehicleWeight.value = vehicleToDisplay.TotalWeight / GameState.MAX_WEIGHT;
+        vehicleStrength.value = vehicleToDisplay.TotalStrength / GameState.MAX_STRENGTH;
     }
 
     /// <summary>
