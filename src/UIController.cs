@@ -2776,7 +2776,7 @@ public class UIController : MonoBehaviour
     {
         // This uses the same conversion and the same 20000 cash base as PurchaseNewGarage, so the
         // price shown matches the gold charged.
-        garageCostLabel.text = Utility.CashCostToGoldCost(20000).ToString();
+        garageCostLabel.text = Utility.CashCostToGoldCost(GameState.GARAGE_COST).ToString();
         buyGaragePopup.SetActive(true);
     }
 
