@@ -26,11 +26,11 @@ public class MainScreenButton : MonoBehaviour
         // Every object in the group needs a "Background" child with a UISprite, or this throws.
         foreach (GameObject obj in buttonsInGroup)
         {
-            ((UISprite)obj.transform.Find("Background").GetComponent<UISprite>()).color = new Color(1.0f, 1.0f, 1.0f);
+            obj.transform.Find("Background").GetComponent<UISprite>().color = new Color(1.0f, 1.0f, 1.0f);
         }
         if (activateButton)
         {
-            ((UISprite)transform.Find("Background").GetComponent<UISprite>()).color = new Color(0.0f, 1.0f, 0.0f);
+            transform.Find("Background").GetComponent<UISprite>().color = new Color(0.0f, 1.0f, 0.0f);
         }
          
         // The redirect path opens the screen by window name and skips the garage flag and the

@@ -25,7 +25,7 @@ public class RaceGroupListHandler : MonoBehaviour
 	public void Populate()
 	{
 		// One panel per championship tier, in tier order.
-		list.Instantiate(panelPrefab,(object[])RaceGroup.Groups);
+		list.Instantiate(panelPrefab,RaceGroup.Groups);
 		
 	}
 }

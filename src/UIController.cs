@@ -637,7 +637,7 @@ public class UIController : MonoBehaviour
 
         // Indicators only change on the pro dashboard once the player's lane has reached PRESTAGE
         // or later. Otherwise all stay green and the depth label is left as it was.
-        if (proDashboard && (int)RaceTiming.Instance.runStage[RaceTiming.Instance.playerLaneIndex] >= (int)RunStage.PRESTAGED)
+        if (proDashboard && RaceTiming.Instance.runStage[RaceTiming.Instance.playerLaneIndex] >= RunStage.PRESTAGED)
         {
             // Each band is 1.4 units deep, and five indicators are needed. Each band turns the
             // indicators before it red and the current one white. For example, a depth of -3.0
@@ -1779,8 +1779,8 @@ public class UIController : MonoBehaviour
         // Labels are 1-based garage numbers. For example, with a start index of 12 the next label
         // reads "GARAGE 4" and the previous one "GARAGE 2". With a start index of 6 the previous
         // one reads "MAIN GARAGE".
-        int nextGarage = ((int)CurrentGarageStartIndex() / 6) + 2;
-        int previousGarage = ((int)CurrentGarageStartIndex() / 6) - 1;
+        int nextGarage = (CurrentGarageStartIndex() / 6) + 2;
+        int previousGarage = (CurrentGarageStartIndex() / 6) - 1;
 
         foreach (UILabel l in nextGarageLabels)
         {
