@@ -412,8 +412,7 @@ public class EventMap : MonoBehaviour {
 		GameObject eventIcon = null;	
 	
 		if (parent.transform.childCount == 0) {
-			eventIcon = raceTagPrefab;
-			eventIcon = Instantiate(eventIcon) as GameObject;
+			eventIcon = Instantiate(raceTagPrefab) as GameObject;
 			
 			
 			eventIcon.transform.parent = parent.transform;

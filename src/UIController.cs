@@ -531,7 +531,6 @@ public class UIController : MonoBehaviour
 
     public void DumpPower()
     {
-        string result = string.Empty;
         PowerCalculation pc = GameState.CurrentVehicle.PowerCalculation;
         // Logs power from 500 to 10250 rpm in 250 rpm steps, 40 samples.
         for (int i = 500; i < 10500; i += 250)
@@ -1690,8 +1689,6 @@ public class UIController : MonoBehaviour
 
     public void SetVehicleInfo()
     {
-        bool showReset = false;
-
         Vehicle vehicleToDisplay = Vehicle.Vehicles[vehicleIndex];
         Vehicle.ResetVehicle(vehicleToDisplay);
         Vehicle.LoadUserData(vehicleToDisplay, currentVehicleKey);
