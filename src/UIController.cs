@@ -629,9 +629,9 @@ public class UIController : MonoBehaviour
     {
         // Every indicator is reset to green first, so the bands below only have to set the red and
         // white ones.
-        foreach (UITexture ri in stagingIndicators)
+        foreach (UITexture indicator in stagingIndicators)
         {
-            ri.color = Color.green;
+            indicator.color = Color.green;
         }
 
         // Indicators only change on the pro dashboard once the player's lane has reached PRESTAGE
