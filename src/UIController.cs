@@ -531,7 +531,6 @@ public class UIController : MonoBehaviour
 
     public void DumpPower()
     {
-        string result = string.Empty;
         PowerCalculation pc = GameState.CurrentVehicle.PowerCalculation;
         // Logs power from 500 to 10250 rpm in 250 rpm steps, 40 samples.
         for (int i = 500; i < 10500; i += 250)
@@ -630,14 +629,14 @@ public class UIController : MonoBehaviour
     {
         // Every indicator is reset to green first, so the bands below only have to set the red and
         // white ones.
-        foreach (UITexture ri in stagingIndicators)
+        foreach (UITexture indicator in stagingIndicators)
         {
-            ri.color = Color.green;
+            indicator.color = Color.green;
         }
 
         // Indicators only change on the pro dashboard once the player's lane has reached PRESTAGE
         // or later. Otherwise all stay green and the depth label is left as it was.
-        if (proDashboard && (int)RaceTiming.Instance.runStage[RaceTiming.Instance.playerLaneIndex] >= (int)RunStage.PRESTAGED)
+        if (proDashboard && RaceTiming.Instance.runStage[RaceTiming.Instance.playerLaneIndex] >= RunStage.PRESTAGED)
         {
             // Each band is 1.4 units deep, and five indicators are needed. Each band turns the
             // indicators before it red and the current one white. For example, a depth of -3.0
@@ -1690,17 +1689,15 @@ public class UIController : MonoBehaviour
 
     public void SetVehicleInfo()
     {
-        bool showReset = false;
-
         Vehicle vehicleToDisplay = Vehicle.Vehicles[vehicleIndex];
         Vehicle.ResetVehicle(vehicleToDisplay);
         Vehicle.LoadUserData(vehicleToDisplay, currentVehicleKey);
 
         // Bars are scaled against fixed maxima. For example, 737.5 power fills half the power bar.
-        vehiclePower.value = (float)vehicleToDisplay.TotalPower / 1475f;
-        vehicleGrip.value = vehicleToDisplay.TotalGrip / 5f;
-        vehicleWeight.value = vehicleToDisplay.TotalWeight / 1200f;
-        vehicleStrength.value = vehicleToDisplay.TotalStrength / 100f;
+        vehiclePower.value = vehicleToDisplay.TotalPower / GameState.MAX_POWER;
+        vehicleGrip.value = vehicleToDisplay.TotalGrip / GameState.MAX_GRIP;
+        vehicleWeight.value = vehicleToDisplay.TotalWeight / GameState.MAX_WEIGHT;
+        vehicleStrength.value = vehicleToDisplay.TotalStrength / GameState.MAX_STRENGTH;
     }
 
     /// <summary>
@@ -1779,8 +1776,8 @@ public class UIController : MonoBehaviour
         // Labels are 1-based garage numbers. For example, with a start index of 12 the next label
         // reads "GARAGE 4" and the previous one "GARAGE 2". With a start index of 6 the previous
         // one reads "MAIN GARAGE".
-        int nextGarage = ((int)CurrentGarageStartIndex() / 6) + 2;
-        int previousGarage = ((int)CurrentGarageStartIndex() / 6) - 1;
+        int nextGarage = (CurrentGarageStartIndex() / 6) + 2;
+        int previousGarage = (CurrentGarageStartIndex() / 6) - 1;
 
         foreach (UILabel l in nextGarageLabels)
         {
@@ -2776,7 +2773,7 @@ public class UIController : MonoBehaviour
     {
         // This uses the same conversion and the same 20000 cash base as PurchaseNewGarage, so the
         // price shown matches the gold charged.
-        garageCostLabel.text = Utility.CashCostToGoldCost(20000).ToString();
+        garageCostLabel.text = Utility.CashCostToGoldCost(GameState.GARAGE_COST).ToString();
         buyGaragePopup.SetActive(true);
     }
 
