@@ -65,7 +65,6 @@ public class Dashboard : MonoBehaviour {
 		if(slip) {
 			drivetrain.useManualRPM = true;
 			float timeSlipping = Time.time - slipStartTime;
-			float rpmDecay = Mathf.Clamp(0.5f / timeSlipping, 0.5f, 1f);
 			// During launch slip the RPM ceiling falls from 100% to 90% of 8200 over 4 seconds,
 			// e.g. 95% (7790) at 2 seconds. Slip ends once the speed-based estimate passes the
 			// ceiling.

@@ -1939,8 +1939,6 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour {
 	}
 
 	private void ControlTurbo(float rpm) {
-		float linearValue = Mathf.InverseLerp(500, 9000, rpm);
-
 		turboSound.pitch = rpm / 9000f + 0.7f;
 		turboSound.volume = 0.6f - (rpm) / 9000;
 
